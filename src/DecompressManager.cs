@@ -49,7 +49,6 @@ public class DecompressThread
             running = false;
         }
 
-        thread.Abort();
         thread = null;
     }
 }

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using XLua;
-using XAsset;
 
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Spine;
 using Spine.Unity;
-using UnityEngine.U2D;
 using UnityEngine.UI;
 
 public class SpineModelUI : MonoBehaviour

@@ -1,0 +1,7 @@
+public enum EDecompressState
+{
+    Init,
+    Decompressing,
+    WriteFile,
+    Finsh,
+}

@@ -1,0 +1,7 @@
+public enum EDownLoadState
+{
+    Waiting,
+    Downloading,
+    Finshed,
+    Exception,
+}

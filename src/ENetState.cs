@@ -1,0 +1,6 @@
+public enum ENetState
+{
+    invalid,
+    wifi,
+    mobile,
+}

@@ -1,0 +1,5 @@
+public enum EScrollDirection
+{
+    Horizontal = 0,
+    Vertical = 1,
+}

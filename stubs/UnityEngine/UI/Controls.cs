@@ -1,0 +1,162 @@
+// Stand-ins for Unity UI's Image, Selectable, Button, Slider, Toggle, LayoutElement and CanvasScaler.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+
+        [SerializeField] Sprite m_Sprite;
+        [SerializeField] float m_FillAmount = 1f;
+
+        public Type type { get; set; }
+        public bool preserveAspect { get; set; }
+
+        public Sprite sprite
+        {
+            get { return m_Sprite; }
+            set
+            {
+                if (m_Sprite == value) return;
+                m_Sprite = value;
+                SetAllDirty();
+            }
+        }
+
+        public float fillAmount
+        {
+            get { return m_FillAmount; }
+            set { m_FillAmount = Mathf.Clamp01(value); SetVerticesDirty(); }
+        }
+
+        /// <summary>Sizes the rect to the sprite's pixel size.</summary>
+        public void SetNativeSize()
+        {
+            if (m_Sprite == null) return;
+            Vector2 size = m_Sprite.rect.size;
+            RectTransform rt = rectTransform;
+            rt.anchorMax = rt.anchorMin;
+            rt.sizeDelta = size;
+            SetAllDirty();
+        }
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        [SerializeField] Graphic m_TargetGraphic;
+
+        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
+        public bool interactable { get; set; } = true;
+
+        public bool IsInteractable() { return interactable && isActiveAndEnabled; }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+
+        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsInteractable()) m_OnClick.Invoke();
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        public class SliderEvent : UnityEvent<float> { }
+
+        [SerializeField] float m_Value;
+
+        public float minValue { get; set; }
+        public float maxValue { get; set; } = 1f;
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public float normalizedValue { get { return Mathf.InverseLerp(minValue, maxValue, value); } }
+
+        public float value
+        {
+            get { return m_Value; }
+            set
+            {
+                float v = Mathf.Clamp(value, minValue, maxValue);
+                if (v == m_Value) return;
+                m_Value = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        [SerializeField] bool m_IsOn;
+
+        public Graphic graphic;
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set
+            {
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsInteractable()) isOn = !isOn;
+        }
+    }
+
+    public class LayoutElement : UIBehaviour
+    {
+        public float minWidth { get; set; } = -1f;
+        public float minHeight { get; set; } = -1f;
+        public float preferredWidth { get; set; } = -1f;
+        public float preferredHeight { get; set; } = -1f;
+    }
+
+    /// <summary>Works out its canvas's scale factor from the screen and the reference resolution.</summary>
+    [RequireComponent(typeof(Canvas))]
+    public class CanvasScaler : UIBehaviour
+    {
+        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+        public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
+
+        public ScaleMode uiScaleMode { get; set; }
+        public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
+        public ScreenMatchMode screenMatchMode { get; set; }
+        public float matchWidthOrHeight { get; set; }
+        public float referencePixelsPerUnit { get; set; } = 100f;
+        public float scaleFactor { get; set; } = 1f;
+
+        internal void Handle()
+        {
+            Canvas canvas = GetComponent<Canvas>();
+            if (canvas == null) return;
+            if (uiScaleMode != ScaleMode.ScaleWithScreenSize) { canvas.scaleFactor = scaleFactor; return; }
+            float w = Screen.width / referenceResolution.x, h = Screen.height / referenceResolution.y;
+            float scale;
+            switch (screenMatchMode)
+            {
+                case ScreenMatchMode.Expand: scale = Math.Min(w, h); break;
+                case ScreenMatchMode.Shrink: scale = Math.Max(w, h); break;
+                default:
+                    float lw = (float)Math.Log(w, 2), lh = (float)Math.Log(h, 2);
+                    scale = (float)Math.Pow(2, Mathf.Lerp(lw, lh, matchWidthOrHeight));
+                    break;
+            }
+            canvas.scaleFactor = scale;
+        }
+    }
+}
