@@ -66,8 +66,8 @@ public class DecompressLZMATask
 
         // Progress must exist before the thread starts, because the decoder reports into it.
         Progress = new LZMATaskProgress();
-        new Thread(decompress).Start();
         State = EDecompressState.Decompressing;
+        new Thread(decompress).Start();
     }
 
     private void decompress()

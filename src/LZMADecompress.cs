@@ -81,8 +81,8 @@ public class FDecompressLzmaSingleFileTask : FDecompressLzmaTaskBase
         base(async)
     {
         source = src;
-        // The output goes back to src itself. RealDecompress first moves the packed data aside.
-        this.to = src;
+        // The output goes to the given path; src is removed once it has been unpacked.
+        this.to = to;
         name = FileSystem.GetFileNameWithoutExtension(src);
     }
 

@@ -472,7 +472,7 @@ public class UpdateManager : Singleton<UpdateManager>
 			yield break;
 		}
 		total_compression_size_mb = Util.Byte2Mb(zip_size);
-		if(total_compression_size_mb >= 50 && MobileInterface.GetNetState() == ENetState.wifi)
+		if(total_compression_size_mb >= 50 && MobileInterface.GetNetState() != ENetState.wifi)
 		{
 			UpdateFinished(EUpdateResult.use_wifi);
 			yield break;
