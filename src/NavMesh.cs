@@ -83,7 +83,8 @@ public class NavMesh : MonoBehaviour {
 		// Only the first graph with a matching name is scanned.
 		foreach(var graph in graphs) {
 			if(graph.name.Equals(name)) {
-				AstarPath.active.ScanAsync(graph);
+				foreach(var item in AstarPath.active.ScanAsync(graph)) {
+				}
 				break;
 			}
 		}

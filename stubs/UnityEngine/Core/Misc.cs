@@ -1,4 +1,5 @@
-// Stand-ins for Unity's AnimationCurve, Gradient, ParticleSystem, Animator and the 2D colliders.
+// Stand-ins for Unity's AnimationCurve, Gradient, ParticleSystem, Animator (with AnimationClip and its events)
+// and the 2D colliders.
 using System;
 using System.Collections.Generic;
 
@@ -126,9 +127,38 @@ namespace UnityEngine
         public float normalizedTime;
     }
 
+    public class AnimationEvent
+    {
+        public string functionName;
+        public float time;
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length = 1f;
+        public AnimationEvent[] events = new AnimationEvent[0];
+    }
+
+    /// <summary>Plays its clip (its controller's default state here) once from its first frame, sending each
+    /// animation event's function name to the object's behaviours when its time is passed, as Unity does.</summary>
     public class Animator : Behaviour
     {
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+        public AnimationClip clip;
+        [NonSerialized] float m_time;
+
+        void Update()
+        {
+            if (clip == null) return;
+            float t0 = m_time;
+            m_time += Time.deltaTime;
+            foreach (AnimationEvent e in clip.events)
+                if (e.time >= t0 && e.time < m_time) SendMessage(e.functionName);
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo { normalizedTime = clip != null ? m_time / clip.length : 0f };
+        }
     }
 
     public class Collider2D : Behaviour
