@@ -98,7 +98,7 @@ public class LoginInterface
     {
         using (AndroidJavaClass jc = new AndroidJavaClass(JAVA_CLASS_NAME))
         {
-            jc.CallStatic("ppgradeAccount");
+            jc.CallStatic("upgradeAccount");
         }
     }
 

@@ -1,4 +1,7 @@
-// Stand-in for UniWebView (global namespace). No browser here; the web-page issue fills it in.
+// Stand-in for UniWebView (global namespace). No browser here: the view keeps its page (a URL or an HTML
+// string), whether it is shown and its frame. The page's navigations arrive through Navigate: a
+// "uniwebview://path?key=value" URL is parsed into a message and raised as OnMessageReceived; RequestClose is
+// the user closing the view, which asks OnShouldClose.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,6 +10,25 @@ public enum UniWebViewTransitionEdge { None, Top, Left, Bottom, Right }
 
 public struct UniWebViewMessage
 {
+    public UniWebViewMessage(string rawMessage)
+    {
+        RawMessage = rawMessage;
+        int scheme = rawMessage.IndexOf("://", StringComparison.Ordinal);
+        Scheme = rawMessage.Substring(0, scheme);
+        string rest = rawMessage.Substring(scheme + 3);
+        int query = rest.IndexOf('?');
+        Path = Uri.UnescapeDataString(query < 0 ? rest : rest.Substring(0, query)).TrimEnd('/');
+        Args = new Dictionary<string, string>();
+        if (query < 0) return;
+        foreach (string pair in rest.Substring(query + 1).Split('&'))
+        {
+            if (pair.Length == 0) continue;
+            int eq = pair.IndexOf('=');
+            string key = Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq));
+            Args[key] = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
+        }
+    }
+
     public string RawMessage { get; private set; }
     public string Scheme { get; private set; }
     public string Path { get; private set; }
@@ -15,7 +37,11 @@ public struct UniWebViewMessage
 
 public class UniWebViewHelper
 {
-    public static string StreamingAssetURLForPath(string path) { throw new NotImplementedException(); }
+    /// <summary>A file URL of a path under the streaming-assets folder.</summary>
+    public static string StreamingAssetURLForPath(string path)
+    {
+        return new Uri(System.IO.Path.GetFullPath(System.IO.Path.Combine(Application.streamingAssetsPath, path))).AbsoluteUri;
+    }
 }
 
 public class UniWebView : MonoBehaviour
@@ -28,17 +54,50 @@ public class UniWebView : MonoBehaviour
 
     public Color BackgroundColor { get; set; }
     public RectTransform ReferenceRectTransform { get; set; }
+    public Rect Frame { get; private set; }
+    public string Url { get; private set; }
+    public string HtmlString { get; private set; }
+    public bool IsShowing { get; private set; }
 
     public static void SetJavaScriptEnabled(bool enabled) { }
-    public void CleanCache() { throw new NotImplementedException(); }
-    public bool Hide(bool fade = false, UniWebViewTransitionEdge edge = UniWebViewTransitionEdge.None, float duration = 0.4f) { throw new NotImplementedException(); }
-    public bool Show(bool fade = false, UniWebViewTransitionEdge edge = UniWebViewTransitionEdge.None, float duration = 0.4f) { throw new NotImplementedException(); }
-    public void Load(string url) { throw new NotImplementedException(); }
-    public void LoadHTMLString(string htmlString, string baseUrl) { throw new NotImplementedException(); }
-    public void SetBackButtonEnabled(bool enabled) { throw new NotImplementedException(); }
-    public void SetHorizontalScrollBarEnabled(bool enabled) { throw new NotImplementedException(); }
-    public void SetVerticalScrollBarEnabled(bool enabled) { throw new NotImplementedException(); }
-    public void SetShowSpinnerWhileLoading(bool flag) { throw new NotImplementedException(); }
-    public void SetUseWideViewPort(bool flag) { throw new NotImplementedException(); }
-    public void UpdateFrame() { throw new NotImplementedException(); }
+
+    public void Load(string url) { Url = url; HtmlString = null; UpdateFrame(); }
+    public void LoadHTMLString(string htmlString, string baseUrl) { HtmlString = htmlString; Url = baseUrl; UpdateFrame(); }
+    public bool Show(bool fade = false, UniWebViewTransitionEdge edge = UniWebViewTransitionEdge.None, float duration = 0.4f) { IsShowing = true; return true; }
+    public bool Hide(bool fade = false, UniWebViewTransitionEdge edge = UniWebViewTransitionEdge.None, float duration = 0.4f) { IsShowing = false; return true; }
+    public void CleanCache() { }
+    public void SetBackButtonEnabled(bool enabled) { }
+    public void SetHorizontalScrollBarEnabled(bool enabled) { }
+    public void SetVerticalScrollBarEnabled(bool enabled) { }
+    public void SetShowSpinnerWhileLoading(bool flag) { }
+    public void SetUseWideViewPort(bool flag) { }
+
+    /// <summary>Fits the view to its reference rect on the screen, or to the whole screen.</summary>
+    public void UpdateFrame()
+    {
+        if (ReferenceRectTransform == null) { Frame = new Rect(0, 0, Screen.width, Screen.height); return; }
+        Vector3[] corners = new Vector3[4];
+        ReferenceRectTransform.GetWorldCorners(corners);
+        Canvas canvas = ReferenceRectTransform.GetComponentInParent<Canvas>();
+        Camera cam = canvas == null || canvas.rootCanvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.rootCanvas.worldCamera;
+        Vector2 min = RectTransformUtility.WorldToScreenPoint(cam, corners[0]), max = RectTransformUtility.WorldToScreenPoint(cam, corners[2]);
+        Frame = new Rect(min.x, Screen.height - max.y, max.x - min.x, max.y - min.y);
+    }
+
+    /// <summary>The page navigates to a URL: a uniwebview:// URL becomes a message, any other loads.</summary>
+    public void Navigate(string url)
+    {
+        if (url.StartsWith("uniwebview://", StringComparison.OrdinalIgnoreCase))
+            OnMessageReceived?.Invoke(this, new UniWebViewMessage(url));
+        else
+            Load(url);
+    }
+
+    /// <summary>The user closes the view; it closes unless a handler says no.</summary>
+    public void RequestClose()
+    {
+        if (OnShouldClose != null && !OnShouldClose(this)) return;
+        IsShowing = false;
+        Destroy(this);
+    }
 }

@@ -25,18 +25,23 @@ namespace UnityEngine
     public class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
     public class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute(int minLines, int maxLines) { } }
 
-    /// <summary>Stand-in for LayerMask: Unity's built-in layer names plus the project's named layers (a setting).</summary>
+    /// <summary>Stand-in for LayerMask: Unity's built-in layer names, and the project's named layers from its
+    /// layer setting (the Resources file "TagManager", one "index=name" a line).</summary>
     public struct LayerMask
     {
         static readonly string[] s_builtIn = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public static readonly System.Collections.Generic.Dictionary<string, int> namedLayers = new System.Collections.Generic.Dictionary<string, int>();
 
         public static int NameToLayer(string layerName)
         {
             int i = Array.IndexOf(s_builtIn, layerName);
             if (i >= 0 && layerName.Length > 0) return i;
-            int layer;
-            return namedLayers.TryGetValue(layerName, out layer) ? layer : -1;
+            TextAsset setting = Resources.Load<TextAsset>("TagManager");
+            foreach (string line in setting == null ? new string[0] : setting.text.Split('\n'))
+            {
+                string[] kv = line.Trim().Split('=');
+                if (kv.Length == 2 && kv[1] == layerName) return int.Parse(kv[0]);
+            }
+            return -1;
         }
     }
 }
