@@ -469,7 +469,7 @@ public class RoundSelectorListEx : MonoBehaviour, IBeginDragHandler, IDragHandle
             float Step = 1f;
             if (centerCardIdx > 0)
             {
-                Step = 1 / centerCardIdx;
+                Step = 1f / centerCardIdx;
             }
            
 

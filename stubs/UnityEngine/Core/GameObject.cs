@@ -65,6 +65,7 @@ namespace UnityEngine
             foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
                 foreach (Type need in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (need != null && GetComponent(need) == null) AddComponent(need);
+            if (type.IsAbstract) { Debug.LogError("Cannot add component of type '" + type.Name + "' because it is abstract."); return null; }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_gameObject = this;
             m_components.Add(c);

@@ -131,12 +131,15 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
     }
 
-    public class Collider2D : Behaviour
+    /// <summary>Abstract as in Unity: AddComponent of it gives null. The first collider hooks the mouse messages.</summary>
+    public abstract class Collider2D : Behaviour
     {
+        static Collider2D() { MouseEvents.Hook(); }
+
         public Vector2 offset { get; set; }
 
         /// <summary>Whether a world point lies inside the collider.</summary>
-        public virtual bool OverlapPoint(Vector2 point) { return false; }
+        public abstract bool OverlapPoint(Vector2 point);
     }
 
     public class BoxCollider2D : Collider2D
