@@ -41,13 +41,13 @@ public class StrikeThroughText : Text
         }
         set
         {
-            // An empty value re-renders the previous raw text, then _text itself is set to the
-            // empty value below.
+            // An empty value clears the rendered text, then _text itself is set to the empty
+            // value below.
             if (string.IsNullOrEmpty(value))
             {
                 if (string.IsNullOrEmpty(this._text))
                     this._text = "";
-                this.m_Text = GetOutputText(this._text);
+                this.m_Text = GetOutputText(value);
                 this.SetVerticesDirty();
                 this.SetLayoutDirty();
             }

@@ -172,14 +172,14 @@ namespace UnityEngine.UI
             vh.AddTriangle(2, 3, 0);
         }
 
-        /// <summary>Rebuilds the mesh now: OnPopulateMesh, then each active mesh modifier on this object.</summary>
+        /// <summary>Rebuilds the mesh now: OnPopulateMesh, then every mesh modifier on this object, disabled ones too
+        /// (as in Unity, each effect checks IsActive itself).</summary>
         public virtual void Rebuild()
         {
             m_verticesDirty = false;
             VertexHelper vh = new VertexHelper();
             OnPopulateMesh(vh);
-            foreach (IMeshModifier m in GetComponents<IMeshModifier>())
-                if (!(m is Behaviour b) || b.isActiveAndEnabled) m.ModifyMesh(vh);
+            foreach (IMeshModifier m in GetComponents<IMeshModifier>()) m.ModifyMesh(vh);
             m_builtVerts = vh.Vertices();
             m_builtIndices = vh.Indices();
         }
