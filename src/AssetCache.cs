@@ -65,9 +65,6 @@ public class AssetCache : MonoBehaviour
     public void Delete(string path)
     {
         FAsset ass = null;
-        // Lookup uses the lower-cased path while Add stores the path as given, so Delete matches
-        // only entries added in lower case.
-        path = path.ToLower();
         if (maps.TryGetValue(path, out ass))
         {
             ass.Delete();

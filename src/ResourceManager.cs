@@ -416,12 +416,10 @@ public class ResourceManager : MonoSingleton<ResourceManager>
 
     internal void InternalLoadBundleAsync(string name, AssetCache.EUnloadWay way, Action callback)
     {
-        // The loading mark is set before the cache check, so a request for an already cached
-        // bundle returns with the mark still set, and later calls for that name return early
-        // without running their callback.
+        // A request for a name already loading returns early without running its callback; the
+        // mark is set after the cache check, so a cached bundle calls back and leaves no mark.
         if (IsLoadingBundle(name))
             return;
-        bundleLoaded.Add(name);
 
 
         AssetBundle bundle = bundles.Get<AssetBundle>(name);
@@ -430,6 +428,7 @@ public class ResourceManager : MonoSingleton<ResourceManager>
                 callback();
             return;
         }
+        bundleLoaded.Add(name);
 
         ICollection<string> depends = version.GetBundleDepends(name);
         foreach (string depend in depends)

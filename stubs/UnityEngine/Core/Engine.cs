@@ -96,6 +96,9 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) { s_objects.Add(go); }
 
+        /// <summary>Takes an object out of the scene (an asset bundle's prefab lives outside it until instantiated).</summary>
+        internal static void Unregister(GameObject go) { s_objects.Remove(go); }
+
         internal static IEnumerable<GameObject> AllGameObjects() { return s_objects.ToArray(); }
 
         internal static IEnumerable<Object> AllObjects(Type type, bool includeInactive)
