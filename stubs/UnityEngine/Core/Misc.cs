@@ -1,4 +1,5 @@
-// Stand-ins for Unity's AnimationCurve, Gradient, ParticleSystem, Animator and the 2D colliders.
+// Stand-ins for Unity's AnimationCurve, Gradient, ParticleSystem, Animator (with AnimationClip and its events)
+// and the 2D colliders.
 using System;
 using System.Collections.Generic;
 
@@ -126,17 +127,49 @@ namespace UnityEngine
         public float normalizedTime;
     }
 
-    public class Animator : Behaviour
+    public class AnimationEvent
     {
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+        public string functionName;
+        public float time;
     }
 
-    public class Collider2D : Behaviour
+    public class AnimationClip : Object
     {
+        public float length = 1f;
+        public AnimationEvent[] events = new AnimationEvent[0];
+    }
+
+    /// <summary>Plays its clip (its controller's default state here) once from its first frame, sending each
+    /// animation event's function name to the object's behaviours when its time is passed, as Unity does.</summary>
+    public class Animator : Behaviour
+    {
+        public AnimationClip clip;
+        [NonSerialized] float m_time;
+
+        void Update()
+        {
+            if (clip == null) return;
+            float t0 = m_time;
+            m_time += Time.deltaTime;
+            foreach (AnimationEvent e in clip.events)
+                if (e.time >= t0 && e.time < m_time) SendMessage(e.functionName);
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo { normalizedTime = clip != null ? m_time / clip.length : 0f };
+        }
+    }
+
+    /// <summary>Abstract as in Unity: AddComponent of it gives null. The first collider hooks the mouse messages.</summary>
+    public abstract class Collider2D : Behaviour
+    {
+        static Collider2D() { MouseEvents.Hook(); }
+
         public Vector2 offset { get; set; }
 
         /// <summary>Whether a world point lies inside the collider.</summary>
-        public virtual bool OverlapPoint(Vector2 point) { return false; }
+        public abstract bool OverlapPoint(Vector2 point);
     }
 
     public class BoxCollider2D : Collider2D
