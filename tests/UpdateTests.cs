@@ -29,9 +29,7 @@ public class UpdateTests : Scene
 
     public UpdateTests()
     {
-        // Paths inits once a process: let it take this test's folders.
-        typeof(Paths).GetField("bInited", STATIC).SetValue(null, false);
-        typeof(Paths).GetProperty("rootPath").SetValue(null, null);
+        ResetStatics();
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -47,19 +45,27 @@ public class UpdateTests : Scene
             File.Copy(file, Path.Combine(Resources.root, Path.GetFileName(file)));
         Settings(false);
         Host.InstallStreamingAssets();
-        AndroidJavaObject.calls.Clear();
     }
 
     public override void Dispose()
     {
         server.Stop();
+        ResetStatics();
+        base.Dispose();
+    }
+
+    /// <summary>The update's static state as a new process has it (Paths inits once a process).</summary>
+    static void ResetStatics()
+    {
+        typeof(Paths).GetField("bInited", STATIC).SetValue(null, false);
+        typeof(Paths).GetProperty("rootPath").SetValue(null, null);
+        AndroidJavaObject.calls.Clear();
         typeof(Events).GetField("UpdateEvent", STATIC).SetValue(null, null);
         DecompressManager.Instance.Dispose();
         Singleton<UpdateManager>.Instance.Dispose();
         if (VersionControl.Instance.abinfo != null) VersionControl.Instance.Dispose();
         Singleton<GameMacro>.Instance.Dispose();
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        base.Dispose();
     }
 
     /// <summary>A file the server answers (text or bytes); the full path.</summary>
