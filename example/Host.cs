@@ -30,6 +30,7 @@ public static class Host
             Engine.RunFrame(1f / 30f);
             Thread.Sleep(10);
         }
+        PlayerPrefs.Save(); // as Unity does on quitting
         // A console has nobody to press the failure window's buttons: its message ends the run.
         if (screen != null) Console.WriteLine("update stopped: " + tip.transform.Find("txt_content").GetComponent<Text>().text);
         else Console.WriteLine("update finished: the game has started");

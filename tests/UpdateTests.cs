@@ -305,4 +305,59 @@ public class UpdateTests : Scene
         Assert.Equal(new[] { "h1" }, vc.GetBundleDepends("h3"));
         Assert.Empty(vc.GetBundleDepends("h1"));
     }
+
+    [Theory]
+    [InlineData(false, 4, false, "GET /f 206")] // without resume a stale partial file is dropped
+    [InlineData(true, 5000, false, "GET /f 416,GET /f 206")] // a failed range drops the partial file: the retry starts over
+    [InlineData(false, 0, true, "")] // a file already there is not fetched
+    public void DownLoaderRetriesResumesAndSkips(bool resume, int partial, bool present, string requests)
+    {
+        byte[] data = Enumerable.Range(0, 5000).Select(i => (byte)i).ToArray();
+        Site("f", data);
+        string file = Path.Combine(dir, "f");
+        if (partial > 0) File.WriteAllBytes(file + ".tmp", new byte[partial]);
+        if (present) File.WriteAllBytes(file, data);
+        DownLoader loader = new DownLoader("http://127.0.0.1:" + port + "/f", file, 1, resume, 0, null, true);
+        while (SpinWait.SpinUntil(() => loader.state >= EDownLoadState.Finshed, 5000) && loader.state == EDownLoadState.Exception)
+            Assert.True(loader.Retry());
+
+        Assert.Equal(EDownLoadState.Finshed, loader.state);
+        Assert.Equal(data, File.ReadAllBytes(file));
+        Assert.False(File.Exists(file + ".tmp"));
+        Assert.Equal(requests, string.Join(",", served));
+    }
+
+    [Fact]
+    public void DownloadManagerRunsQueuedWorkOnUpdateInTenSlots()
+    {
+        DownloadManager manager = new DownloadManager();
+        Queue<Action> queue = (Queue<Action>)typeof(DownloadManager).GetField("actionQueue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+        ManualResetEventSlim gate = new ManualResetEventSlim();
+        int done = 0;
+        for (int i = 0; i < 12; i++) manager.Request(() => { gate.Wait(); Interlocked.Increment(ref done); });
+        Assert.Equal(12, queue.Count);
+        manager.Update();
+        manager.Update();
+        Assert.Equal(2, queue.Count);
+        gate.Set();
+        Assert.True(SpinWait.SpinUntil(() => { manager.Update(); return done == 12; }, 5000));
+    }
+
+    [Fact]
+    public void QueuedUnpackWaitsForTheUpdateEventAndAMissingFileFinishesWithAnError()
+    {
+        string src = Path.Combine(dir, "h.tmp"), to = Path.Combine(dir, "h");
+        File.WriteAllBytes(src, Lzma("bundle"));
+        FDecompressLzmaSingleFileTask task = new FDecompressLzmaSingleFileTask(src, to, true);
+        task.Decompress();
+        Thread.Sleep(100);
+        Assert.False(task.isFinished);
+        Assert.True(SpinWait.SpinUntil(() => { Events.RaiseUpdate(); return task.isFinished; }, 5000));
+        Assert.Equal(new[] { "h", null, "bundle" }, new[] { task.name, task.errmsg, File.ReadAllText(to) });
+        Assert.False(File.Exists(src) || File.Exists(Path.Combine(dir, "h.7z")));
+
+        task = new FDecompressLzmaSingleFileTask(src, to, true);
+        task.Decompress();
+        Assert.Equal("File not exist", task.isFinished ? task.errmsg : null);
+    }
 }

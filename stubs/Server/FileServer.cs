@@ -41,38 +41,34 @@ public class FileServer
     void Answer(HttpListenerContext context)
     {
         HttpListenerResponse rsp = context.Response;
-        string path = Path.GetFullPath(Path.Combine(m_folder, context.Request.Url.AbsolutePath.TrimStart('/')));
         try
         {
-            if (!path.StartsWith(m_folder) || !File.Exists(path))
-            {
-                rsp.StatusCode = 404;
-                return;
-            }
-            byte[] data = File.ReadAllBytes(path);
-            long start = 0, end = data.Length - 1;
-            string range = context.Request.Headers["Range"];
-            if (range != null && range.StartsWith("bytes="))
-            {
-                string[] bounds = range.Substring(6).Split('-');
-                start = long.Parse(bounds[0]);
-                if (bounds[1] != "") end = Math.Min(end, long.Parse(bounds[1]));
-                if (start > end)
-                {
-                    rsp.StatusCode = 416;
-                    return;
-                }
-                rsp.StatusCode = 206;
-                rsp.Headers["Content-Range"] = "bytes " + start + "-" + end + "/" + data.Length;
-            }
+            Respond(context.Request, rsp);
+            rsp.Close();
+        }
+        catch (Exception) { rsp.Abort(); }
+    }
+
+    void Respond(HttpListenerRequest request, HttpListenerResponse rsp)
+    {
+        string path = Path.GetFullPath(Path.Combine(m_folder, request.Url.AbsolutePath.TrimStart('/')));
+        byte[] data = path.StartsWith(m_folder) && File.Exists(path) ? File.ReadAllBytes(path) : null;
+        long start = 0, end = data == null ? -1 : data.Length - 1;
+        string range = request.Headers["Range"];
+        rsp.StatusCode = data == null ? 404 : 200;
+        if (data != null && range != null && range.StartsWith("bytes="))
+        {
+            string[] bounds = range.Substring(6).Split('-');
+            start = long.Parse(bounds[0]);
+            if (bounds[1] != "") end = Math.Min(end, long.Parse(bounds[1]));
+            rsp.StatusCode = start > end ? 416 : 206;
+            rsp.Headers["Content-Range"] = start > end ? "bytes */" + data.Length : "bytes " + start + "-" + end + "/" + data.Length;
+        }
+        served?.Invoke(request.HttpMethod + " " + request.Url.AbsolutePath + " " + rsp.StatusCode);
+        if (rsp.StatusCode < 300)
+        {
             rsp.ContentLength64 = end - start + 1;
             rsp.OutputStream.Write(data, (int)start, (int)(end - start + 1));
-        }
-        catch (Exception) { }
-        finally
-        {
-            served?.Invoke(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + rsp.StatusCode);
-            try { rsp.Close(); } catch (Exception) { }
         }
     }
 }
