@@ -4,7 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the Tween* components: PlayForward plays the tween that OnTween makes over the duration
-/// and raises onComplete when it completes.
+/// and raises onComplete when it completes. The tween is killed once complete and m_t is then null,
+/// so the next PlayForward makes a new one; while it lives (ForceUpdate re-targets it), PlayForward
+/// plays it on.
 /// </summary>
 public abstract class TweenBase : MonoBehaviour
 {
@@ -18,9 +20,15 @@ public abstract class TweenBase : MonoBehaviour
 
     public Action onComplete;
 
-    protected RectTransform m_rc;
-
     protected Tweener m_t;
+
+    /// <summary>
+    /// This object's RectTransform; null when it has none.
+    /// </summary>
+    protected RectTransform m_rc
+    {
+        get { return transform as RectTransform; }
+    }
 
     public float duration
     {
@@ -30,12 +38,7 @@ public abstract class TweenBase : MonoBehaviour
 
     public bool isKilled
     {
-        get { return m_t == null || !m_t.IsActive(); }
-    }
-
-    protected virtual void Awake()
-    {
-        m_rc = transform as RectTransform;
+        get { return m_t == null; }
     }
 
     public void PlayForward()
@@ -45,7 +48,7 @@ public abstract class TweenBase : MonoBehaviour
             m_t = OnTween();
             if (m_t == null)
                 return;
-            m_t.SetAutoKill(false).OnComplete(() => onComplete?.Invoke());
+            m_t.OnComplete(() => onComplete?.Invoke()).OnKill(() => m_t = null);
         }
         m_t.PlayForward();
     }

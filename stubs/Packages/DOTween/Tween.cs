@@ -1,8 +1,9 @@
 // Stand-in for DOTween (DG.Tweening): tweens advanced by the stand-in engine's frames that really move their
-// target's value from its start to its end over the duration (OutQuad easing, as DOTween's default), with
-// callbacks, kill, playing backwards, restart and changing values.
+// target's value from its start to its end over the duration (OutQuad easing, DOTween's default), with
+// callbacks, kill (on completion, or when the target is destroyed), playing backwards, restart and new values.
 using System;
 using System.Collections.Generic;
+using System.Text;
 using DG.Tweening.Core;
 using UnityEngine;
 
@@ -16,115 +17,66 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
-    public enum ScrambleMode { None, All, Uppercase, Lowercase, Numerals, Custom }
-    public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad }
+    /// <summary>Scrambled characters are not drawn here: the text is typed out plainly.</summary>
+    public enum ScrambleMode { None }
 
     public abstract class Tween
     {
-        internal float elapsed;
-        internal bool started;
-        internal bool playing = true;
-        internal bool backwards;
-        internal bool autoKill = true;
-        internal Ease ease = Ease.OutQuad;
+        internal float elapsed, duration;
+        internal bool started, playing = true, backwards, autoKill = true, active = true, richText;
+        internal object target, id;
         internal TweenCallback onComplete, onRewind, onUpdate, onKill;
-
-        public float duration { get; internal set; }
-        public object target { get; internal set; }
-        public object id { get; set; }
-        public bool active { get; internal set; } = true;
-        public bool isBackwards { get { return backwards; } }
 
         protected Tween() { DOTween.Add(this); }
 
         internal abstract void Startup();
         internal abstract void Apply(float t);
 
-        float Eased(float t)
-        {
-            switch (ease)
-            {
-                case Ease.Linear: return t;
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t);
-                default: return t * (2 - t);
-            }
-        }
-
         internal void Goto(float time)
         {
             if (!started) { started = true; Startup(); }
             elapsed = Mathf.Clamp(time, 0f, duration);
-            Apply(duration > 0 ? Eased(elapsed / duration) : 1f);
+            float t = duration > 0 ? elapsed / duration : 1f;
+            Apply(t * (2 - t));
             onUpdate?.Invoke();
         }
 
         internal void Tick(float dt)
         {
-            if (!active || !playing) return;
+            if (!playing) return;
             Goto(elapsed + (backwards ? -dt : dt));
-            if (!backwards && elapsed >= duration)
+            if (backwards ? elapsed > 0f : elapsed < duration) return;
+            playing = false;
+            if (backwards) onRewind?.Invoke();
+            else
             {
-                playing = false;
                 onComplete?.Invoke();
                 if (autoKill) Kill();
             }
-            else if (backwards && elapsed <= 0f)
-            {
-                playing = false;
-                onRewind?.Invoke();
-            }
         }
 
-        public void Kill(bool complete = false)
+        internal void Kill()
         {
             if (!active) return;
-            if (complete) { Goto(duration); onComplete?.Invoke(); }
             active = false;
+            playing = false;
             onKill?.Invoke();
         }
 
-        public void Play() { playing = true; }
-        public void Pause() { playing = false; }
-        public void PlayForward() { backwards = false; playing = true; }
-        public void PlayBackwards() { backwards = true; playing = true; }
+        public void PlayForward() { backwards = false; playing = active; }
+        internal void PlayBackwards() { backwards = true; playing = active; }
 
-        public void Restart()
+        internal void Restart()
         {
-            if (!active) return;
-            backwards = false;
             if (started) Goto(0f);
-            playing = true;
+            PlayForward();
         }
-
-        public void Rewind()
-        {
-            if (!active) return;
-            playing = false;
-            if (started) Goto(0f);
-            onRewind?.Invoke();
-        }
-
-        public void Complete()
-        {
-            if (!active) return;
-            Goto(duration);
-            playing = false;
-            onComplete?.Invoke();
-            if (autoKill) Kill();
-        }
-
-        public bool IsActive() { return active; }
-        public bool IsPlaying() { return active && playing; }
-        public bool IsComplete() { return elapsed >= duration && !playing; }
-        public float Elapsed() { return elapsed; }
-        public float Duration() { return duration; }
     }
 
     public abstract class Tweener : Tween
     {
-        public abstract Tweener ChangeValues(object newStartValue, object newEndValue, float newDuration = -1f);
-        internal virtual void SetRichText(bool richText) { }
+        /// <summary>Gives the tween a new start and end (and duration) and rewinds it to the start, still playing.</summary>
+        public abstract Tweener ChangeValues(object newStartValue, object newEndValue, float newDuration);
     }
 
     /// <summary>A tween of one value of type T through a getter and a setter.</summary>
@@ -133,27 +85,25 @@ namespace DG.Tweening
         readonly DOGetter<T> m_getter;
         readonly DOSetter<T> m_setter;
         readonly Func<T, T, float, T> m_lerp;
-        readonly bool m_fixedStart;
-        internal T startValue, endValue;
+        T m_start, m_end;
 
-        internal TweenerCore(DOGetter<T> getter, DOSetter<T> setter, T start, bool fixedStart, T end, float duration, Func<T, T, float, T> lerp)
+        internal TweenerCore(DOGetter<T> getter, DOSetter<T> setter, T start, T end, float duration, Func<T, T, float, T> lerp)
         {
             m_getter = getter;
             m_setter = setter;
-            startValue = start;
-            m_fixedStart = fixedStart;
-            endValue = end;
+            m_start = start;
+            m_end = end;
             this.duration = duration;
             m_lerp = lerp;
         }
 
-        internal override void Startup() { if (!m_fixedStart && m_getter != null) startValue = m_getter(); }
-        internal override void Apply(float t) { m_setter(m_lerp(startValue, endValue, t)); }
+        internal override void Startup() { if (m_getter != null) m_start = m_getter(); }
+        internal override void Apply(float t) { m_setter(m_lerp(m_start, m_end, t)); }
 
-        public override Tweener ChangeValues(object newStartValue, object newEndValue, float newDuration = -1f)
+        public override Tweener ChangeValues(object newStartValue, object newEndValue, float newDuration)
         {
-            startValue = (T)newStartValue;
-            endValue = (T)newEndValue;
+            m_start = (T)newStartValue;
+            m_end = (T)newEndValue;
             if (newDuration > 0) duration = newDuration;
             started = true;
             Goto(0f);
@@ -181,53 +131,57 @@ namespace DG.Tweening
         {
             foreach (Tween t in s_tweens.ToArray())
             {
-                if (t.target is UnityEngine.Object o && !o) { t.active = false; continue; }
+                if (t.target is UnityEngine.Object o && !o) t.Kill();
                 try { t.Tick(dt); }
-                catch (Exception e) { Debug.LogException(e); t.active = false; }
+                catch (Exception e) { Debug.LogException(e); t.Kill(); }
             }
             s_tweens.RemoveAll(t => !t.active);
         }
 
-        internal static float Lerp(float a, float b, float t) { return a + (b - a) * t; }
-        internal static Vector2 Lerp(Vector2 a, Vector2 b, float t) { return Vector2.LerpUnclamped(a, b, t); }
-        internal static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return Vector3.LerpUnclamped(a, b, t); }
-        internal static Color Lerp(Color a, Color b, float t) { return Color.LerpUnclamped(a, b, t); }
+        internal static IEnumerable<Tween> All() { return s_tweens.ToArray(); }
 
-        /// <summary>The end text typed out: its first characters, in proportion to the time.</summary>
-        internal static string Type(string a, string b, float t)
+        /// <summary>A tween from the getter's value when it first plays (the start given, without a getter) to the end.</summary>
+        internal static TweenerCore<T> Make<T>(object target, DOGetter<T> getter, DOSetter<T> setter, T end, float duration, Func<T, T, float, T> lerp, T start = default(T))
         {
-            b = b ?? "";
-            return b.Substring(0, Mathf.Clamp((int)Math.Round(b.Length * t), 0, b.Length));
+            return new TweenerCore<T>(getter, setter, start, end, duration, lerp) { target = target };
         }
 
-        public static TweenerCore<float> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
-        { return new TweenerCore<float>(getter, setter, 0f, false, endValue, duration, Lerp); }
+        /// <summary>The end text typed out over the start text, in proportion to the time; with rich text,
+        /// tags count for nothing and are typed whole.</summary>
+        internal static TweenerCore<string> Typing(object target, DOGetter<string> getter, DOSetter<string> setter, string end, float duration, bool richText)
+        {
+            TweenerCore<string> tween = null;
+            tween = Make(target, getter, setter, end ?? "", duration, (a, b, t) =>
+            {
+                bool rich = tween.richText;
+                int visible = 0;
+                for (int i = 0; i < b.Length; i++)
+                    if (!rich || b[i] != '<' || b.IndexOf('>', i) < 0) visible++;
+                    else i = b.IndexOf('>', i);
+                int n = (int)(visible * t), shown = 0;
+                StringBuilder sb = new StringBuilder();
+                for (int i = 0; i < b.Length; i++)
+                {
+                    int close = rich && b[i] == '<' ? b.IndexOf('>', i) : -1;
+                    if (close >= 0) { sb.Append(b, i, close - i + 1); i = close; continue; }
+                    if (shown == n) break;
+                    sb.Append(b[i]);
+                    shown++;
+                }
+                return a != null && a.Length > shown ? sb + a.Substring(shown) : sb.ToString();
+            });
+            tween.richText = richText;
+            return tween;
+        }
 
-        public static TweenerCore<Vector2> To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
-        { return new TweenerCore<Vector2>(getter, setter, Vector2.zero, false, endValue, duration, Lerp); }
+        public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
+        { return Make(null, getter, setter, endValue, duration, Vector2.LerpUnclamped); }
 
-        public static TweenerCore<Vector3> To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
-        { return new TweenerCore<Vector3>(getter, setter, Vector3.zero, false, endValue, duration, Lerp); }
-
-        public static TweenerCore<Color> To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
-        { return new TweenerCore<Color>(getter, setter, Color.white, false, endValue, duration, Lerp); }
-
-        public static TweenerCore<string> To(DOGetter<string> getter, DOSetter<string> setter, string endValue, float duration)
-        { return new TweenerCore<string>(getter, setter, "", false, endValue, duration, Type); }
+        public static Tweener To(DOGetter<string> getter, DOSetter<string> setter, string endValue, float duration)
+        { return Typing(null, getter, setter, endValue, duration, false); }
 
         public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
-        { return new TweenerCore<float>(null, setter, startValue, true, endValue, duration, Lerp); }
-
-        /// <summary>Kills every tween whose target is <paramref name="targetOrId"/> or whose id equals it.</summary>
-        public static int Kill(object targetOrId, bool complete = false)
-        {
-            int n = 0;
-            foreach (Tween t in s_tweens.ToArray())
-                if (t.active && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))) { t.Kill(complete); n++; }
-            return n;
-        }
-
-        internal static IEnumerable<Tween> All() { return s_tweens.ToArray(); }
+        { return Make(null, null, setter, endValue, duration, Mathf.LerpUnclamped, startValue); }
     }
 
     public static class TweenSettingsExtensions
@@ -237,14 +191,11 @@ namespace DG.Tweening
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
         public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
         public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
-        public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
-        public static T SetAutoKill<T>(this T t, bool autoKill) where T : Tween { t.autoKill = autoKill; return t; }
 
-        /// <summary>String options: rich-text tags count as whole; scrambling is not drawn here.</summary>
-        public static Tweener SetOptions(this Tweener t, bool richTextEnabled, ScrambleMode scrambleMode = ScrambleMode.None, string scrambleChars = null)
+        /// <summary>String options: with rich text, tags are typed whole.</summary>
+        public static Tweener SetOptions(this Tweener t, bool richTextEnabled, ScrambleMode scrambleMode, string scrambleChars)
         {
-            t.SetRichText(richTextEnabled);
+            t.richText = richTextEnabled;
             return t;
         }
     }
