@@ -307,18 +307,18 @@ public class TweenTests : Scene
     }
 
     [Theory]
-    [InlineData(-1, -1, true)]
-    [InlineData(1, 1, true)]
-    [InlineData(0, 0, false)]
+    [InlineData(-1, null, true)]
+    [InlineData(1, null, true)]
+    [InlineData(0, null, false)]
     [InlineData(-1, 0, false)]
-    public void DotweenEventsRestartsOnEnableOnlyWhileItsPlayCountIsNotSpent(int initCount, int countWhenDisabled, bool restarts)
+    public void DotweenEventsRestartsOnEnableOnlyWhileItsPlayCountIsNotSpent(int initCount, int? countWhenDisabled, bool restarts)
     {
         DotweenEvents events = Effect(1f, "", (e, c) => e._enableInitPlayCount = initCount);
         Frames(4, Dt);
         Assert.Equal(1, completed);
 
         events.SetEnable(false);
-        events.EnablePlayCount = countWhenDisabled;
+        if (countWhenDisabled != null) events.EnablePlayCount = countWhenDisabled.Value;
         events.SetEnable(true);
         Frames(4, Dt);
         Assert.Equal(restarts ? 2 : 1, completed);
