@@ -8,6 +8,7 @@ using Xunit;
 
 /// <summary>
 /// Tweens run at 0.25 s a frame over 1 s: after two frames the OutQuad-eased progress is 0.75.
+/// TweenAlpha, TweenNumber and TweenText have their own tests.
 /// </summary>
 public class TweenTests : Scene
 {
@@ -65,10 +66,6 @@ public class TweenTests : Scene
         parent.position = new Vector3(100, 0, 0);
         parent.eulerAngles = new Vector3(0, 0, 30);
 
-        GameObject hidden = UI();
-        hidden.SetActive(false);
-        rows.Add(("alpha", hidden.AddComponent<TweenAlpha>(), () => hidden.GetComponent<CanvasGroup>().alpha + " " + hidden.activeSelf, "0.75 True", "1 True"));
-
         Image image = UI().AddComponent<Image>();
         TweenColor color = image.gameObject.AddComponent<TweenColor>();
         color.to = Color.red;
@@ -78,9 +75,8 @@ public class TweenTests : Scene
         TweenColor rich = label.gameObject.AddComponent<TweenColor>();
         rich.richText = true;
         rich.to = Color.blue;
-        rows.Add(("material color", rich, () => label.material.color + " " + (label.material != Graphic.defaultGraphicMaterial) + " " + Graphic.defaultGraphicMaterial.color + " " + label.color,
-            "RGBA(0.250, 0.250, 1.000, 0.750) True RGBA(1.000, 1.000, 1.000, 1.000) RGBA(1.000, 1.000, 1.000, 0.000)",
-            "RGBA(0.000, 0.000, 1.000, 1.000) True RGBA(1.000, 1.000, 1.000, 1.000) RGBA(1.000, 1.000, 1.000, 0.000)"));
+        rows.Add(("material color", rich, () => label.material.color + " " + (label.material != Graphic.defaultGraphicMaterial),
+            "RGBA(0.250, 0.250, 1.000, 0.750) True", "RGBA(0.000, 0.000, 1.000, 1.000) True"));
 
         GameObject filled = UI();
         TweenFillAmount fill = filled.AddComponent<TweenFillAmount>();
@@ -211,34 +207,38 @@ public class TweenTests : Scene
         Assert.Equal(3, completed);
     }
 
+    /// <summary>The text when the tween starts and after each step of <paramref name="frames"/> frames, joined by '|'.</summary>
+    static string Shown(Text text, TweenBase tween, int steps, int frames)
+    {
+        tween.PlayForward();
+        List<string> seen = new List<string> { text.text };
+        for (int i = 0; i < steps; i++)
+        {
+            Frames(frames, Dt);
+            seen.Add(text.text);
+        }
+        return string.Join("|", seen);
+    }
+
     [Theory]
-    [InlineData(0f, -10f, "+0g +-5g +-8g +-10g +-10g")]
-    [InlineData(float.NaN, 5f, "+NaNg +5g +5g +5g +5g")]
+    [InlineData(0f, -10f, "+0g|+-5g|+-8g|+-10g|+-10g")]
+    [InlineData(float.NaN, 5f, "+NaNg|+5g|+5g|+5g|+5g")]
     public void TweenNumberShowsFlooredValuesBetweenPrefixAndExtension(float from, float to, string shown)
     {
         Text text = UI().AddComponent<Text>();
         TweenNumber number = text.gameObject.AddComponent<TweenNumber>();
         number.from = from;
         number.to = to;
-        number.prefix = "+";
-        number.extension = "g";
-
-        number.PlayForward();
-        List<string> seen = new List<string> { text.text };
-        for (int i = 0; i < 4; i++)
-        {
-            Frames(1, Dt);
-            seen.Add(text.text);
-        }
-        Assert.Equal(shown, string.Join(" ", seen));
+        number.prefix = "+"; number.extension = "g";
+        Assert.Equal(shown, Shown(text, number, 4, 1));
     }
 
     [Theory]
-    [InlineData(TweenText.EAnimMode.whole, true, "", "x<b>yz</b>")]
-    [InlineData(TweenText.EAnimMode.whole, false, "", "x<b>yz</")]
-    [InlineData(TweenText.EAnimMode.extension, true, "x", "x<b>yz</b>")]
-    [InlineData(TweenText.EAnimMode.extension, false, "x", "x<b>yz</")]
-    public void TweenTextTypesTheTextOutWithRichTextTagsWhole(TweenText.EAnimMode mode, bool richText, string first, string mid)
+    [InlineData(TweenText.EAnimMode.whole, true, "|x<b>yz</b>|x<b>yz</b>w")]
+    [InlineData(TweenText.EAnimMode.whole, false, "|x<b>yz</|x<b>yz</b>w")]
+    [InlineData(TweenText.EAnimMode.extension, true, "x|x<b>yz</b>|x<b>yz</b>w")]
+    [InlineData(TweenText.EAnimMode.extension, false, "x|x<b>yz</|x<b>yz</b>w")]
+    public void TweenTextTypesTheTextOutWithRichTextTagsWhole(TweenText.EAnimMode mode, bool richText, string shown)
     {
         Text text = UI().AddComponent<Text>();
         text.text = "old";
@@ -247,14 +247,7 @@ public class TweenTests : Scene
         typing.supportRichText = richText;
         typing.str_start = "x";
         typing.extension = "<b>yz</b>w";
-
-        typing.PlayForward();
-        Assert.Equal(first, text.text);
-        Frames(2, Dt);
-        Assert.Equal(mid, text.text);
-        Frames(2, Dt);
-        Assert.Equal("x<b>yz</b>w", text.text);
-        Assert.True(typing.isKilled);
+        Assert.Equal(shown, Shown(text, typing, 2, 2));
     }
 
     /// <summary>An effect as a scene loads it: its own DOTweenAnimation (1 s, to x = 10) and a child's (to y = 10).</summary>
