@@ -40,7 +40,7 @@ public class SceneMatch : MonoBehaviour
             }
             else
             {
-                camera.orthographicSize = Definition.STANDARD_WIDTH * 0.5f / Definition.PIXEL_PER_UNIT;
+                camera.orthographicSize = Definition.STANDARD_WIDTH * 0.5f / Definition.PIXEL_PER_UNIT / Definition.DEVICE_ASPECT;
             }
         }
         else

@@ -38,6 +38,8 @@ namespace UnityEngine
     {
         static Rect? s_safeArea;
 
+        static Screen() { Engine.onReset += () => { s_safeArea = null; orientation = ScreenOrientation.Landscape; }; }
+
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
         public static float dpi { get; set; } = 96f;
