@@ -30,7 +30,7 @@ public class GuideTests : Scene
         button.gameObject.AddComponent<Image>();
         button.gameObject.AddComponent<Button>();
         guidePanel = Stretch("GuidePanel", canvas.transform).gameObject;
-        guide = Mask(Stretch("Mask", guidePanel.transform).gameObject).AddComponent<UIGuideController>();
+        guide = Inactive(Stretch("Mask", guidePanel.transform).gameObject).AddComponent<UIGuideController>();
         guide.RectMat = new Material(Shader.Find("Guide/Rect"));
         guide.CircleMat = new Material(Shader.Find("Guide/Circle"));
         guide.gameObject.SetActive(true);
@@ -49,7 +49,7 @@ public class GuideTests : Scene
         return canvas;
     }
 
-    static GameObject Mask(GameObject go)
+    static GameObject Inactive(GameObject go)
     {
         go.SetActive(false);
         return go;
@@ -155,7 +155,7 @@ public class GuideTests : Scene
     [Fact]
     public void AGameObjectGuideCirclesASpriteAtItsScreenPosition()
     {
-        GameObject go = Mask(Stretch("ObjectMask", guidePanel.transform).gameObject);
+        GameObject go = Inactive(Stretch("ObjectMask", guidePanel.transform).gameObject);
         GameObjectGuideController objectGuide = go.AddComponent<GameObjectGuideController>();
         objectGuide.rectMat = guide.RectMat;
         objectGuide.circleMat = new Material(Shader.Find("Guide/Circle"));
