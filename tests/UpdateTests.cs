@@ -101,17 +101,22 @@ public class UpdateTests : Scene
 
     static byte[] Lzma(string text) { return Lzma(Encoding.UTF8.GetBytes(text)); }
 
-    GameObject Tip { get { return screen.transform.Find("root_tip").gameObject; } }
-    GameObject Ui(string path) { return Tip.transform.parent.Find(path).gameObject; }
+    GameObject Tip { get { return Ui("root_tip"); } }
+    GameObject Ui(string path) { return screen.transform.Find(path).gameObject; }
     string Txt(string path) { return Ui(path).GetComponent<Text>().text; }
     bool Done() { return screen == null || Tip.activeSelf; }
     static bool Run(Func<bool> until) { return Engine.RunUntil(until, 5000); }
     static void Click(GameObject button) { ExecuteEvents.Execute(button, new PointerEventData(null), ExecuteEvents.pointerClickHandler); }
 
-    void Launch()
+    void Boot()
     {
         screen = Host.BuildBootScene();
         new GameObject("GameManager").AddComponent<GameManager>();
+    }
+
+    void Launch()
+    {
+        Boot();
         Assert.True(Run(Done));
     }
 
@@ -132,13 +137,14 @@ public class UpdateTests : Scene
     [InlineData("Maintenance", true, 1, false, "started")]
     [InlineData("Entrance", false, 2, false, "A new version of the game is out. Please upgrade.")]
     [InlineData("Maintenance", false, 2, true, "started")]
+    [InlineData(null, false, 1, false, "Cannot reach the server. Please check the network.")]
     public void ServerStateDecidesWhetherTheUpdateGoesOn(string status, bool whitelisted, int serverBuild, bool offline, string outcome)
     {
         Site("api/server_state", "{\"e\":0,\"d\":{\"status\":\"" + status + "\",\"whitelist\":" + whitelisted.ToString().ToLower() + "}}");
+        if (status == null) File.Delete(Site("api/server_state", null));
         ServerBuild(serverBuild);
         Settings(offline);
-        screen = Host.BuildBootScene();
-        new GameObject("GameManager").AddComponent<GameManager>();
+        Boot();
         Run(() => Done() || served.Count > 0 && outcome == null);
         Engine.RunUntil(() => false, 200);
 
@@ -153,6 +159,7 @@ public class UpdateTests : Scene
         else
             Assert.Equal(outcome, Txt("root_tip/txt_content"));
         if (offline) Assert.Empty(served);
+        if (status == null) Assert.Equal(Enumerable.Repeat("GET /api/server_state 404", 5), served);
     }
 
     [Theory]
