@@ -30,8 +30,9 @@ namespace SevenZip.Compression.LZMA
         {
             if (m_properties == null) throw new InvalidOperationException("SetDecoderProperties first");
             long start = inStream.Position;
-            // Not disposed: disposing the LzmaStream would close the caller's input stream.
-            LzmaStream lzma = new LzmaStream(m_properties, inStream, inSize, outSize);
+            // Not disposed: disposing the LzmaStream would close the caller's input stream. inSize is only a hint
+            // (callers pass the whole file's length, header included): the decoder reads what it needs.
+            LzmaStream lzma = new LzmaStream(m_properties, inStream, -1, outSize);
             {
                 byte[] buffer = new byte[81920];
                 long written = 0;

@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using SharpCompress.Compressors.LZMA;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using XLua;
+using Xunit;
+
+/// <summary>
+/// Job 9: the game's Lua, on the XLua stand-in (real Lua 5.4), reaching C# through the six generated wrappers.
+/// </summary>
+public class LuaTests : Scene
+{
+    readonly string resources = Resources.root;
+    readonly List<string> log = new List<string>();
+    readonly LuaEnv env = new LuaEnv();
+    UIGuideController ctl;
+    GameObject button;
+
+    public LuaTests()
+    {
+        Resources.root = Path.Combine(dir, "Resources");
+        Write("Resources/settings.json", "{\"offline_mode\":true,\"build_version\":7,\"channel\":\"test\"}");
+        Application.logMessageReceived += Log;
+    }
+
+    public override void Dispose()
+    {
+        Application.logMessageReceived -= Log;
+        base.Dispose();
+        env.Dispose();
+        Resources.root = resources;
+    }
+
+    void Log(string message, string stackTrace, LogType type) { log.Add(message); }
+
+    void Write(string path, string text)
+    {
+        path = Path.Combine(dir, path);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllText(path, text);
+    }
+
+    /// <summary>Puts a C# object in a Lua global, as the game's Lua would have got it from the engine's wrappers.</summary>
+    void Global(string name, object value)
+    {
+        IntPtr L = (IntPtr)typeof(LuaEnv).GetField("handle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(env);
+        ObjectTranslatorPool.Instance.Find(L).Push(L, value);
+        KeraLua.Lua.FromIntPtr(L).SetGlobal(name);
+    }
+
+    static GameObject Child(string name, GameObject parent, params Type[] components)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent.transform, false);
+        foreach (Type t in components) go.AddComponent(t);
+        return go;
+    }
+
+    /// <summary>Paths.Init sets the paths once a run (the root path once a process).</summary>
+    static void NewRun()
+    {
+        typeof(Paths).GetField("bInited", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+    }
+
+    /// <summary>UIRoot: a canvas drawn by UICamera, a panel with a button, and a guide mask under GuidePanel.</summary>
+    void BuildUI()
+    {
+        Camera camera = new GameObject("UICamera").AddComponent<Camera>();
+        GameObject root = new GameObject("UIRoot", typeof(RectTransform));
+        Canvas canvas = root.AddComponent<Canvas>();
+        canvas.renderMode = RenderMode.ScreenSpaceCamera;
+        canvas.worldCamera = camera;
+        GameObject panel = Child("Panel", root);
+        button = Child("Button", panel, typeof(Image), typeof(Button));
+        ((RectTransform)button.transform).sizeDelta = new Vector2(100, 100);
+        GameObject mask = Child("Mask", Child("GuidePanel", root), typeof(Image));
+        mask.SetActive(false);
+        ctl = mask.AddComponent<UIGuideController>();
+        ctl.RectMat = new Material(Shader.Find("UI/Rect"));
+        ctl.CircleMat = new Material(Shader.Find("UI/Circle"));
+        mask.SetActive(true);
+        Global("ctl", ctl);
+        Global("panel", panel);
+    }
+
+    /// <summary>The start's data: the update screen as the boot scene loads it, the version, and an empty bundle list.</summary>
+    void BootScene()
+    {
+        Write("Resources/version.json", "{\"app_version\":1,\"asset_version\":1}");
+        Write("Resources/UpdateLocalize.txt", string.Join("\n", Enumerable.Range(0, 6).Select(i => "updatestate_" + i + "=step " + i)));
+        byte[] list = Encoding.UTF8.GetBytes("[]");
+        MemoryStream packed = new MemoryStream();
+        LzmaStream lzma = new LzmaStream(new LzmaEncoderProperties(), false, packed);
+        lzma.Write(list, 0, list.Length);
+        lzma.Close();
+        Directory.CreateDirectory(Application.streamingAssetsPath);
+        File.WriteAllBytes(Path.Combine(Application.streamingAssetsPath, "558d92ccbd792b972abcd7474e9d96dc"),
+            lzma.Properties.Concat(BitConverter.GetBytes((long)list.Length)).Concat(packed.ToArray()).ToArray());
+        GameObject root = new GameObject("UI_Update", typeof(RectTransform));
+        root.SetActive(false);
+        UI_Update screen = root.AddComponent<UI_Update>();
+        foreach (FieldInfo field in typeof(UI_Update).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            if (field.IsDefined(typeof(SerializeField)))
+            {
+                GameObject go = Child(field.Name, root);
+                field.SetValue(screen, field.FieldType == typeof(GameObject) ? go : go.AddComponent(field.FieldType));
+            }
+        root.SetActive(true);
+    }
+
+    [Fact]
+    public void StartRunsMainThroughGameManagersLoader()
+    {
+        BootScene();
+        Write("Assets/Scripts/LuaGen/main.bytes", "require 'game.ui'\nprint('channel', CS.MobileInterface.GetChannel())");
+        Write("Assets/Scripts/LuaGen/game/ui.bytes", "CS.UIManager.notchWidth = 30");
+        NewRun();
+        new GameObject("GameManager").AddComponent<GameManager>();
+        Assert.True(Engine.RunUntil(() => log.Contains("channel\ttest"), 1000), string.Join("\n", log));
+        Assert.Equal(30f, UIManager.notchWidth);
+        Assert.Null(GameObject.Find("UI_Update"));
+    }
+
+    [Theory]
+    [InlineData("CS.MobileInterface(1)", "invalid arguments to MobileInterface constructor!")]
+    [InlineData("CS.NavMesh.RebuildNavMesh(1)", "invalid arguments to NavMesh.RebuildNavMesh!")]
+    [InlineData("CS.NavMesh.RebuildNavMesh('a', 'b')", "invalid arguments to NavMesh.RebuildNavMesh!")]
+    [InlineData("CS.ObjectHelper.Get(CS.UIManager.uiCamera)", "c# exception:System.InvalidCastException")]
+    [InlineData("CS.ObjectHelper.Get(nil)", "c# exception:System.NullReferenceException")]
+    [InlineData("CS.ObjectHelper.Get(CS.UIManager.uiRoot):RegisterCallback(1)", "c# exception:System.InvalidCastException")]
+    [InlineData("CS.Paths.IsPackedSprite()", "c# exception:System.NullReferenceException")]
+    [InlineData("CS.Paths.rootPath = 'x'", "no field rootPath to set")]
+    [InlineData("CS.UIManager(1)", "invalid arguments to UIManager constructor!")]
+    [InlineData("CS.UIManager().Init(1)", "c# exception:System.NullReferenceException")]
+    [InlineData("CS.UIGuideController(1)", "invalid arguments to UIGuideController constructor!")]
+    [InlineData("ctl:Guide(1, '', 0)", "invalid arguments to UIGuideController.Guide!")]
+    [InlineData("ctl:Guide(panel, '', 'Rect')", "invalid arguments to UIGuideController.Guide!")]
+    [InlineData("ctl:Guide(panel, 'Button', 0, 1, 0, 1, 1, 1)", "invalid arguments to UIGuideController.Guide!")]
+    [InlineData("ctl:IsRaycastLocationValid(nil, nil)", "c# exception:System.NullReferenceException")]
+    [InlineData("ctl.RectMat = ctl", "c# exception:System.InvalidCastException")]
+    [InlineData("ctl.OnClickEvent = 1", "c# exception:System.InvalidCastException")]
+    public void WrongCallsRaiseTheWrappersLuaError(string call, string error)
+    {
+        BuildUI();
+        env.DoString("CS.UIManager():Init()");
+        Exception e = Assert.Throws<Exception>(() => env.DoString(call));
+        // Raised at the Lua caller's line, and catchable by pcall.
+        Assert.StartsWith("[string \"chunk\"]:1: " + error, e.Message);
+        Assert.Equal(new object[] { false }, env.DoString("return (pcall(load(...)))".Replace("...", "'" + call.Replace("'", "\\'") + "'")));
+    }
+
+    [Fact]
+    public void LuaFunctionsBecomeTheDelegatesTheWrappersAskFor()
+    {
+        BuildUI();
+        GameObject a = new GameObject("a"), b = new GameObject("b");
+        Global("a", a);
+        Global("b", b);
+        env.DoString(@"
+dead, clicks = {}, 0
+local function f(go) dead[#dead + 1] = go end
+CS.ObjectHelper.Get(a):RegisterCallback(f)
+CS.ObjectHelper.Get(b):RegisterCallback(f)
+CS.ObjectHelper.Get(b):RemoveCallback(f)
+ctl.OnClickEvent = function() clicks = clicks + 1 end
+ctl:Guide(panel, 'Button', 0, 1, 0, 1, 0.1, function(go) arrived = go end)");
+        UnityEngine.Object.Destroy(a);
+        UnityEngine.Object.Destroy(b);
+        Frames(5);
+        button.GetComponent<Button>().OnPointerClick(new PointerEventData(null));
+        object[] r = env.DoString("ctl.OnClickEvent() return #dead, dead[1] == a, clicks, arrived");
+        Assert.Equal(new object[] { 1L, true, 2L, button }, r);
+    }
+
+    [Fact]
+    public void WrappersAnswerEachLuaType()
+    {
+        BuildUI();
+        NewRun();
+        AstarPath.active = new GameObject("A*").AddComponent<AstarPath>();
+        Camera camera = Camera.FindObjectOfType<Camera>();
+        env.DoString(@"
+local U, N = CS.UIManager, CS.NavMesh
+U():Init()
+U.notchWidth = 12
+N.Init()
+N.RebuildNavMesh() N.RebuildNavMesh(nil) N.RebuildNavMesh('graph')
+N.EnableBatchUpdate(true)
+CS.Paths.Init()
+ctl.CircleMat = ctl.RectMat
+ctl:Guide(U.rootCanvas, nil, 1)
+ctl:Guide(panel, 'Button', 0)");
+        Frames(1);
+        camera.transform.position = new Vector3(3, 4, -10);
+        object[] r = env.DoString(@"
+local M, P, U = CS.MobileInterface, CS.Paths, CS.UIManager
+local types = {}
+for _, f in ipairs{'GetNetState', 'GetNetType', 'GetSIMOperator', 'GetPhoneBrand', 'GetOS', 'GetRam', 'GetDeviceModel',
+    'GetDeviceName', 'GetDeviceId', 'IsMatchNotch', 'GetBuildVersion', 'GetApplicationVersion', 'GetPlatform', 'GetChannel'} do
+  types[#types + 1] = math.type(M[f]()) or type(M[f]())
+end
+local ip, family = M.ConvertIPAddress('bad', '::1')
+local none, inet = M.ConvertIPAddress(nil, nil)
+U.UpdateUICameraPosition()
+local c, cam = ctl.Center, U.uiCamera
+local valid = { ctl:IsRaycastLocationValid({ x = 640, y = 360 }, cam), ctl:IsRaycastLocationValid({ x = 0, y = 0 }, cam) }
+ctl:CloseGuidePanel()
+return table.concat(types, ' '), M.GetBuildVersion(), M.InstallApplication('game.apk'), ip, family, none, inet,
+  P.GetAssetPath('a.txt'), P.IsPackedSprite(P.PACKED_SPRITE_PATH .. 'x.png'), P.rootPath, P.screenShotPath, P.headIconPath,
+  P.projectName, P.applicationPath, cam, U.rootCanvas, U.uiRoot, U.canvasWidth, U.canvasHeight, U.notchWidth,
+  type(c), math.floor(c.x + 0.5), math.floor(c.y + 0.5), valid[1], valid[2], ctl.CircleMat, CS.Paths()");
+        string root = Paths.rootPath;
+        Assert.Equal(new object[] {
+            "integer integer string string string integer string string string boolean integer string integer string", 7L, 0L,
+            "::1", 23L, null, 2L, Application.streamingAssetsPath + "/a.txt", true, root, root + "/screen/", root + "/icons/",
+            "", Application.dataPath, camera, UIManager.rootCanvas, GameObject.Find("UIRoot"), 1280.0, 720.0, 12.0,
+            "table", 0L, 0L, false, true, ctl.RectMat }, r.Take(26));
+        Assert.IsType<Paths>(r[26]);
+        Assert.Equal(new Vector3(0, 0, -10), camera.transform.position);
+        Assert.True(AstarPath.active.batchGraphUpdates);
+        Assert.False(ctl.transform.parent.gameObject.activeSelf);
+        AstarPath.active = null;
+    }
+}
