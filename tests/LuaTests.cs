@@ -62,10 +62,12 @@ public class LuaTests : Scene
         return go;
     }
 
-    /// <summary>Paths.Init sets the paths once a run (the root path once a process).</summary>
+    /// <summary>Paths and VersionControl keep their first set-up for the whole process: start them afresh.</summary>
     static void NewRun()
     {
         typeof(Paths).GetField("bInited", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        typeof(Paths).GetProperty("rootPath").SetValue(null, null);
+        typeof(Singleton<VersionControl>).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
 
     /// <summary>UIRoot: a canvas drawn by UICamera, a panel with a button, and a guide mask under GuidePanel.</summary>
@@ -183,15 +185,14 @@ ctl:Guide(panel, 'Button', 0, 1, 0, 1, 0.1, function(go) arrived = go end)");
     {
         BuildUI();
         NewRun();
-        AstarPath.active = new GameObject("A*").AddComponent<AstarPath>();
+        AstarPath astar = new GameObject("A*").AddComponent<AstarPath>();
+        astar.graphs = new Pathfinding.NavGraph[] { new Pathfinding.NavMeshGraph { name = "graph" }, new Pathfinding.NavMeshGraph { name = "other" } };
         Camera camera = Camera.FindObjectOfType<Camera>();
         env.DoString(@"
 local U, N = CS.UIManager, CS.NavMesh
 U():Init()
 U.notchWidth = 12
 N.Init()
-N.RebuildNavMesh() N.RebuildNavMesh(nil) N.RebuildNavMesh('graph')
-N.EnableBatchUpdate(true)
 CS.Paths.Init()
 ctl.CircleMat = ctl.RectMat
 ctl:Guide(U.rootCanvas, nil, 1)
@@ -199,7 +200,10 @@ ctl:Guide(panel, 'Button', 0)");
         Frames(1);
         camera.transform.position = new Vector3(3, 4, -10);
         object[] r = env.DoString(@"
-local M, P, U = CS.MobileInterface, CS.Paths, CS.UIManager
+local M, P, U, N = CS.MobileInterface, CS.Paths, CS.UIManager, CS.NavMesh
+N.RebuildNavMesh(nil)
+N.RebuildNavMesh('graph')
+N.EnableBatchUpdate(true)
 local types = {}
 for _, f in ipairs{'GetNetState', 'GetNetType', 'GetSIMOperator', 'GetPhoneBrand', 'GetOS', 'GetRam', 'GetDeviceModel',
     'GetDeviceName', 'GetDeviceId', 'IsMatchNotch', 'GetBuildVersion', 'GetApplicationVersion', 'GetPlatform', 'GetChannel'} do
@@ -215,7 +219,7 @@ return table.concat(types, ' '), M.GetBuildVersion(), M.InstallApplication('game
   P.GetAssetPath('a.txt'), P.IsPackedSprite(P.PACKED_SPRITE_PATH .. 'x.png'), P.rootPath, P.screenShotPath, P.headIconPath,
   P.projectName, P.applicationPath, cam, U.rootCanvas, U.uiRoot, U.canvasWidth, U.canvasHeight, U.notchWidth,
   type(c), math.floor(c.x + 0.5), math.floor(c.y + 0.5), valid[1], valid[2], ctl.CircleMat, CS.Paths()");
-        string root = Paths.rootPath;
+        string root = Application.persistentDataPath;
         Assert.Equal(new object[] {
             "integer integer string string string integer string string string boolean integer string integer string", 7L, 0L,
             "::1", 23L, null, 2L, Application.streamingAssetsPath + "/a.txt", true, root, root + "/screen/", root + "/icons/",
@@ -223,8 +227,8 @@ return table.concat(types, ' '), M.GetBuildVersion(), M.InstallApplication('game
             "table", 0L, 0L, false, true, ctl.RectMat }, r.Take(26));
         Assert.IsType<Paths>(r[26]);
         Assert.Equal(new Vector3(0, 0, -10), camera.transform.position);
-        Assert.True(AstarPath.active.batchGraphUpdates);
+        Assert.True(astar.batchGraphUpdates);
+        Assert.Equal(new[] { true, false }, astar.graphs.Select(g => g.isScanned));
         Assert.False(ctl.transform.parent.gameObject.activeSelf);
-        AstarPath.active = null;
     }
 }
