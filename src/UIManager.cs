@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class UIManager
 {
-    public const string UI_ROOT_NAME = "UIRoot";
+    const string UI_ROOT_NAME = "UIRoot";
 
     public static GameObject uiRoot { get; private set; }
 

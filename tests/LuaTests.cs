@@ -35,6 +35,7 @@ public class LuaTests : Scene
         base.Dispose();
         env.Dispose();
         Resources.root = resources;
+        UIManager.notchWidth = 0;
     }
 
     void Log(string message, string stackTrace, LogType type) { log.Add(message); }
