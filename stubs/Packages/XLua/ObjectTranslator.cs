@@ -32,7 +32,7 @@ namespace XLua
         internal int wrapRef, membersRef;
         internal bool disposed;
         readonly int cacheRef;
-        int plainMetaRef, nextId;
+        int nextId;
         readonly Dictionary<int, object> objects = new Dictionary<int, object>();
         readonly Dictionary<object, int> ids = new Dictionary<object, int>(ReferenceEqualityComparer.Instance);
         readonly Dictionary<Type, int> metas = new Dictionary<Type, int>();
@@ -85,7 +85,8 @@ namespace XLua
                 wrap.GetMethod("__Register").Invoke(null, new object[] { L });
         }
 
-        internal void AddMeta(Type type, LuaState l)
+        /// <summary>Pushes a new object metatable for the type and records it.</summary>
+        internal int AddMeta(Type type, LuaState l)
         {
             l.NewTable();
             l.PushBoolean(true);
@@ -99,25 +100,20 @@ namespace XLua
             PushFunction(l, CallMeta);
             l.SetField(-2, "__call");
             l.PushCopy(-1);
-            metas[type] = l.Ref(LuaRegistry.Index);
+            return metas[type] = l.Ref(LuaRegistry.Index);
         }
 
-        /// <summary>The metatable of the nearest type (itself or a base) that has a wrapper; a plain one otherwise.</summary>
+        /// <summary>The metatable that the wrapper of the type, or else of its nearest base, registered; a plain one
+        /// (no members) when none has a wrapper.</summary>
         int MetaOf(LuaState l, Type type)
         {
-            for (Type t = type; t != null; t = t.BaseType)
-            {
-                if (!metas.ContainsKey(t)) RegisterWrap(l.Handle, t.FullName);
-                if (metas.TryGetValue(t, out int meta)) return meta;
-            }
-            if (plainMetaRef == 0)
-            {
-                AddMeta(typeof(object), l);
-                l.Pop(1);
-                plainMetaRef = metas[typeof(object)];
-                metas.Remove(typeof(object));
-            }
-            return plainMetaRef;
+            if (metas.TryGetValue(type, out int meta)) return meta;
+            RegisterWrap(l.Handle, type.FullName);
+            if (metas.TryGetValue(type, out meta)) return meta;
+            if (type.BaseType != null) return metas[type] = MetaOf(l, type.BaseType);
+            meta = AddMeta(type, l);
+            l.Pop(1);
+            return meta;
         }
 
         public void Push(IntPtr L, object o)
