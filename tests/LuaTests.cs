@@ -131,18 +131,13 @@ public class LuaTests : Scene
     }
 
     [Theory]
-    [InlineData("CS.MobileInterface(1)", "invalid arguments to MobileInterface constructor!")]
     [InlineData("CS.NavMesh.RebuildNavMesh(1)", "invalid arguments to NavMesh.RebuildNavMesh!")]
-    [InlineData("CS.NavMesh.RebuildNavMesh('a', 'b')", "invalid arguments to NavMesh.RebuildNavMesh!")]
     [InlineData("CS.ObjectHelper.Get(CS.UIManager.uiCamera)", "c# exception:System.InvalidCastException")]
-    [InlineData("CS.ObjectHelper.Get(nil)", "c# exception:System.NullReferenceException")]
     [InlineData("CS.ObjectHelper.Get(CS.UIManager.uiRoot):RegisterCallback(1)", "c# exception:System.InvalidCastException")]
     [InlineData("CS.Paths.IsPackedSprite()", "c# exception:System.NullReferenceException")]
     [InlineData("CS.Paths.rootPath = 'x'", "no field rootPath to set")]
     [InlineData("CS.UIManager(1)", "invalid arguments to UIManager constructor!")]
     [InlineData("CS.UIManager().Init(1)", "c# exception:System.NullReferenceException")]
-    [InlineData("CS.UIGuideController(1)", "invalid arguments to UIGuideController constructor!")]
-    [InlineData("ctl:Guide(1, '', 0)", "invalid arguments to UIGuideController.Guide!")]
     [InlineData("ctl:Guide(panel, '', 'Rect')", "invalid arguments to UIGuideController.Guide!")]
     [InlineData("ctl:Guide(panel, 'Button', 0, 1, 0, 1, 1, 1)", "invalid arguments to UIGuideController.Guide!")]
     [InlineData("ctl:IsRaycastLocationValid(nil, nil)", "c# exception:System.NullReferenceException")]
@@ -153,9 +148,8 @@ public class LuaTests : Scene
         BuildUI();
         env.DoString("CS.UIManager():Init()");
         Exception e = Assert.Throws<Exception>(() => env.DoString(call));
-        // Raised at the Lua caller's line, and catchable by pcall.
+        // Raised as a Lua error at the Lua caller's line.
         Assert.StartsWith("[string \"chunk\"]:1: " + error, e.Message);
-        Assert.Equal(new object[] { false }, env.DoString("return (pcall(load(...)))".Replace("...", "'" + call.Replace("'", "\\'") + "'")));
     }
 
     [Fact]

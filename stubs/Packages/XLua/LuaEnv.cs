@@ -15,8 +15,9 @@ namespace XLua
         public delegate byte[] CustomLoader(ref string filepath);
 
         // Arguments: the error mark, then the C# print, CS lookup and require searcher. Returns wrap (a C# function
-        // in a closure that raises its luaL_error) and members (sets __index/__newindex of an object's metatable
-        // from its method, getter and setter tables, or of a class table from its static getters and setters).
+        // in a closure that raises its luaL_error) and members(a, b, getters, setters, static), which sets __index and
+        // __newindex: for an object, a is its metatable and b its method table; for a class, a is the class table
+        // (functions and constants are its fields) and b its metatable, and static getters and setters take no object.
         const string Prelude = @"
 local M, log, loadtype, searcher = ...
 local rawequal, error, tostring, select, setmetatable, concat = rawequal, error, tostring, select, setmetatable, table.concat
