@@ -1,4 +1,4 @@
-// The host: plays the part of Unity's player. It sets the engine's paths and screen, builds the boot scene (the
+// The host: plays the part of Unity's player (in the editor). It sets the engine's paths and screen, builds the boot scene (the
 // update screen and GameManager) and runs frames until the update has finished. `Example [WORK_FOLDER]`; the game
 // server named in src/Resources/settings must be running (stubs/Server on example/server).
 using System;
@@ -16,7 +16,7 @@ public static class Host
         Application.persistentDataPath = Path.Combine(work, "persistent");
         Application.temporaryCachePath = Path.Combine(work, "temp");
         Application.streamingAssetsPath = Path.Combine(work, "streaming");
-        Application.dataPath = Path.Combine(work, "data");
+        Application.dataPath = Repo("example/Assets"); // the project's Assets folder, where the Lua sources lie
         Resources.root = Repo("src/Resources");
         InstallStreamingAssets();
         Screen.width = 1280;

@@ -39,6 +39,7 @@ public class UpdateTests : Scene
         Site("api/server_state", "{\"e\":0,\"d\":{\"status\":\"Entrance\"}}");
         ServerBuild(1);
         Site("update/android/1.0.0/version", "{\"app_version\":1,\"asset_version\":1}");
+        Application.dataPath = Host.Repo("example/Assets");
         Resources.root = Path.Combine(dir, "res");
         Directory.CreateDirectory(Resources.root);
         foreach (string file in Directory.GetFiles(Host.Repo("src/Resources")))
