@@ -22,10 +22,7 @@ public class AssetTests : Scene
 
     public AssetTests()
     {
-        // Paths and VersionControl keep their first set-up for the whole process: start them afresh.
-        typeof(Paths).GetField("bInited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        typeof(Paths).GetProperty("rootPath").SetValue(null, null);
-        typeof(Singleton<VersionControl>).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        NewRun();
         Paths.Init();
         Singleton<GameMacro>.Instance.Init();
 

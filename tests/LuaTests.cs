@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using SharpCompress.Compressors.LZMA;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -63,14 +62,6 @@ public class LuaTests : Scene
         return go;
     }
 
-    /// <summary>Paths and VersionControl keep their first set-up for the whole process: start them afresh.</summary>
-    static void NewRun()
-    {
-        typeof(Paths).GetField("bInited", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        typeof(Paths).GetProperty("rootPath").SetValue(null, null);
-        typeof(Singleton<VersionControl>).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-    }
-
     /// <summary>UIRoot: a canvas drawn by UICamera, a panel with a button, and a guide mask under GuidePanel.</summary>
     void BuildUI()
     {
@@ -92,29 +83,13 @@ public class LuaTests : Scene
         Global("panel", panel);
     }
 
-    /// <summary>The start's data: the update screen as the boot scene loads it, the version, and an empty bundle list.</summary>
+    /// <summary>The start's data: the version and the shipped streaming assets, and the boot scene's update screen.</summary>
     void BootScene()
     {
         Write("Resources/version.json", "{\"app_version\":1,\"asset_version\":1}");
         Write("Resources/UpdateLocalize.txt", string.Join("\n", Enumerable.Range(0, 6).Select(i => "updatestate_" + i + "=step " + i)));
-        byte[] list = Encoding.UTF8.GetBytes("[]");
-        MemoryStream packed = new MemoryStream();
-        LzmaStream lzma = new LzmaStream(new LzmaEncoderProperties(), false, packed);
-        lzma.Write(list, 0, list.Length);
-        lzma.Close();
-        Directory.CreateDirectory(Application.streamingAssetsPath);
-        File.WriteAllBytes(Path.Combine(Application.streamingAssetsPath, "558d92ccbd792b972abcd7474e9d96dc"),
-            lzma.Properties.Concat(BitConverter.GetBytes((long)list.Length)).Concat(packed.ToArray()).ToArray());
-        GameObject root = new GameObject("UI_Update", typeof(RectTransform));
-        root.SetActive(false);
-        UI_Update screen = root.AddComponent<UI_Update>();
-        foreach (FieldInfo field in typeof(UI_Update).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-            if (field.IsDefined(typeof(SerializeField)))
-            {
-                GameObject go = Child(field.Name, root);
-                field.SetValue(screen, field.FieldType == typeof(GameObject) ? go : go.AddComponent(field.FieldType));
-            }
-        root.SetActive(true);
+        Host.InstallStreamingAssets();
+        Host.BuildBootScene();
     }
 
     [Fact]

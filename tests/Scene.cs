@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +30,15 @@ public abstract class Scene : IDisposable
     {
         Engine.Reset();
         try { Directory.Delete(dir, true); } catch (IOException) { }
+    }
+
+    /// <summary>Paths and VersionControl keep their first set-up for the whole process: start them afresh,
+    /// as a new run of the game does.</summary>
+    protected static void NewRun()
+    {
+        typeof(Paths).GetField("bInited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(Paths).GetProperty("rootPath").SetValue(null, null);
+        typeof(Singleton<VersionControl>).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 
     protected static void Frames(int count, float deltaTime = 1f / 30f)

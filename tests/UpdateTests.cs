@@ -58,13 +58,11 @@ public class UpdateTests : Scene
     /// <summary>The update's static state as a new process has it (Paths inits once a process).</summary>
     static void ResetStatics()
     {
-        typeof(Paths).GetField("bInited", STATIC).SetValue(null, false);
-        typeof(Paths).GetProperty("rootPath").SetValue(null, null);
+        NewRun();
         AndroidJavaObject.calls.Clear();
         typeof(Events).GetField("UpdateEvent", STATIC).SetValue(null, null);
         DecompressManager.Instance.Dispose();
         Singleton<UpdateManager>.Instance.Dispose();
-        if (VersionControl.Instance.abinfo != null) VersionControl.Instance.Dispose();
         Singleton<GameMacro>.Instance.Dispose();
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
     }
