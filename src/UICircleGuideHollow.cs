@@ -29,12 +29,13 @@ public class UICircleGuideHollow : GuideHollowBase
 
     protected override void Update()
     {
+        bool scaling = IsScaling;
         base.Update();
-        // base.Update runs first. On the step where the timer reaches 1 it clears IsScaling, so
-        // nothing is written that frame.
-        if (IsScaling)
+        // base.Update runs first. On the step where the timer reaches 1 it clears IsScaling, and
+        // that step writes the final radius.
+        if (scaling)
         {
-            _material.SetFloat("_Slider", Mathf.Lerp(_scaleR, _r, _scaleTimer));
+            _material.SetFloat("_Slider", IsScaling ? Mathf.Lerp(_scaleR, _r, _scaleTimer) : _r);
         }
     }
 }

@@ -30,11 +30,13 @@ namespace Renvoro
 
         protected override void Update()
         {
+            bool scaling = IsScaling;
             base.Update();
-            if (IsScaling)
+            if (scaling)
             {
-                _material.SetFloat("_SliderX", Mathf.Lerp(_scaleHalfWidth, _halfWidth, _scaleTimer));
-                _material.SetFloat("_SliderY", Mathf.Lerp(_scaleHalfHeight, _halfHeight, _scaleTimer));
+                float t = IsScaling ? _scaleTimer : 1f;
+                _material.SetFloat("_SliderX", Mathf.Lerp(_scaleHalfWidth, _halfWidth, t));
+                _material.SetFloat("_SliderY", Mathf.Lerp(_scaleHalfHeight, _halfHeight, t));
             }
         }
     }

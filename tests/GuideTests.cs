@@ -115,7 +115,7 @@ public class GuideTests : Scene
         Assert.Equal(0, clicks);
 
         Settle(guide.GetComponent<UICircleGuideHollow>());
-        Assert.InRange(mat.GetFloat("_Slider"), r, r * (1 + 2f / 15) + 0.01f);
+        Assert.Equal(r, mat.GetFloat("_Slider"), 3);
         Assert.Equal(guide.gameObject, Click(outside));
         Assert.Equal(0, clicks);
         Assert.Equal(button.gameObject, Click(inside));
@@ -143,6 +143,7 @@ public class GuideTests : Scene
         Assert.Empty(arrived);
         Settle(guide.GetComponent<UIRectGuideHollow>());
         Near(new Vector2(200, 100), mat.GetVector("_Center"));
+        Near(new Vector2(80, 40), new Vector2(mat.GetFloat("_SliderX"), mat.GetFloat("_SliderY")));
         Assert.Equal(new[] { button.gameObject }, arrived);
         Assert.False(guide.IsRaycastLocationValid(inside, cam));
 
