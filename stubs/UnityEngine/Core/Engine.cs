@@ -301,8 +301,6 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
-        public static float realtimeSinceStartup { get { return time; } }
         public static int frameCount { get { return Engine.frameCount; } }
 
         internal static void Advance(float dt) { deltaTime = dt; time += dt; }

@@ -34,11 +34,6 @@ namespace UnityEngine
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, t), new Keyframe(timeEnd, valueEnd, t, 0));
         }
 
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        }
-
         public float Evaluate(float time)
         {
             if (keys.Length == 0) return 0f;
@@ -123,7 +118,6 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        public int fullPathHash;
         public float normalizedTime;
     }
 

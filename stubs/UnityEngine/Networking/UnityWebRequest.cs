@@ -28,7 +28,6 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient s_client = new HttpClient(new SocketsHttpHandler { UseProxy = false }) { Timeout = Timeout.InfiniteTimeSpan };
-        readonly Dictionary<string, string> m_headers = new Dictionary<string, string>();
         byte[] m_body;
         string m_contentType;
         UnityWebRequestAsyncOperation m_op;
@@ -61,7 +60,6 @@ namespace UnityEngine.Networking
             return r;
         }
 
-        public void SetRequestHeader(string name, string value) { m_headers[name] = value; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -89,7 +87,6 @@ namespace UnityEngine.Networking
             using (CancellationTokenSource cts = new CancellationTokenSource(timeout > 0 ? TimeSpan.FromSeconds(timeout) : Timeout.InfiniteTimeSpan))
             using (HttpRequestMessage req = new HttpRequestMessage(new HttpMethod(method), url))
             {
-                foreach (KeyValuePair<string, string> h in m_headers) req.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 if (m_body != null)
                 {
                     req.Content = new ByteArrayContent(m_body);

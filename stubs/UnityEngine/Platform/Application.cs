@@ -42,7 +42,6 @@ namespace UnityEngine
 
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
-        public static float dpi { get; set; } = 96f;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Landscape;
 
         /// <summary>The safe area; the whole screen unless the host sets one.</summary>
@@ -74,26 +73,20 @@ namespace UnityEngine
     public static class Input
     {
         static readonly bool[] s_up = new bool[3];
-        static readonly bool[] s_down = new bool[3];
-        static readonly bool[] s_held = new bool[3];
 
         public static Vector3 mousePosition { get; set; }
 
         public static bool GetMouseButtonUp(int button) { return s_up[button]; }
-        public static bool GetMouseButtonDown(int button) { return s_down[button]; }
-        public static bool GetMouseButton(int button) { return s_held[button]; }
 
-        /// <summary>The host reports a button change; it counts for the next frame only.</summary>
+        /// <summary>The host reports a button change; a release counts for the next frame only.</summary>
         public static void SetMouseButton(int button, bool pressed)
         {
-            if (pressed) s_down[button] = true; else s_up[button] = true;
-            s_held[button] = pressed;
+            if (!pressed) s_up[button] = true;
         }
 
         internal static void EndFrame()
         {
             Array.Clear(s_up, 0, 3);
-            Array.Clear(s_down, 0, 3);
         }
     }
 }

@@ -25,7 +25,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static void UnloadAsset(Object asset) { }
     }
 
     public class TextAsset : Object

@@ -94,7 +94,6 @@ namespace UnityEngine
     {
         internal readonly PropertySheet sheet = new PropertySheet();
 
-        public bool isEmpty { get { return sheet.values.Count == 0; } }
         public void Clear() { sheet.values.Clear(); }
         public void SetColor(int nameID, Color value) { sheet.Set(nameID, value); }
         public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }

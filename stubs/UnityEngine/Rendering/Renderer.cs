@@ -54,8 +54,6 @@ namespace UnityEngine
 
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
 
         public int positionCount
         {
@@ -69,6 +67,5 @@ namespace UnityEngine
         }
 
         public Vector3 GetPosition(int index) { return m_positions[index]; }
-        public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
     }
 }

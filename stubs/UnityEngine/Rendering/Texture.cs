@@ -44,8 +44,6 @@ namespace UnityEngine
             m_pixels[y * width + x] = color;
         }
 
-        public Color[] GetPixels() { return (Color[])m_pixels.Clone(); }
-        public void SetPixels(Color[] colors) { Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length)); }
 
         /// <summary>Copies a block of the screen; the stand-in's screen draws nothing, so it is opaque black.</summary>
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)

@@ -13,7 +13,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_FillAmount = 1f;
 
         public Type type { get; set; }
-        public bool preserveAspect { get; set; }
 
         public Sprite sprite
         {
@@ -77,7 +76,6 @@ namespace UnityEngine.UI
         public float minValue { get; set; }
         public float maxValue { get; set; } = 1f;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float normalizedValue { get { return Mathf.InverseLerp(minValue, maxValue, value); } }
 
         public float value
         {
@@ -120,10 +118,6 @@ namespace UnityEngine.UI
 
     public class LayoutElement : UIBehaviour
     {
-        public float minWidth { get; set; } = -1f;
-        public float minHeight { get; set; } = -1f;
-        public float preferredWidth { get; set; } = -1f;
-        public float preferredHeight { get; set; } = -1f;
     }
 
     /// <summary>Works out its canvas's scale factor from the screen and the reference resolution.</summary>

@@ -16,8 +16,6 @@ namespace UnityEngine.UI
         public Color32 color;
         public Vector4 uv0;
         public Vector4 uv1;
-        public Vector4 uv2;
-        public Vector4 uv3;
 
         public static UIVertex simpleVert = new UIVertex
         {
@@ -32,7 +30,6 @@ namespace UnityEngine.UI
         readonly List<int> m_indices = new List<int>();
 
         public int currentVertCount { get { return m_verts.Count; } }
-        public int currentIndexCount { get { return m_indices.Count; } }
 
         public void Clear() { m_verts.Clear(); m_indices.Clear(); }
 
@@ -74,7 +71,6 @@ namespace UnityEngine.UI
         }
 
         public void PopulateUIVertex(ref UIVertex vertex, int i) { vertex = m_verts[i]; }
-        public void SetUIVertex(UIVertex vertex, int i) { m_verts[i] = vertex; }
 
         internal UIVertex[] Vertices() { return m_verts.ToArray(); }
         internal int[] Indices() { return m_indices.ToArray(); }

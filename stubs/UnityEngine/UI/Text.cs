@@ -30,7 +30,6 @@ namespace UnityEngine
         readonly List<UI.UIVertex> m_verts = new List<UI.UIVertex>();
 
         public IList<UI.UIVertex> verts { get { return m_verts; } }
-        public int vertexCount { get { return m_verts.Count; } }
 
         static string Visible(string str, TextGenerationSettings s) { return s.richText ? s_tags.Replace(str ?? "", "") : str ?? ""; }
         static float CharWidth(TextGenerationSettings s) { return Math.Max(s.fontSize, 1) * 0.5f; }
