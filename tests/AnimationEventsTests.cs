@@ -11,7 +11,7 @@ public class AnimationEventsTests : Scene
         GameObject go = new GameObject("cards");
         AnimationEvent[] events = new AnimationEvent[names.Length];
         for (int i = 0; i < names.Length; i++) events[i] = new AnimationEvent { functionName = names[i], time = 0.05f + i * 0.2f };
-        go.AddComponent<Animator>().clip = new AnimationClip { length = 1, events = events };
+        go.AddComponent<Animator>().clip = new AnimationClip { events = events };
         AnimationEvents receiver = go.AddComponent<AnimationEvents>();
         List<string> seen = new List<string>();
         receiver.onShowCard = () => seen.Add("card");

@@ -81,7 +81,7 @@ namespace Pathfinding
                 if (current != p || this == null) return;
                 current = null;
                 p.error = AstarPath.active == null || System.Array.TrueForAll(AstarPath.active.graphs, g => !g.isScanned);
-                int steps = Mathf.Max(1, Mathf.CeilToInt(Vector3.Distance(start, end)));
+                int steps = System.Math.Max(1, (int)System.Math.Ceiling(Vector3.Distance(start, end)));
                 for (int i = 0; i <= steps && !p.error; i++) p.vectorPath.Add(Vector3.Lerp(start, end, (float)i / steps));
                 callback(p);
             });

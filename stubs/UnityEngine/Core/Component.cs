@@ -14,18 +14,14 @@ namespace UnityEngine
         public Transform transform { get { return m_gameObject.transform; } }
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
         public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-        public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
 
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
         public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInParent<T>(includeInactive); }
-
-        public void SendMessage(string methodName, object value = null) { m_gameObject.SendMessage(methodName, value); }
 
         internal override void DestroyNow() { Engine.DestroyComponent(this); }
     }
@@ -63,9 +59,6 @@ namespace UnityEngine
             }
             return Engine.StartCoroutine(this, routine);
         }
-
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     /// <summary>A running coroutine: a stack of iterators, resumed by the frame loop when what it yielded is done.</summary>
@@ -101,7 +94,6 @@ namespace UnityEngine
     {
         Action<AsyncOperation> m_completed;
         public bool isDone { get; private set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
 
         /// <summary>Raised when the operation is done; a handler added after that runs at once, as in Unity.</summary>
         public event Action<AsyncOperation> completed

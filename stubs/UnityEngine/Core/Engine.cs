@@ -301,7 +301,6 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static int frameCount { get { return Engine.frameCount; } }
 
         internal static void Advance(float dt) { deltaTime = dt; time += dt; }
         internal static void ResetClock() { time = 0f; deltaTime = 0f; }

@@ -12,7 +12,6 @@ namespace UnityEngine
         [NonSerialized] Transform m_transform;
         [NonSerialized] bool m_activeSelf = true;
 
-        public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -42,8 +41,6 @@ namespace UnityEngine
                 return !m_destroyed;
             }
         }
-
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public void SetActive(bool value)
         {
@@ -193,7 +190,6 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(src.name, src.m_transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
             go.m_activeSelf = false;
-            go.layer = src.layer;
             go.tag = src.tag;
             map[src] = go;
             map[src.m_transform] = go.m_transform;

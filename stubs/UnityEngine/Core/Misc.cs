@@ -26,7 +26,6 @@ namespace UnityEngine
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
 
         public int length { get { return keys.Length; } }
-        public Keyframe this[int index] { get { return keys[index]; } }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
@@ -112,14 +111,9 @@ namespace UnityEngine
         public bool isPlaying { get { return m_startTime >= 0f && (m_loop || Time.time - m_startTime < m_duration); } }
 
         public void Play() { m_startTime = Time.time; }
-        public void Stop() { m_startTime = -1f; }
-        public void Clear() { }
     }
 
-    public struct AnimatorStateInfo
-    {
-        public float normalizedTime;
-    }
+    public struct AnimatorStateInfo { }
 
     public class AnimationEvent
     {
@@ -129,7 +123,6 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
-        public float length = 1f;
         public AnimationEvent[] events = new AnimationEvent[0];
     }
 
@@ -146,12 +139,12 @@ namespace UnityEngine
             float t0 = m_time;
             m_time += Time.deltaTime;
             foreach (AnimationEvent e in clip.events)
-                if (e.time >= t0 && e.time < m_time) SendMessage(e.functionName);
+                if (e.time >= t0 && e.time < m_time) gameObject.SendMessage(e.functionName);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { normalizedTime = clip != null ? m_time / clip.length : 0f };
+            return new AnimatorStateInfo();
         }
     }
 

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public enum Space { World, Self }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform m_parent;
         [NonSerialized] internal readonly List<Transform> m_children = new List<Transform>();
@@ -27,7 +27,6 @@ namespace UnityEngine
         public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public int childCount { get { return m_children.Count; } }
         public Transform GetChild(int index) { return m_children[index]; }
-        public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
 
@@ -69,7 +68,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
-
 
         public bool IsChildOf(Transform parent)
         {
@@ -134,14 +132,11 @@ namespace UnityEngine
             get { return m_parent != null ? Vector3.Scale(m_parent.lossyScale, m_LocalScale) : m_LocalScale; }
         }
 
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
         public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
-
 
         /// <summary>Swaps a plain Transform for a RectTransform in place, as adding a UI component does.</summary>
         internal static RectTransform ConvertToRect(Transform t)

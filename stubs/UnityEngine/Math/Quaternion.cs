@@ -77,8 +77,6 @@ namespace UnityEngine
             return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
         }
 
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return Slerp(a, b, t); }
-
         static Quaternion Normalize(Quaternion q)
         {
             float m = (float)Math.Sqrt(Dot(q, q));
@@ -121,8 +119,6 @@ namespace UnityEngine
 
         Matrix4x4(float[,] m) { this.m = m; }
 
-        public float this[int row, int col] { get { return m[row, col]; } }
-
         public static Matrix4x4 identity { get { return new Matrix4x4(new float[4, 4] { { 1, 0, 0, 0 }, { 0, 1, 0, 0 }, { 0, 0, 1, 0 }, { 0, 0, 0, 1 } }); } }
 
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
@@ -146,14 +142,6 @@ namespace UnityEngine
             return new Vector3(m[0, 0] * p.x + m[0, 1] * p.y + m[0, 2] * p.z + m[0, 3],
                                m[1, 0] * p.x + m[1, 1] * p.y + m[1, 2] * p.z + m[1, 3],
                                m[2, 0] * p.x + m[2, 1] * p.y + m[2, 2] * p.z + m[2, 3]);
-        }
-
-
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            return new Vector3(m[0, 0] * v.x + m[0, 1] * v.y + m[0, 2] * v.z,
-                               m[1, 0] * v.x + m[1, 1] * v.y + m[1, 2] * v.z,
-                               m[2, 0] * v.x + m[2, 1] * v.y + m[2, 2] * v.z);
         }
 
         /// <summary>The inverse of an affine matrix (its 3x3 part inverted by cofactors).</summary>

@@ -30,8 +30,6 @@ namespace UnityEngine
             return default(ReturnType);
         }
 
-        public void Call(string methodName, params object[] args) { Record(methodName, args); }
-
         public void Dispose() { }
     }
 

@@ -26,12 +26,10 @@ namespace UnityEngine
         public static string version { get; set; } = "1.0.0";
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static bool isPlaying { get { return true; } }
         /// <summary>Set once Quit has been called: the host stops running frames.</summary>
         public static bool isQuitting { get; private set; }
 
         public static void Quit() { isQuitting = true; }
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 
     public static class Screen

@@ -24,14 +24,13 @@ namespace UnityEngine
             }
             return null;
         }
-
     }
 
     public class TextAsset : Object
     {
         readonly byte[] m_bytes;
 
-        public TextAsset() : this("") { }
+        public TextAsset() : this(new byte[0]) { }
         public TextAsset(string text) : this(System.Text.Encoding.UTF8.GetBytes(text)) { }
         public TextAsset(byte[] bytes) { m_bytes = bytes; }
 
@@ -45,7 +44,5 @@ namespace UnityEngine
                 return System.Text.Encoding.UTF8.GetString(m_bytes, skip, m_bytes.Length - skip);
             }
         }
-
-        public override string ToString() { return text; }
     }
 }

@@ -67,13 +67,11 @@ namespace UnityEngine
         public void SetFloat(int nameID, float value) { m_sheet.Set(nameID, value); }
         public float GetFloat(string name) { return GetFloat(Id(name)); }
         public float GetFloat(int nameID) { return m_sheet.Get(nameID, 0f); }
-        public void SetInt(string name, int value) { SetFloat(name, value); }
-        public int GetInt(string name) { return (int)GetFloat(name); }
 
         public void SetVector(string name, Vector4 value) { SetVector(Id(name), value); }
         public void SetVector(int nameID, Vector4 value) { m_sheet.Set(nameID, value); }
         public Vector4 GetVector(string name) { return GetVector(Id(name)); }
-        public Vector4 GetVector(int nameID) { object v; m_sheet.values.TryGetValue(nameID, out v); return v is Vector4 x ? x : v is Color c ? (Vector4)c : Vector4.zero; }
+        public Vector4 GetVector(int nameID) { object v; m_sheet.values.TryGetValue(nameID, out v); return v is Vector4 x ? x : new Vector4(); }
 
         public void SetColor(string name, Color value) { SetColor(Id(name), value); }
         public void SetColor(int nameID, Color value) { m_sheet.Set(nameID, value); }
@@ -94,12 +92,9 @@ namespace UnityEngine
     {
         internal readonly PropertySheet sheet = new PropertySheet();
 
-        public void Clear() { sheet.values.Clear(); }
         public void SetColor(int nameID, Color value) { sheet.Set(nameID, value); }
-        public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
         public Color GetColor(int nameID) { return sheet.Get(nameID, Color.clear); }
         public void SetFloat(int nameID, float value) { sheet.Set(nameID, value); }
-        public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
         public float GetFloat(int nameID) { return sheet.Get(nameID, 0f); }
 
         internal void CopyFrom(MaterialPropertyBlock other)

@@ -9,9 +9,6 @@ namespace UnityEngine
         Material m_sharedMaterial;
         [NonSerialized] MaterialPropertyBlock m_block = new MaterialPropertyBlock();
 
-        public bool enabled { get; set; } = true;
-        public int sortingOrder { get; set; }
-
         public Material sharedMaterial { get { return m_sharedMaterial; } set { m_sharedMaterial = value; } }
 
         /// <summary>This renderer's own copy of its material, made on first use as in Unity.</summary>

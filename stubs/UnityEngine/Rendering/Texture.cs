@@ -29,8 +29,6 @@ namespace UnityEngine
             m_pixels = new Color[width * height];
         }
 
-        public TextureFormat format { get { return m_format; } }
-
         public Color GetPixel(int x, int y)
         {
             x = Mathf.Clamp(x, 0, width - 1);
@@ -44,15 +42,12 @@ namespace UnityEngine
             m_pixels[y * width + x] = color;
         }
 
-
         /// <summary>Copies a block of the screen; the stand-in's screen draws nothing, so it is opaque black.</summary>
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
         {
             for (int y = 0; y < (int)source.height; y++)
                 for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
         }
-
-        public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
 
         public void Apply() { }
 

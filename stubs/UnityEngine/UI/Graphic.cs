@@ -11,17 +11,10 @@ namespace UnityEngine.UI
     public struct UIVertex
     {
         public Vector3 position;
-        public Vector3 normal;
-        public Vector4 tangent;
         public Color32 color;
         public Vector4 uv0;
-        public Vector4 uv1;
 
-        public static UIVertex simpleVert = new UIVertex
-        {
-            position = Vector3.zero, normal = new Vector3(0, 0, -1), tangent = new Vector4(1, 0, 0, -1),
-            color = new Color32(255, 255, 255, 255), uv0 = Vector4.zero, uv1 = Vector4.zero,
-        };
+        public static UIVertex simpleVert = new UIVertex { color = new Color32(255, 255, 255, 255) };
     }
 
     public class VertexHelper : IDisposable
@@ -32,8 +25,6 @@ namespace UnityEngine.UI
         public int currentVertCount { get { return m_verts.Count; } }
 
         public void Clear() { m_verts.Clear(); m_indices.Clear(); }
-
-        public void AddVert(UIVertex v) { m_verts.Add(v); }
 
         public void AddVert(Vector3 position, Color32 color, Vector4 uv0)
         {

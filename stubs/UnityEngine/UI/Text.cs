@@ -14,9 +14,7 @@ namespace UnityEngine
     {
         public Font font;
         public int fontSize;
-        public float lineSpacing;
         public bool richText;
-        public float scaleFactor;
         public HorizontalWrapMode horizontalOverflow;
         public VerticalWrapMode verticalOverflow;
         public Vector2 generationExtents;
@@ -33,7 +31,7 @@ namespace UnityEngine
 
         static string Visible(string str, TextGenerationSettings s) { return s.richText ? s_tags.Replace(str ?? "", "") : str ?? ""; }
         static float CharWidth(TextGenerationSettings s) { return Math.Max(s.fontSize, 1) * 0.5f; }
-        static float LineHeight(TextGenerationSettings s) { return Math.Max(s.fontSize, 1) * (s.lineSpacing > 0 ? s.lineSpacing : 1f); }
+        static float LineHeight(TextGenerationSettings s) { return Math.Max(s.fontSize, 1); }
 
         /// <summary>Each character's line and column, wrapping at the extents' width.</summary>
         static List<KeyValuePair<int, int>> Layout(string text, TextGenerationSettings s)
@@ -117,7 +115,6 @@ namespace UnityEngine.UI
 
         public Font font { get { return m_Font; } set { m_Font = value; SetAllDirty(); } }
         public int fontSize { get { return m_FontSize; } set { m_FontSize = value; SetAllDirty(); } }
-        public float lineSpacing { get; set; } = 1f;
         public bool supportRichText { get; set; } = true;
         public bool alignByGeometry { get; set; }
         public HorizontalWrapMode horizontalOverflow { get; set; }
@@ -157,7 +154,7 @@ namespace UnityEngine.UI
         {
             return new TextGenerationSettings
             {
-                font = m_Font, fontSize = m_FontSize, lineSpacing = lineSpacing, richText = supportRichText, scaleFactor = pixelsPerUnit,
+                font = m_Font, fontSize = m_FontSize, richText = supportRichText,
                 horizontalOverflow = horizontalOverflow, verticalOverflow = verticalOverflow, generationExtents = extents,
                 pivot = rectTransform.pivot, color = color,
             };
