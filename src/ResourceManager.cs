@@ -236,10 +236,13 @@ public class ResourceManager : MonoSingleton<ResourceManager>
         {
             Debug.LogErrorFormat("missing assetbundle => {0}  {1}", path, version.GetBundleName(name));
         }
+        else
+        {
+            bundles.Add(name, bundle, way);
+        }
 
-        // The result is cached even when it is null, and the loading mark is cleared either way,
-        // so a missing file does not leave the name stuck as loading.
-        bundles.Add(name, bundle, way);
+        // The loading mark is cleared either way, so a missing file does not leave the name stuck
+        // as loading.
         bundleLoaded.Remove(name);
         return bundle;
     }
@@ -878,6 +881,7 @@ public class SpriteLoader : MonoBehaviour , IDestroy
         // Asking again for the current path does nothing.
         if (bDisposed || (exsistPath && assetPath.Equals(path)))
             return;
+        assetPath = path;
 
         if (!bAsync)
         {
@@ -896,6 +900,7 @@ public class SpriteLoader : MonoBehaviour , IDestroy
         bool exsistPath = !string.IsNullOrEmpty(assetPath);
         if (bDisposed || (exsistPath && assetPath.Equals(path)))
             return;
+        assetPath = path;
 
         if (!bAsync)
         {

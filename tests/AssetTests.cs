@@ -119,7 +119,7 @@ public class AssetTests : Scene
     }
 
     [Fact]
-    public void AsyncLoadsCallBackInOrderWithNullForAMissingAsset()
+    public void AsyncLoadsCallBackInOrderWithNullForAMissingAssetOrBundle()
     {
         List<Sprite> sprites = null;
         ResourceManager.LoadAssetsAsync<Sprite>(new List<string> { Icon, Gone, "Assets/Content/Tex/Nowhere.png", Bg }, l => sprites = l);
@@ -127,6 +127,13 @@ public class AssetTests : Scene
         Assert.Null(sprites);
         Frames(1);
         Assert.Equal(new[] { "Icon", null, null, "Bg" }, sprites.Select(s => s?.name));
+
+        File.Delete(Path.Combine(Paths.assetsPath, "b2"));
+        Assert.Null(ResourceManager.LoadAsset<GameObject>(Panel));
+        bool called = false;
+        ResourceManager.LoadAssetAsync<GameObject>(Panel, o => called = o == null);
+        Frames(2);
+        Assert.True(called);
     }
 
     [Fact]
@@ -170,7 +177,7 @@ public class AssetTests : Scene
     }
 
     [Fact]
-    public void SpriteLoaderShowsALoadedSpriteAndHidesTheImageWhenTheSpriteIsMissing()
+    public void SpriteLoaderShowsALoadedSpriteIgnoresItsCurrentPathAndHidesTheImageWhenTheSpriteIsMissing()
     {
         GameObject go = new GameObject("icon", typeof(RectTransform));
         Image image = go.AddComponent<Image>();
@@ -180,6 +187,8 @@ public class AssetTests : Scene
         Assert.Equal("Icon", image.sprite.name);
         Assert.Equal(Color.red, image.color);
         Assert.Equal(new Vector2(20, 10), image.rectTransform.sizeDelta);
+        SpriteLoader.LoadInverse(go, Icon, true, false);
+        Assert.Equal(Color.red, image.color);
 
         SpriteLoader.Load(go, Gone, true, false);
         Assert.Equal(0f, image.color.a);
