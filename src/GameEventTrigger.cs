@@ -59,6 +59,20 @@ public class GameEventTrigger : UnityEngine.EventSystems.EventTrigger
         }
     }
 
+    public override void OnPointerEnter(PointerEventData eventData)
+    {
+        base.OnPointerEnter(eventData);
+        if (onPointerEnter != null)
+            onPointerEnter();
+    }
+
+    public override void OnPointerExit(PointerEventData eventData)
+    {
+        base.OnPointerExit(eventData);
+        if (onPointerExit != null)
+            onPointerExit();
+    }
+
     public override void OnBeginDrag(PointerEventData eventData)
     {
         base.OnBeginDrag(eventData);

@@ -194,7 +194,7 @@ public class PointerTests : Scene
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void GameEventTriggerIgnoresTheClickEndingADragAndCanPassDrags(bool ignoreDrag)
+    public void GameEventTriggerRaisesEnterAndExitIgnoresTheClickEndingADragAndCanPassDrags(bool ignoreDrag)
     {
         Transform root = UiRoot();
         Probe probe = Ui("page", root, 0, 0, 1280, 720).AddComponent<Probe>();
@@ -207,12 +207,16 @@ public class PointerTests : Scene
         trigger.onBeginDrag = e => got.Add("begin");
         trigger.onDrag = e => got.Add("drag");
         trigger.onEndDrag = e => got.Add("end");
+        trigger.onPointerEnter = () => got.Add("enter");
+        trigger.onPointerExit = () => got.Add("exit");
 
+        Send(At(640, 360), ExecuteEvents.pointerEnterHandler);
         Drag(640, 360, 10, 0);
         Release(640, 360);
         Click(640, 360);
+        Send(At(640, 360), ExecuteEvents.pointerExitHandler);
 
-        Assert.Equal(ignoreDrag ? new[] { "click" } : new[] { "begin", "drag", "end", "click" }, got);
+        Assert.Equal(ignoreDrag ? new[] { "enter", "click", "exit" } : new[] { "enter", "begin", "drag", "end", "click", "exit" }, got);
         Assert.Equal(ignoreDrag ? new[] { "begin", "drag", "end" } : new string[0], probe.got);
     }
 
