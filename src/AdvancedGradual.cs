@@ -57,7 +57,7 @@ public class AdvancedGradual : BaseMeshEffect
             }
             else
             {
-                insertToTimes(ref timeScalesV, colorGradient.colorKeys[i].time);
+                insertToTimes(ref timeScalesV, 1 - colorGradient.colorKeys[i].time);
             }
         }
         for (int i = 0, count = alphaGradient.alphaKeys.Length; i < count; ++i)
@@ -68,7 +68,7 @@ public class AdvancedGradual : BaseMeshEffect
             }
             else
             {
-                insertToTimes(ref timeScalesV, alphaGradient.alphaKeys[i].time);
+                insertToTimes(ref timeScalesV, 1 - alphaGradient.alphaKeys[i].time);
             }
         }
         Rect rt = graphic.GetPixelAdjustedRect();

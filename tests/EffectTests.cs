@@ -63,7 +63,7 @@ public class EffectTests : Scene
     }
 
     [Theory]
-    [InlineData(EScrollDirection.Vertical, new[] { 0f, 0.25f, 1f }, new[] { 0f, 0.25f, 0.5f, 1f })]
+    [InlineData(EScrollDirection.Vertical, new[] { 0f, 0.25f, 1f }, new[] { 0f, 0.5f, 0.75f, 1f })]
     [InlineData(EScrollDirection.Horizontal, new[] { 0f, 0.25f, 0.5f, 1f }, new[] { 0f, 1f })]
     public void AdvancedGradualRebuildsTheRectAsAGridAtTheKeyTimes(EScrollDirection alphaDir, float[] columns, float[] rows)
     {
@@ -92,6 +92,7 @@ public class EffectTests : Scene
             expected.a = alpha.Evaluate(alphaDir == EScrollDirection.Horizontal ? h : 1 - row).a;
             Assert.Equal((Color32)expected, x.color);
         }
+        Assert.Contains(v, x => (alphaDir == EScrollDirection.Horizontal ? x.uv0.x : 1 - x.uv0.y) == 0.25f && x.color.a == 51);
     }
 
     [Theory]
