@@ -212,9 +212,9 @@ public class StrikeThroughText : Text
                 for (int j = 0; j < m_strikeInfo[i].Boxes.Count; j++)
                 {
                     pos1 = m_strikeInfo[i].Boxes[j].position;
-                    // A box at y = -20 draws its line from y = -10, and the line is fontSize/4
-                    // thick: 6 for size 24.
-                    pos1.y = pos1.y * 0.5f;
+                    // Each line starts at the middle of its own box, and is fontSize/4 thick: 6
+                    // for size 24.
+                    pos1.y = pos1.y + m_strikeInfo[i].Boxes[j].height * 0.5f;
                     width = m_strikeInfo[i].Boxes[j].width;
                     var poses = new Vector3[4]
                     {

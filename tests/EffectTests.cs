@@ -117,8 +117,8 @@ public class EffectTests : Scene
     }
 
     [Theory]
-    [InlineData("ab<s>cd</s>e", VerticalWrapMode.Truncate, "abcde", new float[] { -10, 5, 20 }, 50, 60)]
-    [InlineData("abcd<s>efgh</s>", VerticalWrapMode.Overflow, "abcdefgh", new float[] { 10, 5, 20, -30, -5, 20 }, 60, 40)]
+    [InlineData("ab<s>cd</s>e", VerticalWrapMode.Truncate, "abcde", new float[] { -10, 20, 20 }, 50, 60)]
+    [InlineData("abcd<s>efgh</s>", VerticalWrapMode.Overflow, "abcdefgh", new float[] { 10, 20, 20, -30, 0, 20 }, 60, 40)]
     public void StrikeThroughTextStrikesEachSpanOnEachLine(string raw, VerticalWrapMode vertical, string shown, float[] strikes, float width, float height)
     {
         StrikeThroughText text = Ui("text", 60, 60).AddComponent<StrikeThroughText>();
