@@ -165,6 +165,8 @@ public class DeviceTests : Scene
         Assert.Equal("{\"k\":\"v\"}", new Dictionary<string, string> { { "k", "v" } }.toJson());
         Assert.Null("[1,2]".hashtableFromJson());
         Assert.Null("{not json".arrayListFromJson());
+        Assert.Null("".hashtableFromJson());
+        Assert.Null("42".arrayListFromJson());
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 // Stand-in for MiniJSON (global namespace): JSON text to and from Hashtable (objects), ArrayList (arrays),
-// string, double, bool and null, handed on to LitJson. Invalid JSON decodes to null.
+// string, double, bool and null, handed on to LitJson. A number alone decodes to its double; invalid JSON
+// decodes to null.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -10,7 +11,14 @@ public class MiniJSON
     public static object jsonDecode(string json)
     {
         if (json == null) return null;
-        try { return FromData(JsonMapper.ToObject(json)); }
+        try
+        {
+            JsonData d = JsonMapper.ToObject(json);
+            // LitJson keeps no value for a number alone (nor for empty text): it is parsed here.
+            if (d.GetJsonType() == JsonType.None)
+                return double.TryParse(json, NumberStyles.Float, CultureInfo.InvariantCulture, out double n) ? n : null;
+            return FromData(d);
+        }
         catch (JsonException) { return null; }
     }
 
