@@ -12,10 +12,7 @@ public struct UniWebViewMessage
 {
     public UniWebViewMessage(string rawMessage)
     {
-        RawMessage = rawMessage;
-        int scheme = rawMessage.IndexOf("://", StringComparison.Ordinal);
-        Scheme = rawMessage.Substring(0, scheme);
-        string rest = rawMessage.Substring(scheme + 3);
+        string rest = rawMessage.Substring(rawMessage.IndexOf("://", StringComparison.Ordinal) + 3);
         int query = rest.IndexOf('?');
         Path = Uri.UnescapeDataString(query < 0 ? rest : rest.Substring(0, query)).TrimEnd('/');
         Args = new Dictionary<string, string>();
@@ -29,8 +26,6 @@ public struct UniWebViewMessage
         }
     }
 
-    public string RawMessage { get; private set; }
-    public string Scheme { get; private set; }
     public string Path { get; private set; }
     public Dictionary<string, string> Args { get; private set; }
 }

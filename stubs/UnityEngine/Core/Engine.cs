@@ -1,5 +1,5 @@
 // The stand-in engine's player loop: Unity runs it, here the host calls Engine.RunFrame. Each frame:
-// due timers and next-frame work, Start, Update, coroutines, per-frame hooks (tweens), LateUpdate, the
+// next-frame work, Start, Update, coroutines, per-frame hooks (tweens), LateUpdate, the
 // canvas rebuild, end-of-frame coroutines, then the destroys queued during the frame.
 using System;
 using System.Collections;
@@ -13,7 +13,6 @@ namespace UnityEngine
         static readonly List<GameObject> s_objects = new List<GameObject>();
         static readonly List<Object> s_destroyQueue = new List<Object>();
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-        static readonly List<KeyValuePair<float, Action>> s_timers = new List<KeyValuePair<float, Action>>();
         static List<Action> s_nextFrame = new List<Action>();
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static readonly object s_lock = new object();
@@ -25,23 +24,13 @@ namespace UnityEngine
         /// <summary>Raised by Engine.Reset so that stand-ins drop their static state.</summary>
         public static event Action onReset;
 
-        public static int frameCount { get; private set; }
-
         /// <summary>Runs one frame of <paramref name="deltaTime"/> seconds.</summary>
         public static void RunFrame(float deltaTime)
         {
-            frameCount++;
             Time.Advance(deltaTime);
             List<Action> due;
             lock (s_lock) { due = s_nextFrame; s_nextFrame = new List<Action>(); }
             foreach (Action a in due) Guard(a);
-            for (int i = 0; i < s_timers.Count; i++)
-            {
-                if (s_timers[i].Key > Time.time) continue;
-                Action a = s_timers[i].Value;
-                s_timers.RemoveAt(i--);
-                Guard(a);
-            }
             List<Behaviour> live = LiveBehaviours();
             foreach (Behaviour b in live)
                 if (!b.m_started && b.isActiveAndEnabled && !b.m_destroyed)
@@ -82,17 +71,13 @@ namespace UnityEngine
             s_objects.Clear();
             s_destroyQueue.Clear();
             s_coroutines.Clear();
-            s_timers.Clear();
             lock (s_lock) s_nextFrame.Clear();
-            frameCount = 0;
             Time.ResetClock();
             onReset?.Invoke();
         }
 
         /// <summary>Runs <paramref name="action"/> at the start of the next frame; callable from any thread.</summary>
         public static void NextFrame(Action action) { lock (s_lock) s_nextFrame.Add(action); }
-
-        internal static void After(float seconds, Action action) { s_timers.Add(new KeyValuePair<float, Action>(Time.time + seconds, action)); }
 
         internal static void Register(GameObject go) { s_objects.Add(go); }
 
@@ -265,7 +250,6 @@ namespace UnityEngine
                 else if (endOfFrame) ready = false;
                 else if (w is WaitForSeconds) ready = Time.time >= co.wakeTime;
                 else if (w is AsyncOperation op) ready = op.isDone;
-                else if (w is Coroutine inner) ready = inner.done || inner.stopped;
                 else ready = true;
                 if (ready) Step(co);
             }
@@ -287,8 +271,7 @@ namespace UnityEngine
                 }
                 if (!more) { co.stack.Pop(); continue; }
                 object y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
-                if (y is CustomYieldInstruction cy) { co.stack.Push(cy); co.waitFor = null; return; }
+                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 co.waitFor = y;
                 if (y is WaitForSeconds ws) co.wakeTime = Time.time + ws.seconds;
                 return;

@@ -60,7 +60,7 @@ namespace UnityEngine
                 return m_transform;
             }
             foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
-                foreach (Type need in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                foreach (Type need in new[] { req.m_Type0, req.m_Type1 })
                     if (need != null && GetComponent(need) == null) AddComponent(need);
             if (type.IsAbstract) { Debug.LogError("Cannot add component of type '" + type.Name + "' because it is abstract."); return null; }
             Component c = (Component)Activator.CreateInstance(type, true);

@@ -60,12 +60,6 @@ namespace UnityEngine
             Engine.QueueDestroy(obj);
         }
 
-        public static void Destroy(Object obj, float t)
-        {
-            if (t <= 0f) { Destroy(obj); return; }
-            Engine.After(t, () => Destroy(obj));
-        }
-
         public static void DestroyImmediate(Object obj)
         {
             if (!IsAlive(obj)) return;

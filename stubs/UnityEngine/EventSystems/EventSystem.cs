@@ -13,7 +13,6 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
         public virtual bool IsActive() { return isActiveAndEnabled; }
-        protected virtual void OnRectTransformDimensionsChange() { }
     }
 
     public interface IEventSystemHandler { }
@@ -31,9 +30,6 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }
-        public float distance;
-        public int depth;
-        public Vector2 screenPosition;
     }
 
     public class PointerEventData : BaseEventData
@@ -44,7 +40,6 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
         public GameObject rawPointerPress { get; set; }
-        public bool dragging { get; set; }
     }
 
     public static class ExecuteEvents

@@ -17,8 +17,6 @@ namespace UnityEngine.Networking
         public string text { get { return m_data == null ? null : Encoding.UTF8.GetString(m_data); } }
     }
 
-    public class DownloadHandlerBuffer : DownloadHandler { }
-
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
         public UnityWebRequest webRequest { get; internal set; }
@@ -36,7 +34,7 @@ namespace UnityEngine.Networking
         {
             this.url = url;
             this.method = method;
-            downloadHandler = new DownloadHandlerBuffer();
+            downloadHandler = new DownloadHandler();
         }
 
         public string url { get; set; }

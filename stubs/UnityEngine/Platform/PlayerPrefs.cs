@@ -27,7 +27,6 @@ namespace UnityEngine
                         if (p.Length != 3) continue;
                         string key = Unescape(p[0]), val = Unescape(p[2]);
                         if (p[1] == "i") s_values[key] = int.Parse(val, CultureInfo.InvariantCulture);
-                        else if (p[1] == "f") s_values[key] = float.Parse(val, CultureInfo.InvariantCulture);
                         else s_values[key] = val;
                     }
                 return s_values;
@@ -62,7 +61,7 @@ namespace UnityEngine
             StringBuilder sb = new StringBuilder();
             foreach (KeyValuePair<string, object> kv in Values)
             {
-                string kind = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
+                string kind = kv.Value is int ? "i" : "s";
                 sb.Append(Escape(kv.Key)).Append('\t').Append(kind).Append('\t')
                   .Append(Escape(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))).Append('\n');
             }

@@ -47,9 +47,7 @@ namespace UnityEngine
 
         public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
         public Camera worldCamera { get; set; }
-        public float planeDistance { get; set; } = 100f;
         public float scaleFactor { get; set; } = 1f;
-        public int sortingOrder { get; set; }
 
         public bool isRootCanvas { get { Transform p = transform.parent; return p == null || p.GetComponentInParent<Canvas>() == null; } }
 
@@ -84,7 +82,7 @@ namespace UnityEngine
                 float unit = 2f * cam.orthographicSize * s / Screen.height;
                 rt.localScale = new Vector3(unit, unit, unit);
                 rt.rotation = cam.transform.rotation;
-                rt.position = cam.transform.position + cam.transform.forward * planeDistance;
+                rt.position = cam.transform.position + cam.transform.forward * 100f; // Unity's default plane distance
             }
             else
             {
@@ -100,14 +98,11 @@ namespace UnityEngine
                 if (c && c.isActiveAndEnabled) c.Layout();
             UI.Graphic.RebuildDirty();
         }
-
-        internal static void ResetAll() { s_canvases.Clear(); }
     }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public interface ICanvasRaycastFilter

@@ -7,12 +7,8 @@ namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         [SerializeField] Sprite m_Sprite;
         [SerializeField] float m_FillAmount = 1f;
-
-        public Type type { get; set; }
 
         public Sprite sprite
         {
@@ -48,9 +44,6 @@ namespace UnityEngine.UI
         [SerializeField] Graphic m_TargetGraphic;
 
         public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
-        public bool interactable { get; set; } = true;
-
-        public bool IsInteractable() { return interactable && isActiveAndEnabled; }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -63,7 +56,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsInteractable()) m_OnClick.Invoke();
+            if (isActiveAndEnabled) m_OnClick.Invoke();
         }
     }
 
@@ -86,7 +79,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsInteractable()) isOn = !isOn;
+            if (isActiveAndEnabled) isOn = !isOn;
         }
     }
 
@@ -99,7 +92,7 @@ namespace UnityEngine.UI
     public class CanvasScaler : UIBehaviour
     {
         public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
+        public enum ScreenMatchMode { MatchWidthOrHeight = 0 }
 
         public ScaleMode uiScaleMode { get; set; }
         public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
@@ -113,18 +106,8 @@ namespace UnityEngine.UI
             Canvas canvas = GetComponent<Canvas>();
             if (canvas == null) return;
             if (uiScaleMode != ScaleMode.ScaleWithScreenSize) { canvas.scaleFactor = scaleFactor; return; }
-            float w = Screen.width / referenceResolution.x, h = Screen.height / referenceResolution.y;
-            float scale;
-            switch (screenMatchMode)
-            {
-                case ScreenMatchMode.Expand: scale = Math.Min(w, h); break;
-                case ScreenMatchMode.Shrink: scale = Math.Max(w, h); break;
-                default:
-                    float lw = (float)Math.Log(w, 2), lh = (float)Math.Log(h, 2);
-                    scale = (float)Math.Pow(2, Mathf.Lerp(lw, lh, matchWidthOrHeight));
-                    break;
-            }
-            canvas.scaleFactor = scale;
+            float lw = (float)Math.Log(Screen.width / referenceResolution.x, 2), lh = (float)Math.Log(Screen.height / referenceResolution.y, 2);
+            canvas.scaleFactor = (float)Math.Pow(2, Mathf.Lerp(lw, lh, matchWidthOrHeight));
         }
     }
 }

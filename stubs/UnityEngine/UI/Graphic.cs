@@ -191,7 +191,6 @@ namespace UnityEngine.UI
                 foreach (Component c in t.gameObject.GetComponents<Component>())
                 {
                     if (c is Behaviour b && !b.isActiveAndEnabled) continue;
-                    if (c is CanvasGroup g && !g.blocksRaycasts) return false;
                     if (c is ICanvasRaycastFilter f && !f.IsRaycastLocationValid(sp, eventCamera)) return false;
                 }
             }
@@ -201,7 +200,7 @@ namespace UnityEngine.UI
         /// <summary>The raycast targets under a screen point, topmost first (later in the hierarchy draws on top).</summary>
         internal static List<RaycastResult> RaycastUnder(Vector2 position)
         {
-            List<KeyValuePair<long, Graphic>> hits = new List<KeyValuePair<long, Graphic>>();
+            List<KeyValuePair<int, Graphic>> hits = new List<KeyValuePair<int, Graphic>>();
             foreach (Graphic g in s_graphics.ToArray())
             {
                 if (!g || !g.raycastTarget || !g.isActiveAndEnabled) continue;
@@ -211,12 +210,12 @@ namespace UnityEngine.UI
                 Camera cam = root.renderMode == RenderMode.ScreenSpaceOverlay ? null : root.worldCamera;
                 if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, position, cam)) continue;
                 if (!g.Raycast(position, cam)) continue;
-                hits.Add(new KeyValuePair<long, Graphic>(((long)root.sortingOrder << 32) + DrawOrder(g.transform), g));
+                hits.Add(new KeyValuePair<int, Graphic>(DrawOrder(g.transform), g));
             }
             hits.Sort((a, b) => b.Key.CompareTo(a.Key));
             List<RaycastResult> results = new List<RaycastResult>();
-            foreach (KeyValuePair<long, Graphic> h in hits)
-                results.Add(new RaycastResult { gameObject = h.Value.gameObject, depth = (int)(h.Key & 0x7fffffff), screenPosition = position });
+            foreach (KeyValuePair<int, Graphic> h in hits)
+                results.Add(new RaycastResult { gameObject = h.Value.gameObject });
             return results;
         }
 
