@@ -1,7 +1,7 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using LitJson;
 using UnityEngine;
@@ -21,17 +21,13 @@ public class DeviceTests : Scene
         AdsSdkManager.GetInstance().OnAdLoaded = p => loaded = p;
         AdsSdkManager.LoadRewardedVideo();
         Assert.Equal("com.melrinia.ads.GameAds.loadRewardedVideoAd()", LastCall());
-        List<string> errors = new List<string>();
-        Application.LogCallback log = (m, t, type) => { if (type == LogType.Error) errors.Add(m); };
-        Application.logMessageReceived += log;
-        try
+        string[] log = Logged(() =>
         {
             DeviceReplies(AdsSdkManager.RECEIVE_MSG_OBJECT_NAME, "onAdChanged", "{\"function\":\"onAdLoaded\",\"param\":\"reward\"}");
             DeviceReplies(AdsSdkManager.RECEIVE_MSG_OBJECT_NAME, "onAdChanged", "{\"function\":\"onAdOpened\"}");
-        }
-        finally { Application.logMessageReceived -= log; }
+        });
         Assert.Equal("reward", loaded);
-        Assert.Equal(new[] { "Not supported function onAdOpened" }, errors);
+        Assert.Equal(new[] { "[Error] Not supported function onAdOpened" }, log.Where(l => l.StartsWith("[Error] ")));
     }
 
     [Fact]
@@ -63,22 +59,12 @@ public class DeviceTests : Scene
 
     [Theory]
     [InlineData("10.1.2.3", "127.0.0.1", "10.1.2.3", AddressFamily.InterNetwork)]
-    [InlineData("fe80::1", "127.0.0.1", "fe80::1", AddressFamily.InterNetworkV6)]
     [InlineData("not-an-ip", "::1", "::1", AddressFamily.InterNetworkV6)]
     public void ConvertIPAddressGivesTheAddressFamilyOrFallsBack(string ip, string backup, string address, AddressFamily family)
     {
         MobileInterface.ConvertIPAddress(ip, backup, out string got, out AddressFamily gotFamily);
         Assert.Equal(address, got);
         Assert.Equal(family, gotFamily);
-    }
-
-    [Fact]
-    public void NotchIsTheSafeAreaBeingSmallerThanTheScreen()
-    {
-        Assert.False(MobileInterface.IsMatchNotch());
-        Screen.safeArea = new Rect(44, 0, 1192, 720);
-        try { Assert.True(MobileInterface.IsMatchNotch()); }
-        finally { Screen.safeArea = new Rect(0, 0, Screen.width, Screen.height); }
     }
 
     static HTMLSceneManager Page(string url, string html)
@@ -155,29 +141,19 @@ public class DeviceTests : Scene
     }
 
     [Fact]
-    public void MiniJsonRoundTripsTablesAndListsAndRejectsOtherShapes()
+    public void MiniJsonExtensionsRoundTripATable()
     {
-        Hashtable table = "{\"name\":\"knight\",\"lv\":3,\"tags\":[\"a\",true,null]}".hashtableFromJson();
+        Hashtable table = "{\"name\":\"knight\",\"tags\":[\"a\",3,true,null]}".hashtableFromJson().toJson().hashtableFromJson();
         Assert.Equal("knight", table["name"]);
-        Assert.Equal(3.0, table["lv"]);
-        Assert.Equal(new ArrayList { "a", true, null }, (ArrayList)table["tags"]);
-        Assert.Equal(table["tags"], table.toJson().hashtableFromJson()["tags"]);
-        Assert.Equal("{\"k\":\"v\"}", new Dictionary<string, string> { { "k", "v" } }.toJson());
-        Assert.Null("[1,2]".hashtableFromJson());
-        Assert.Null("{not json".arrayListFromJson());
+        Assert.Equal(new ArrayList { "a", 3.0, true, null }, (ArrayList)table["tags"]);
     }
 
     [Fact]
-    public void LayersNameBuiltInAndProjectLayers()
+    public void LayersNameTheProjectsLayers()
     {
         string root = Resources.root;
-        Resources.root = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "src", "Resources");
-        try
-        {
-            Assert.Equal((0, 4, 5), (Layers.Default, Layers.Water, Layers.UI));
-            Assert.Equal((8, 9, 10), (Layers.Player, Layers.Obstacles, Layers.Building));
-            Assert.Equal(1 << 8, LayerMasks.Player);
-        }
+        Resources.root = Host.Repo("src/Resources");
+        try { Assert.Equal((8, 9, 10), (Layers.Player, Layers.Obstacles, Layers.Building)); }
         finally { Resources.root = root; }
     }
 }

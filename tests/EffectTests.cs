@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -13,43 +12,27 @@ public class EffectTests : Scene
 
     public EffectTests() { canvas = new GameObject("canvas", typeof(RectTransform)).AddComponent<Canvas>().transform; }
 
-    /// <summary>A UI object under the canvas, w x h around its centre; inactive ones wait for their fields.</summary>
-    GameObject Ui(string name, float w, float h, Transform parent = null, bool active = true)
-    {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        go.SetActive(active);
-        go.transform.SetParent(parent ?? canvas, false);
-        ((RectTransform)go.transform).sizeDelta = new Vector2(w, h);
-        return go;
-    }
-
-    /// <summary>Sets a serialized field, as the prefab would.</summary>
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-    }
-
     static Color C(float r, float g, float b) { return new Color(r, g, b, 1f); }
 
     [Fact]
     public void GradualColoursTheImageCornersAndANoDrawingRayCasterOverItStillTakesTheClick()
     {
-        GameObject go = Ui("image", 100, 50);
+        GameObject go = Ui("image", canvas, 0, 0, 100, 50);
         go.AddComponent<Image>();
         Gradual gradual = go.AddComponent<Gradual>();
         gradual.LeftUpColor = Color.red;
-        gradual.RightUpColor = Color.green;
-        gradual.LeftDownColor = Color.blue;
+        gradual.RightUpColor = C(0, 1, 0);
+        gradual.LeftDownColor = C(0, 0, 1);
         gradual.RightDownColor = Color.black;
-        NoDrawingRayCaster catcher = Ui("catcher", 20, 20).AddComponent<NoDrawingRayCaster>();
+        NoDrawingRayCaster catcher = Ui("catcher", canvas, 0, 0, 20, 20).AddComponent<NoDrawingRayCaster>();
         Frames(1);
 
         UIVertex[] v = go.GetComponent<Image>().vertices;
         Assert.Equal(6, v.Length);
         Dictionary<Vector2, Color32> corners = new Dictionary<Vector2, Color32>
         {
-            { new Vector2(-50, 25), Color.red }, { new Vector2(50, 25), Color.green },
-            { new Vector2(-50, -25), Color.blue }, { new Vector2(50, -25), Color.black },
+            { new Vector2(-50, 25), Color.red }, { new Vector2(50, 25), C(0, 1, 0) },
+            { new Vector2(-50, -25), C(0, 0, 1) }, { new Vector2(50, -25), Color.black },
         };
         foreach (UIVertex x in v) Assert.Equal(corners[x.position], x.color);
         gradual.enabled = false;
@@ -67,13 +50,11 @@ public class EffectTests : Scene
     [InlineData(EScrollDirection.Horizontal, new[] { 0f, 0.25f, 0.5f, 1f }, new[] { 0f, 1f })]
     public void AdvancedGradualRebuildsTheRectAsAGridAtTheKeyTimes(EScrollDirection alphaDir, float[] columns, float[] rows)
     {
-        GameObject go = Ui("image", 100, 50);
+        GameObject go = Ui("image", canvas, 0, 0, 100, 50);
         AdvancedGradual effect = go.AddComponent<AdvancedGradual>();
         Gradient colour = new Gradient(), alpha = new Gradient();
-        colour.SetKeys(new[] { new GradientColorKey(Color.red, 0), new GradientColorKey(Color.green, 0.25f), new GradientColorKey(Color.blue, 1) },
-            new[] { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) });
-        alpha.SetKeys(new[] { new GradientColorKey(Color.white, 0) },
-            new[] { new GradientAlphaKey(1, 0), new GradientAlphaKey(0.2f, 0.25f), new GradientAlphaKey(0.6f, 0.5f), new GradientAlphaKey(1, 1) });
+        Set(colour, "m_colorKeys", new[] { new GradientColorKey(Color.red, 0), new GradientColorKey(C(0, 1, 0), 0.25f), new GradientColorKey(C(0, 0, 1), 1) });
+        Set(alpha, "m_alphaKeys", new[] { new GradientAlphaKey(1, 0), new GradientAlphaKey(0.2f, 0.25f), new GradientAlphaKey(0.6f, 0.5f), new GradientAlphaKey(1, 1) });
         Set(effect, "colorGradient", colour);
         Set(effect, "alphaGradient", alpha);
         Set(effect, "alphaGradientDir", alphaDir);
@@ -100,7 +81,7 @@ public class EffectTests : Scene
     [InlineData("HorMirror VerMirror", new float[] { -50, 25, 150, 25, -50, -75, 150, -75 })]
     public void MirrorFlipsInPlaceAndAppendsMirroredCopies(string flags, float[] topLeftOfEachCopy)
     {
-        GameObject go = Ui("image", 100, 50);
+        GameObject go = Ui("image", canvas, 0, 0, 100, 50);
         Mirror mirror = go.AddComponent<Mirror>();
         foreach (string f in flags.Split(' ')) Set(mirror, f, true);
         Frames(1);
@@ -120,7 +101,7 @@ public class EffectTests : Scene
     [InlineData("abcd<s>efgh</s>", VerticalWrapMode.Overflow, "abcdefgh", new float[] { 10, 5, 20, -30, -5, 20 }, 60, 40)]
     public void StrikeThroughTextStrikesEachSpanOnEachLine(string raw, VerticalWrapMode vertical, string shown, float[] strikes, float width, float height)
     {
-        StrikeThroughText text = Ui("text", 60, 60).AddComponent<StrikeThroughText>();
+        StrikeThroughText text = Ui("text", canvas, 0, 0, 60, 60).AddComponent<StrikeThroughText>();
         text.font = new Font();
         text.fontSize = 20;
         text.verticalOverflow = vertical;
@@ -149,8 +130,8 @@ public class EffectTests : Scene
     [Fact]
     public void ImageEffectGraysAPanelWithItsInactiveChildAndNormalGivesBackTheDefault()
     {
-        GameObject panel = Ui("panel", 200, 200);
-        Graphic[] graphics = { panel.AddComponent<Image>(), Ui("label", 50, 20, panel.transform).AddComponent<Text>(), Ui("icon", 20, 20, panel.transform, false).AddComponent<Image>() };
+        GameObject panel = Ui("panel", canvas, 0, 0, 200, 200);
+        Graphic[] graphics = { panel.AddComponent<Image>(), Ui("label", panel.transform, 0, 0, 50, 20).AddComponent<Text>(), Inactive(Ui("icon", panel.transform, 0, 0, 20, 20)).AddComponent<Image>() };
         ImageEffect effect = ImageEffect.Get(panel);
 
         effect.SetEffect((int)EImgEffect.Gray);
@@ -169,8 +150,8 @@ public class EffectTests : Scene
     [InlineData(false)]
     public void UIGrayEffectGraysItsGraphicsAndRestoresThemOnDisable(bool includeChildren)
     {
-        GameObject panel = Ui("panel", 200, 200, null, false);
-        Graphic[] graphics = { panel.AddComponent<Image>(), Ui("a", 20, 20, panel.transform).AddComponent<Image>(), Ui("b", 20, 20, panel.transform).AddComponent<Text>(), Ui("except", 20, 20, panel.transform).AddComponent<Image>() };
+        GameObject panel = Inactive(Ui("panel", canvas, 0, 0, 200, 200));
+        Graphic[] graphics = { panel.AddComponent<Image>(), Ui("a", panel.transform, 0, 0, 20, 20).AddComponent<Image>(), Ui("b", panel.transform, 0, 0, 20, 20).AddComponent<Text>(), Ui("except", panel.transform, 0, 0, 20, 20).AddComponent<Image>() };
         graphics[2].raycastTarget = false;
         UIGrayEffect effect = panel.AddComponent<UIGrayEffect>();
         effect.IncludeChildren = includeChildren;
@@ -196,7 +177,7 @@ public class EffectTests : Scene
     [Fact]
     public void EmojiControllerStepsItsSpritesAtItsFpsAndRaisesReachEndAtEachWrap()
     {
-        GameObject go = Ui("emoji", 40, 40, null, false);
+        GameObject go = Inactive(Ui("emoji", canvas, 0, 0, 40, 40));
         EmojiController emoji = go.AddComponent<EmojiController>();
         Sprite[] sprites = Enumerable.Range(0, 3).Select(i => Sprite.Create(null, new Rect(0, 0, 8, 8), Vector2.zero)).ToArray();
         Set(emoji, "spirtes", sprites.ToList());
@@ -247,8 +228,8 @@ public class EffectTests : Scene
         LineEffect line = Line(r);
         line.SegmentCount = 4;
         line.TilingLengthRatio = 2;
-        line.WidthCurve = AnimationCurve.Linear(0, 1, 1, 2);
-        line.UCurve = AnimationCurve.Linear(0, 0, 1, 1);
+        line.WidthCurve = new AnimationCurve(new Keyframe(0, 1, 0, 1), new Keyframe(1, 2, 1, 0));
+        line.UCurve = new AnimationCurve(new Keyframe(0, 0, 0, 1), new Keyframe(1, 1, 1, 0));
         line.ActiveCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.5f, 1), new Keyframe(0.75f, 0));
         line.gameObject.SetActive(true);
         line.SetEndPosition(new Vector3(9, 8, 0));
@@ -276,15 +257,15 @@ public class EffectTests : Scene
         line.tintColorAry = new[]
         {
             new TintColorElement { color = Color.red, delayTime = 0.25f, durationTime = 1f, isGraident = true },
-            new TintColorElement { color = Color.green, durationTime = 0.375f },
-            new TintColorElement { color = Color.blue, delayTime = 0.25f, durationTime = 0.5f, isGraident = true },
+            new TintColorElement { color = C(0, 1, 0), durationTime = 0.375f },
+            new TintColorElement { color = C(0, 0, 1), delayTime = 0.25f, durationTime = 0.5f, isGraident = true },
         };
         line.gameObject.SetActive(true);
         line.SetEndPosition(Vector3.zero);
         line.ReStartAllAnimation();
 
         // Waits out the delay, blends red to green, holds green, carries the overshoot into blue.
-        Color[] expected = { Color.clear, C(0.75f, 0.25f, 0), C(0.5f, 0.5f, 0), C(0.25f, 0.75f, 0), Color.green, Color.green, Color.green, Color.blue, Color.blue, Color.blue };
+        Color[] expected = { Color.clear, C(0.75f, 0.25f, 0), C(0.5f, 0.5f, 0), C(0.25f, 0.75f, 0), C(0, 1, 0), C(0, 1, 0), C(0, 1, 0), C(0, 0, 1), C(0, 0, 1), C(0, 0, 1) };
         MaterialPropertyBlock block = new MaterialPropertyBlock();
         foreach (Color c in expected)
         {

@@ -25,10 +25,8 @@ public class GuideTests : Scene
         Screen.height = 1080;
         canvas = UiCanvas(out cam);
         panel = Stretch("Panel", canvas.transform).gameObject;
-        RectTransform root = Ui("Root", panel.transform, new Vector2(100, 50), new Vector2(600, 400));
-        button = Ui("Button", root, new Vector2(100, 50), new Vector2(160, 80));
-        button.gameObject.AddComponent<Image>();
-        button.gameObject.AddComponent<Button>();
+        Transform root = Ui("Root", panel.transform, 100, 50, 600, 400).transform;
+        button = (RectTransform)Ui("Button", root, 100, 50, 160, 80, typeof(Image), typeof(Button)).transform;
         guidePanel = Stretch("GuidePanel", canvas.transform).gameObject;
         guide = Inactive(Stretch("Mask", guidePanel.transform).gameObject).AddComponent<UIGuideController>();
         guide.RectMat = new Material(Shader.Find("Guide/Rect"));
@@ -49,24 +47,9 @@ public class GuideTests : Scene
         return canvas;
     }
 
-    static GameObject Inactive(GameObject go)
-    {
-        go.SetActive(false);
-        return go;
-    }
-
-    internal static RectTransform Ui(string name, Transform parent, Vector2 position, Vector2 size)
-    {
-        RectTransform rt = (RectTransform)new GameObject(name, typeof(RectTransform)).transform;
-        rt.SetParent(parent, false);
-        rt.anchoredPosition = position;
-        rt.sizeDelta = size;
-        return rt;
-    }
-
     internal static RectTransform Stretch(string name, Transform parent)
     {
-        RectTransform rt = Ui(name, parent, Vector2.zero, Vector2.zero);
+        RectTransform rt = (RectTransform)Ui(name, parent, 0, 0, 0, 0).transform;
         rt.anchorMin = Vector2.zero;
         rt.anchorMax = Vector2.one;
         return rt;
@@ -84,7 +67,7 @@ public class GuideTests : Scene
         PointerEventData data = new PointerEventData(events) { position = screen };
         List<RaycastResult> hits = new List<RaycastResult>();
         events.RaycastAll(data, hits);
-        ExecuteEvents.ExecuteHierarchy(hits[0].gameObject, data, ExecuteEvents.pointerClickHandler);
+        Send(hits[0].gameObject, data, ExecuteEvents.pointerClickHandler);
         return hits[0].gameObject;
     }
 
@@ -93,7 +76,7 @@ public class GuideTests : Scene
 
     void Settle(GuideHollowBase hollow)
     {
-        Assert.True(Engine.RunUntil(() => !hollow.IsScaling && !hollow.IsMoving, 100));
+        Assert.True(RunUntil(() => !hollow.IsScaling && !hollow.IsMoving, 100));
     }
 
     [Fact]
@@ -121,7 +104,8 @@ public class GuideTests : Scene
         Assert.Equal(button.gameObject, Click(inside));
         Assert.Equal(1, clicks);
         Assert.False(guidePanel.activeSelf);
-        Assert.Equal(0, button.GetComponent<Button>().onClick.GetListenerCount());
+        button.GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(1, clicks);
     }
 
     [Fact]

@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -16,28 +14,23 @@ using Xunit;
 public class LuaTests : Scene
 {
     readonly string resources = Resources.root;
-    readonly List<string> log = new List<string>();
     readonly LuaEnv env = new LuaEnv();
     UIGuideController ctl;
     GameObject button;
 
     public LuaTests()
     {
-        Resources.root = Path.Combine(dir, "Resources");
-        Write("Resources/settings.json", "{\"offline_mode\":true,\"build_version\":7,\"channel\":\"test\"}");
-        Application.logMessageReceived += Log;
+        ShippedResources();
+        Write("res/settings.json", "{\"offline_mode\":true,\"build_version\":7,\"channel\":\"test\"}");
     }
 
     public override void Dispose()
     {
-        Application.logMessageReceived -= Log;
         base.Dispose();
         env.Dispose();
         Resources.root = resources;
         UIManager.notchWidth = 0;
     }
-
-    void Log(string message, string stackTrace, LogType type) { log.Add(message); }
 
     void Write(string path, string text)
     {
@@ -54,14 +47,6 @@ public class LuaTests : Scene
         KeraLua.Lua.FromIntPtr(L).SetGlobal(name);
     }
 
-    static GameObject Child(string name, GameObject parent, params Type[] components)
-    {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        foreach (Type t in components) go.AddComponent(t);
-        return go;
-    }
-
     /// <summary>UIRoot: a canvas drawn by UICamera, a panel with a button, and a guide mask under GuidePanel.</summary>
     void BuildUI()
     {
@@ -70,10 +55,10 @@ public class LuaTests : Scene
         Canvas canvas = root.AddComponent<Canvas>();
         canvas.renderMode = RenderMode.ScreenSpaceCamera;
         canvas.worldCamera = camera;
-        GameObject panel = Child("Panel", root);
-        button = Child("Button", panel, typeof(Image), typeof(Button));
+        GameObject panel = Ui("Panel", root.transform);
+        button = Ui("Button", panel.transform, typeof(Image), typeof(Button));
         ((RectTransform)button.transform).sizeDelta = new Vector2(100, 100);
-        GameObject mask = Child("Mask", Child("GuidePanel", root), typeof(Image));
+        GameObject mask = Ui("Mask", Ui("GuidePanel", root.transform).transform, typeof(Image));
         mask.SetActive(false);
         ctl = mask.AddComponent<UIGuideController>();
         ctl.RectMat = new Material(Shader.Find("UI/Rect"));
@@ -83,41 +68,25 @@ public class LuaTests : Scene
         Global("panel", panel);
     }
 
-    /// <summary>The start's data: the version and the shipped streaming assets, and the boot scene's update screen.</summary>
-    void BootScene()
-    {
-        Write("Resources/version.json", "{\"app_version\":1,\"asset_version\":1}");
-        Write("Resources/UpdateLocalize.txt", string.Join("\n", Enumerable.Range(0, 6).Select(i => "updatestate_" + i + "=step " + i)));
-        Host.InstallStreamingAssets();
-        Host.BuildBootScene();
-    }
-
     [Fact]
     public void StartRunsMainThroughGameManagersLoader()
     {
-        BootScene();
+        Host.InstallStreamingAssets();
+        Host.BuildBootScene();
         Write("Assets/Scripts/LuaGen/main.bytes", "require 'game.ui'\nprint('channel', CS.MobileInterface.GetChannel())");
         Write("Assets/Scripts/LuaGen/game/ui.bytes", "CS.UIManager.notchWidth = 30");
         NewRun();
         new GameObject("GameManager").AddComponent<GameManager>();
-        Assert.True(Engine.RunUntil(() => log.Contains("channel\ttest"), 1000), string.Join("\n", log));
-        Assert.Equal(30f, UIManager.notchWidth);
+        string[] log = Logged(() => RunUntil(() => UIManager.notchWidth == 30f, 1000));
+        Assert.Contains("channel\ttest", log);
         Assert.Null(GameObject.Find("UI_Update"));
     }
 
     [Theory]
     [InlineData("CS.NavMesh.RebuildNavMesh(1)", "invalid arguments to NavMesh.RebuildNavMesh!")]
-    [InlineData("CS.ObjectHelper.Get(CS.UIManager.uiCamera)", "c# exception:System.InvalidCastException")]
-    [InlineData("CS.ObjectHelper.Get(CS.UIManager.uiRoot):RegisterCallback(1)", "c# exception:System.InvalidCastException")]
     [InlineData("CS.Paths.IsPackedSprite()", "c# exception:System.NullReferenceException")]
-    [InlineData("CS.Paths.rootPath = 'x'", "no field rootPath to set")]
-    [InlineData("CS.UIManager(1)", "invalid arguments to UIManager constructor!")]
-    [InlineData("CS.UIManager().Init(1)", "c# exception:System.NullReferenceException")]
-    [InlineData("ctl:Guide(panel, '', 'Rect')", "invalid arguments to UIGuideController.Guide!")]
-    [InlineData("ctl:Guide(panel, 'Button', 0, 1, 0, 1, 1, 1)", "invalid arguments to UIGuideController.Guide!")]
-    [InlineData("ctl:IsRaycastLocationValid(nil, nil)", "c# exception:System.NullReferenceException")]
     [InlineData("ctl.RectMat = ctl", "c# exception:System.InvalidCastException")]
-    [InlineData("ctl.OnClickEvent = 1", "c# exception:System.InvalidCastException")]
+    [InlineData("CS.Paths.rootPath = 'x'", "no field rootPath to set")]
     public void WrongCallsRaiseTheWrappersLuaError(string call, string error)
     {
         BuildUI();

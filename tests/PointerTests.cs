@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -40,22 +39,6 @@ public class PointerTests : Scene
         return cam;
     }
 
-    static GameObject Ui(string name, Transform parent, float x, float y, float w, float h, bool image = true)
-    {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent, false);
-        RectTransform rt = (RectTransform)go.transform;
-        rt.anchoredPosition = new Vector2(x, y);
-        rt.sizeDelta = new Vector2(w, h);
-        if (image) go.AddComponent<Image>();
-        return go;
-    }
-
-    static void Set(object o, string field, object value)
-    {
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
-    }
-
     /// <summary>The pointer's state over a fresh raycast, as the input module fills it.</summary>
     static PointerEventData At(float x, float y, float dx = 0, float dy = 0)
     {
@@ -69,7 +52,7 @@ public class PointerTests : Scene
 
     static void Send<T>(PointerEventData d, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
     {
-        ExecuteEvents.ExecuteHierarchy(d.pointerCurrentRaycast.gameObject, d, f);
+        Send(d.pointerCurrentRaycast.gameObject, d, f);
     }
 
     static void Click(float x, float y)
@@ -99,10 +82,10 @@ public class PointerTests : Scene
     public void EventPermeatePassesAClickOnlyOverItsTarget()
     {
         Transform root = UiRoot();
-        Button button = Ui("button", root, 0, 0, 200, 100).AddComponent<Button>();
+        Button button = Ui("button", root, 0, 0, 200, 100, typeof(Image)).AddComponent<Button>();
         int clicks = 0, callbacks = 0;
         button.onClick.AddListener(() => clicks++);
-        EventPermeate cover = Ui("cover", root, 0, 0, 1280, 720).AddComponent<EventPermeate>();
+        EventPermeate cover = Ui("cover", root, 0, 0, 1280, 720, typeof(Image)).AddComponent<EventPermeate>();
         cover.target = button.gameObject;
         cover.AddClickCallBack(e => callbacks++);
 
@@ -117,10 +100,10 @@ public class PointerTests : Scene
     public void EventPermeatePassesPressAndDragButSwallowsTheClickAfterADrag()
     {
         Transform root = UiRoot();
-        Probe probe = Ui("probe", root, 0, 0, 200, 100).AddComponent<Probe>();
-        Toggle toggle = Ui("toggle", root, 300, 0, 100, 100, false).AddComponent<Toggle>();
-        toggle.targetGraphic = Ui("box", toggle.transform, 0, 0, 100, 100).GetComponent<Image>();
-        EventPermeate cover = Ui("cover", root, 0, 0, 1280, 720).AddComponent<EventPermeate>();
+        Probe probe = Ui("probe", root, 0, 0, 200, 100, typeof(Image)).AddComponent<Probe>();
+        Toggle toggle = Ui("toggle", root, 300, 0, 100, 100).AddComponent<Toggle>();
+        toggle.targetGraphic = Ui("box", toggle.transform, 0, 0, 100, 100, typeof(Image)).GetComponent<Image>();
+        EventPermeate cover = Ui("cover", root, 0, 0, 1280, 720, typeof(Image)).AddComponent<EventPermeate>();
         cover.target = probe.gameObject;
         int callbacks = 0;
         cover.AddClickCallBack(e => callbacks++);
@@ -141,7 +124,7 @@ public class PointerTests : Scene
     public void GameObjectEventPermeatePassesClicksWhileItsTargetIsHovered()
     {
         MainCamera();
-        GameObjectEventPermeate permeate = GameObjectEventPermeate.Get(Ui("panel", UiRoot(), 0, 0, 1280, 720));
+        GameObjectEventPermeate permeate = GameObjectEventPermeate.Get(Ui("panel", UiRoot(), 0, 0, 1280, 720, typeof(Image)));
         Probe[] heroes = new Probe[2];
         for (int i = 0; i < 2; i++)
         {
@@ -177,8 +160,8 @@ public class PointerTests : Scene
     public void ListEventPermeatePassesOnlyDragsAlongItsDirection(float dx, float dy, bool passed)
     {
         Transform root = UiRoot();
-        Probe probe = Ui("page", root, 0, 0, 1280, 720).AddComponent<Probe>();
-        GameObject list = Ui("list", root, 0, 0, 400, 400);
+        Probe probe = Ui("page", root, 0, 0, 1280, 720, typeof(Image)).AddComponent<Probe>();
+        GameObject list = Ui("list", root, 0, 0, 400, 400, typeof(Image));
         Scroll scroll = list.AddComponent<Scroll>();
         Set(list.AddComponent<ListEventPermeate>(), "target", probe.gameObject);
 
@@ -197,8 +180,8 @@ public class PointerTests : Scene
     public void GameEventTriggerIgnoresTheClickEndingADragAndCanPassDrags(bool ignoreDrag)
     {
         Transform root = UiRoot();
-        Probe probe = Ui("page", root, 0, 0, 1280, 720).AddComponent<Probe>();
-        GameEventTrigger trigger = GameEventTrigger.Get(Ui("item", root, 0, 0, 200, 200));
+        Probe probe = Ui("page", root, 0, 0, 1280, 720, typeof(Image)).AddComponent<Probe>();
+        GameEventTrigger trigger = GameEventTrigger.Get(Ui("item", root, 0, 0, 200, 200, typeof(Image)));
         Assert.Same(trigger, GameEventTrigger.Get(trigger.gameObject));
         List<string> got = new List<string>();
         trigger.ignoreDrag = ignoreDrag;
@@ -220,10 +203,10 @@ public class PointerTests : Scene
     public void Collider2DClickLetsOnlyPointsInsideItsColliderHit()
     {
         Transform root = UiRoot(MainCamera());
-        GameObject shaped = Ui("shaped", root, -300, 0, 400, 400);
+        GameObject shaped = Ui("shaped", root, -300, 0, 400, 400, typeof(Image));
         shaped.AddComponent<Collider2DClick>();
         shaped.AddComponent<BoxCollider2D>().size = new Vector2(100, 100);
-        GameObject plain = Ui("plain", root, 300, 0, 400, 400);
+        GameObject plain = Ui("plain", root, 300, 0, 400, 400, typeof(Image));
         plain.AddComponent<Collider2DClick>();
         Frames(1);
 
@@ -234,15 +217,16 @@ public class PointerTests : Scene
 
     static RoundSelectorListEx Carousel(List<string> focus)
     {
-        GameObject list = Ui("list", UiRoot(), 0, 0, 1000, 300);
+        GameObject list = Ui("list", UiRoot(), 0, 0, 1000, 300, typeof(Image));
         list.SetActive(false);
-        GameObject card = Ui("card", list.transform, 0, 0, 200, 300);
-        Ui("icon", card.transform, 0, 0, 100, 100);
+        GameObject card = Ui("card", list.transform, 0, 0, 200, 300, typeof(Image));
+        Ui("icon", card.transform, 0, 0, 100, 100, typeof(Image));
         RoundSelectorListEx c = list.AddComponent<RoundSelectorListEx>();
         Set(c, "template", card);
         Set(c, "isLoop", true);
-        Set(c, "positionCurve", AnimationCurve.Linear(0, 0, 1, 1));
-        Set(c, "scaleCurve", AnimationCurve.Linear(0, 0, 1, 1));
+        AnimationCurve linear = new AnimationCurve(new Keyframe(0, 0, 0, 1), new Keyframe(1, 1, 1, 0));
+        Set(c, "positionCurve", linear);
+        Set(c, "scaleCurve", linear);
         list.SetActive(true);
         c.onFocusCell = go => focus.Add(go.name);
         c.LoadData(5);
@@ -250,6 +234,9 @@ public class PointerTests : Scene
     }
 
     static RectTransform Card(RoundSelectorListEx c, int i) { return (RectTransform)c.transform.Find(i.ToString()); }
+
+    /// <summary>The names of the carousel's children in sibling order (the last one draws on top).</summary>
+    static string[] Children(RoundSelectorListEx c) { return Enumerable.Range(0, c.transform.childCount).Select(i => c.transform.GetChild(i).name).ToArray(); }
 
     static int[] Xs(RoundSelectorListEx c)
     {
@@ -266,7 +253,7 @@ public class PointerTests : Scene
         // Pitch 400 (card 200 + gap 200); centre slot 2 of 3 shown, half a pitch a step on the linear curve.
         Assert.Equal(new[] { 0, -200, 600, 400, 200 }, Xs(c));
         for (int i = 0; i < 5; i++) Assert.Equal(i == 0 ? 1f : 0.5f, Card(c, i).localScale.x, 4);
-        Assert.Equal(new[] { 5, 4, 1, 2, 3 }, new[] { 0, 1, 2, 3, 4 }.Select(i => Card(c, i).GetSiblingIndex()));
+        Assert.Equal(new[] { "card", "2", "3", "4", "1", "0" }, Children(c));
 
         Drag(640, 360, 50, 0, 30, 0);
         Assert.Equal(0.8f, c.current, 4);
@@ -277,7 +264,7 @@ public class PointerTests : Scene
 
         Assert.Equal(1f, c.current, 4);
         Assert.Equal(new[] { 200, 0, -200, 600, 400 }, Xs(c));
-        Assert.Equal(5, Card(c, 1).GetSiblingIndex());
+        Assert.Equal("1", Children(c)[5]);
         Assert.Equal(new[] { "0", "1" }, focus);
     }
 
@@ -316,8 +303,8 @@ public class PointerTests : Scene
     static Transform Fx(Camera cam)
     {
         Transform root = UiRoot(cam);
-        GameObject fx = Ui("fx", root, 0, 0, 1280, 720, false);
-        GameObject burst = Ui("burst", fx.transform, 0, 0, 10, 10, false);
+        GameObject fx = Ui("fx", root, 0, 0, 1280, 720);
+        GameObject burst = Ui("burst", fx.transform, 0, 0, 10, 10);
         foreach (float d in new[] { 0.5f, 1f })
         {
             ParticleSystem ps = new GameObject("ps").AddComponent<ParticleSystem>();
@@ -362,13 +349,9 @@ public class PointerTests : Scene
     [Fact]
     public void ClickParticlePlaysNothingWithoutACameraCanvas()
     {
-        List<string> errors = new List<string>();
-        Application.LogCallback log = (m, t, type) => { if (type == LogType.Error) errors.Add(m); };
-        Application.logMessageReceived += log;
-        Transform fx = Fx(null);
-        MouseUp(640, 360);
-        Application.logMessageReceived -= log;
-        Assert.Equal(new[] { "Failed to find camera", "camera or container is null" }, errors);
+        Transform fx = null;
+        string[] log = Logged(() => { fx = Fx(null); MouseUp(640, 360); });
+        Assert.Equal(new[] { "[Error] Failed to find camera", "[Error] camera or container is null" }, log.Where(l => l.StartsWith("[Error] ")));
         Assert.Equal(1, fx.childCount);
     }
 }

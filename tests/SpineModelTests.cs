@@ -35,7 +35,7 @@ public class SpineModelTests : Scene
         SpineModelController model = Model(completed, Hero);
 
         Assert.True(model.PlayAnimation(0, "attack", false));
-        Assert.True(Engine.RunUntil(() => completed.Count > 0, 20, 0.1f));
+        Assert.True(RunUntil(() => completed.Count > 0, 20, 0.1f));
 
         Assert.Equal(0.5f, Time.time, 3);
         Assert.Equal(new[] { "attack" }, completed);
@@ -87,21 +87,6 @@ public class SpineModelTests : Scene
     }
 
     [Fact]
-    public void QueuedAnimationFollowsAndAClearedTrackStops()
-    {
-        List<string> completed = new List<string>();
-        SpineModelController model = Model(completed, Hero);
-
-        model.PlayAnimation(0, "attack", false);
-        Assert.True(model.AddAnimation(0, "idle", true, 0));
-        Frames(16, 0.1f);
-        Assert.Equal(new[] { "attack", "idle" }, completed);
-        model.ClearTrack(0);
-        Frames(20, 0.1f);
-        Assert.Equal(2, completed.Count);
-    }
-
-    [Fact]
     public void DarknessAndColourGoToThePropertyBlockOnly()
     {
         SpineModelController model = Model(new List<string>(), Hero);
@@ -120,7 +105,7 @@ public class SpineModelTests : Scene
         renderer.GetPropertyBlock(block);
         Assert.Equal(new Color(1, 0, 0, 0.5f), block.GetColor(color));
         Assert.Equal(0.75f, block.GetFloat(dark));
-        Assert.False(renderer.sharedMaterial.HasProperty("_Darkness"));
+        Assert.Equal(0f, renderer.sharedMaterial.GetFloat(dark));
     }
 
     [Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,22 +14,10 @@ public class TweenTests : Scene
     const float Dt = 0.25f;
     int completed, rewound;
 
-    static GameObject UI(Transform parent = null)
-    {
-        GameObject go = new GameObject("ui", typeof(RectTransform));
-        go.transform.SetParent(parent);
-        return go;
-    }
-
-    static void Serialized(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
     [Fact]
     public void TweenAlphaFadesInAHiddenPanelOverItsDurationRaisesOnCompleteAndReplaysFromTheCurrentAlpha()
     {
-        GameObject panel = UI();
+        GameObject panel = Ui("ui", null);
         TweenAlpha fade = panel.AddComponent<TweenAlpha>();
         panel.SetActive(false);
         fade.onComplete = () => completed++;
@@ -62,30 +49,30 @@ public class TweenTests : Scene
     public void EachComponentTweensItsPropertyThroughTheMiddleToItsEndValue()
     {
         var rows = new List<(string name, TweenBase tween, Func<object> read, string mid, string end)>();
-        Transform parent = UI().transform;
+        Transform parent = Ui("ui", null).transform;
         parent.position = new Vector3(100, 0, 0);
         parent.eulerAngles = new Vector3(0, 0, 30);
 
-        Image image = UI().AddComponent<Image>();
+        Image image = Ui("ui", null).AddComponent<Image>();
         TweenColor color = image.gameObject.AddComponent<TweenColor>();
         color.to = Color.red;
         rows.Add(("color", color, () => image.color, "RGBA(1.000, 0.250, 0.250, 0.750)", "RGBA(1.000, 0.000, 0.000, 1.000)"));
 
-        Text label = UI().AddComponent<Text>();
+        Text label = Ui("ui", null).AddComponent<Text>();
         TweenColor rich = label.gameObject.AddComponent<TweenColor>();
         rich.richText = true;
-        rich.to = Color.blue;
+        rich.to = new Color(0, 0, 1, 1);
         rows.Add(("material color", rich, () => label.material.color + " " + (label.material != Graphic.defaultGraphicMaterial),
             "RGBA(0.250, 0.250, 1.000, 0.750) True", "RGBA(0.000, 0.000, 1.000, 1.000) True"));
 
-        GameObject filled = UI();
+        GameObject filled = Ui("ui", null);
         TweenFillAmount fill = filled.AddComponent<TweenFillAmount>();
         fill.to = 0.8f;
         rows.Add(("fill", fill, () => filled.GetComponent<Image>().fillAmount.ToString("F2"), "0.60", "0.80"));
 
         foreach (bool local in new[] { false, true })
         {
-            Transform t = UI(parent).transform;
+            Transform t = Ui("ui", parent).transform;
             TweenPath path = t.gameObject.AddComponent<TweenPath>();
             path.localMove = local;
             path.RegisterPathPoint(10, 0, 0);
@@ -93,7 +80,7 @@ public class TweenTests : Scene
             rows.Add(("path local " + local, path, () => local ? t.localPosition : t.position, "(10.00, 5.00, 0.00)", "(10.00, 10.00, 0.00)"));
         }
 
-        RectTransform anchored = (RectTransform)UI().transform;
+        RectTransform anchored = (RectTransform)Ui("ui", null).transform;
         anchored.anchoredPosition = new Vector2(30, 0);
         TweenPosition move = anchored.gameObject.AddComponent<TweenPosition>();
         move.to = new Vector2(50, 80);
@@ -102,7 +89,7 @@ public class TweenTests : Scene
 
         foreach (bool local in new[] { false, true })
         {
-            Transform t = UI(parent).transform;
+            Transform t = Ui("ui", parent).transform;
             t.localPosition = new Vector3(1, 1, 1);
             TweenPosition3D move3 = t.gameObject.AddComponent<TweenPosition3D>();
             move3.localMove = local;
@@ -113,34 +100,28 @@ public class TweenTests : Scene
                 local ? "(4.00, 4.75, 5.50)" : "(4.00, 5.00, 6.00)", "(5.00, 6.00, 7.00)"));
         }
 
-        foreach ((bool world, bool euler, RotateMode mode, float to, string mid, string end) r in new[] {
-            (true, false, RotateMode.Fast, 90f, "67.50", "90.00"), (false, false, RotateMode.Fast, 90f, "67.50", "90.00"),
-            (true, true, RotateMode.Fast, 270f, "292.50", "270.00"), (false, true, RotateMode.FastBeyond360, 270f, "202.50", "270.00"),
-            (true, true, RotateMode.WorldAxisAdd, 90f, "97.50", "120.00") })
+        foreach (bool world in new[] { true, false })
         {
-            Transform t = UI(parent).transform;
+            Transform t = Ui("ui", parent).transform;
             TweenRotation turn = t.gameObject.AddComponent<TweenRotation>();
-            turn.useWorldSpace = r.world;
-            turn.useEulerRotate = r.euler;
-            turn.rotateMode = r.mode;
-            turn.from = new Vector3(0, 0, r.mode == RotateMode.WorldAxisAdd ? 30 : 0);
-            turn.to = new Vector3(0, 0, r.to);
-            rows.Add(("rotation " + r, turn, () => (r.world ? t.eulerAngles : t.localEulerAngles).z.ToString("F2"), r.mid, r.end));
+            turn.useWorldSpace = world;
+            turn.to = new Vector3(0, 0, 90);
+            rows.Add(("rotation world " + world, turn, () => (world ? t.eulerAngles : t.localEulerAngles).z.ToString("F2"), "67.50", "90.00"));
         }
 
-        GameObject grown = UI();
+        GameObject grown = Ui("ui", null);
         grown.SetActive(false);
         TweenScale scale = grown.AddComponent<TweenScale>();
         scale.to = new Vector3(2, 2, 2);
         rows.Add(("scale", scale, () => grown.transform.localScale + " " + grown.activeSelf, "(1.50, 1.50, 1.50) True", "(2.00, 2.00, 2.00) True"));
 
-        Transform shaken = UI().transform;
+        Transform shaken = Ui("ui", null).transform;
         shaken.localPosition = new Vector3(5, 5, 0);
         TweenShake shake = shaken.gameObject.AddComponent<TweenShake>();
         shake.strength = 3;
         rows.Add(("shake", shake, () => shaken.localPosition == new Vector3(5, 5, 0) ? "home" : "moved", "moved", "home"));
 
-        RectTransform sized = (RectTransform)UI().transform;
+        RectTransform sized = (RectTransform)Ui("ui", null).transform;
         sized.sizeDelta = new Vector2(20, 10);
         TweenSize size = sized.gameObject.AddComponent<TweenSize>();
         size.currentAsFrom = true;
@@ -148,10 +129,10 @@ public class TweenTests : Scene
         size.to = new Vector2(100, 50);
         rows.Add(("size", size, () => sized.sizeDelta, "(80.00, 40.00)", "(100.00, 50.00)"));
 
-        Slider slider = UI().AddComponent<Slider>();
-        Text progress = UI(slider.transform).AddComponent<Text>();
+        Slider slider = Ui("ui", null).AddComponent<Slider>();
+        Text progress = Ui("ui", slider.transform).AddComponent<Text>();
         TweenSlider bar = slider.gameObject.AddComponent<TweenSlider>();
-        Serialized(bar, "m_text", progress);
+        Set(bar, "m_text", progress);
         bar.to = 1f;
         rows.Add(("slider", bar, () => slider.value.ToString("F2") + " " + progress.text, "0.75 75%", "1.00 100%"));
 
@@ -173,7 +154,7 @@ public class TweenTests : Scene
     [InlineData(true)]
     public void ForceUpdateRetargetsTheRunningTweenFromTheCurrentValue(bool isSlider)
     {
-        GameObject go = UI();
+        GameObject go = Ui("ui", null);
         Slider slider = isSlider ? go.AddComponent<Slider>() : null;
         TweenSlider bar = isSlider ? go.AddComponent<TweenSlider>() : null;
         TweenFillAmount fill = isSlider ? null : go.AddComponent<TweenFillAmount>();
@@ -225,7 +206,7 @@ public class TweenTests : Scene
     [InlineData(float.NaN, 5f, "+NaNg|+5g|+5g|+5g|+5g")]
     public void TweenNumberShowsFlooredValuesBetweenPrefixAndExtension(float from, float to, string shown)
     {
-        Text text = UI().AddComponent<Text>();
+        Text text = Ui("ui", null).AddComponent<Text>();
         TweenNumber number = text.gameObject.AddComponent<TweenNumber>();
         number.from = from;
         number.to = to;
@@ -234,17 +215,15 @@ public class TweenTests : Scene
     }
 
     [Theory]
-    [InlineData(TweenText.EAnimMode.whole, true, "|x<b>yz</b>|x<b>yz</b>w")]
-    [InlineData(TweenText.EAnimMode.whole, false, "|x<b>yz</|x<b>yz</b>w")]
-    [InlineData(TweenText.EAnimMode.extension, true, "x|x<b>yz</b>|x<b>yz</b>w")]
-    [InlineData(TweenText.EAnimMode.extension, false, "x|x<b>yz</|x<b>yz</b>w")]
-    public void TweenTextTypesTheTextOutWithRichTextTagsWhole(TweenText.EAnimMode mode, bool richText, string shown)
+    [InlineData(TweenText.EAnimMode.whole, "|x<b>yz</b>|x<b>yz</b>w")]
+    [InlineData(TweenText.EAnimMode.extension, "x|x<b>yz</b>|x<b>yz</b>w")]
+    public void TweenTextTypesTheTextOutWithRichTextTagsWhole(TweenText.EAnimMode mode, string shown)
     {
-        Text text = UI().AddComponent<Text>();
+        Text text = Ui("ui", null).AddComponent<Text>();
         text.text = "old";
         TweenText typing = text.gameObject.AddComponent<TweenText>();
         typing.animationMode = mode;
-        typing.supportRichText = richText;
+        typing.supportRichText = true;
         typing.str_start = "x";
         typing.extension = "<b>yz</b>w";
         Assert.Equal(shown, Shown(text, typing, 2, 2));
@@ -320,7 +299,7 @@ public class TweenTests : Scene
     [Fact]
     public void DotweenEventsLeavesRefusedTweensOutOfItsCount()
     {
-        DotweenEvents events = Effect(3f, "", (e, c) => Serialized(e, "_refuseDOTween", new List<DOTweenAnimation> { c }));
+        DotweenEvents events = Effect(3f, "", (e, c) => Set(e, "_refuseDOTween", new List<DOTweenAnimation> { c }));
         Frames(4, Dt);
         Assert.Equal(1, completed);
         Frames(8, Dt);

@@ -40,10 +40,7 @@ public class UpdateTests : Scene
         ServerBuild(1);
         Site("update/android/1.0.0/version", "{\"app_version\":1,\"asset_version\":1}");
         Application.dataPath = Host.Repo("example/Assets");
-        Resources.root = Path.Combine(dir, "res");
-        Directory.CreateDirectory(Resources.root);
-        foreach (string file in Directory.GetFiles(Host.Repo("src/Resources")))
-            File.Copy(file, Path.Combine(Resources.root, Path.GetFileName(file)));
+        ShippedResources();
         Settings(false);
         Host.InstallStreamingAssets();
     }
@@ -104,7 +101,7 @@ public class UpdateTests : Scene
     GameObject Ui(string path) { return screen.transform.Find(path).gameObject; }
     string Txt(string path) { return Ui(path).GetComponent<Text>().text; }
     bool Done() { return screen == null || Tip.activeSelf; }
-    static bool Run(Func<bool> until) { return Engine.RunUntil(until, 5000); }
+    static bool Run(Func<bool> until) { return RunUntil(until, 5000); }
     static void Click(GameObject button) { ExecuteEvents.Execute(button, new PointerEventData(null), ExecuteEvents.pointerClickHandler); }
 
     void Boot()
@@ -145,7 +142,7 @@ public class UpdateTests : Scene
         Settings(offline);
         Boot();
         Run(() => Done() || served.Count > 0 && outcome == null);
-        Engine.RunUntil(() => false, 200);
+        RunUntil(() => false, 200);
 
         if (outcome == null)
         {

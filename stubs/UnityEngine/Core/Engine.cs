@@ -50,19 +50,6 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        /// <summary>Runs frames of <paramref name="deltaTime"/> until <paramref name="until"/> holds or
-        /// <paramref name="maxFrames"/> have run; tells whether it held.</summary>
-        public static bool RunUntil(Func<bool> until, int maxFrames = 10000, float deltaTime = 1f / 30f)
-        {
-            for (int i = 0; i < maxFrames; i++)
-            {
-                if (until()) return true;
-                RunFrame(deltaTime);
-                if (maxFrames > 100) System.Threading.Thread.Sleep(1);
-            }
-            return until();
-        }
-
         /// <summary>Destroys every object and clears time, queues and hooks' state: a new empty scene.</summary>
         public static void Reset()
         {

@@ -27,12 +27,6 @@ namespace UnityEngine
 
         public int length { get { return keys.Length; } }
 
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float t = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, t), new Keyframe(timeEnd, valueEnd, t, 0));
-        }
-
         public float Evaluate(float time)
         {
             if (keys.Length == 0) return 0f;
@@ -59,17 +53,8 @@ namespace UnityEngine
         GradientColorKey[] m_colorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
         GradientAlphaKey[] m_alphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
 
-        public GradientColorKey[] colorKeys { get { return (GradientColorKey[])m_colorKeys.Clone(); } set { m_colorKeys = Sorted(value, k => k.time); } }
-        public GradientAlphaKey[] alphaKeys { get { return (GradientAlphaKey[])m_alphaKeys.Clone(); } set { m_alphaKeys = Sorted(value, k => k.time); } }
-
-        static T[] Sorted<T>(T[] keys, Func<T, float> time)
-        {
-            T[] copy = (T[])keys.Clone();
-            Array.Sort(copy, (a, b) => time(a).CompareTo(time(b)));
-            return copy;
-        }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
+        public GradientColorKey[] colorKeys { get { return (GradientColorKey[])m_colorKeys.Clone(); } }
+        public GradientAlphaKey[] alphaKeys { get { return (GradientAlphaKey[])m_alphaKeys.Clone(); } }
 
         public Color Evaluate(float time)
         {

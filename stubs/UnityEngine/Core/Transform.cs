@@ -57,8 +57,6 @@ namespace UnityEngine
             m_parent = null;
         }
 
-        public int GetSiblingIndex() { return m_parent != null ? m_parent.m_children.IndexOf(this) : 0; }
-
         public void SetSiblingIndex(int index)
         {
             if (m_parent == null) return;

@@ -66,21 +66,6 @@ namespace UnityEngine.EventSystems
             }
             return any;
         }
-
-        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
-        {
-            for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
-                foreach (Component c in t.gameObject.GetComponents<Component>())
-                    if (c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)) return t.gameObject;
-            return null;
-        }
-
-        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
-        {
-            GameObject handler = GetEventHandler<T>(root);
-            if (handler != null) Execute(handler, eventData, callbackFunction);
-            return handler;
-        }
     }
 
     public class EventSystem : UIBehaviour

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
         [NonSerialized] internal readonly List<Delegate> m_calls = new List<Delegate>();
 
         public void RemoveAllListeners() { m_calls.Clear(); }
-        public int GetListenerCount() { return m_calls.Count; }
 
         protected void Add(Delegate d) { if (d != null) m_calls.Add(d); }
         protected void Remove(Delegate d) { m_calls.Remove(d); }

@@ -13,11 +13,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        internal static LogCallback s_logCallback;
-
-        public static event LogCallback logMessageReceived { add { s_logCallback += value; } remove { s_logCallback -= value; } }
-
         public static string dataPath { get; set; } = "";
         public static string persistentDataPath { get; set; } = "";
         public static string streamingAssetsPath { get; set; } = "";

@@ -61,8 +61,6 @@ namespace UnityEngine
 
         static int Id(string name) { return Shader.PropertyToID(name); }
 
-        public bool HasProperty(string name) { return m_sheet.values.ContainsKey(Id(name)); }
-
         public void SetFloat(string name, float value) { SetFloat(Id(name), value); }
         public void SetFloat(int nameID, float value) { m_sheet.Set(nameID, value); }
         public float GetFloat(string name) { return GetFloat(Id(name)); }
