@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component
     {
         [NonSerialized] internal Transform m_parent;
@@ -58,8 +56,6 @@ namespace UnityEngine
             if (m_parent != null) m_parent.m_children.Remove(this);
             m_parent = null;
         }
-
-        public int GetSiblingIndex() { return m_parent != null ? m_parent.m_children.IndexOf(this) : 0; }
 
         public void SetSiblingIndex(int index)
         {

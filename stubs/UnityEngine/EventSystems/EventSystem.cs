@@ -13,7 +13,6 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
         public virtual bool IsActive() { return isActiveAndEnabled; }
-        protected virtual void OnRectTransformDimensionsChange() { }
     }
 
     public interface IEventSystemHandler { }
@@ -33,9 +32,6 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }
-        public float distance;
-        public int depth;
-        public Vector2 screenPosition;
     }
 
     public class PointerEventData : BaseEventData
@@ -46,7 +42,6 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
         public GameObject rawPointerPress { get; set; }
-        public bool dragging { get; set; }
     }
 
     public static class ExecuteEvents
@@ -74,21 +69,6 @@ namespace UnityEngine.EventSystems
                 any = true;
             }
             return any;
-        }
-
-        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
-        {
-            for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
-                foreach (Component c in t.gameObject.GetComponents<Component>())
-                    if (c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)) return t.gameObject;
-            return null;
-        }
-
-        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
-        {
-            GameObject handler = GetEventHandler<T>(root);
-            if (handler != null) Execute(handler, eventData, callbackFunction);
-            return handler;
         }
     }
 
