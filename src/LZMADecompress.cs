@@ -142,16 +142,24 @@ public class FDecompressLzmaSingleFileTask : FDecompressLzmaTaskBase
         inStream.Read(lengthBytes, 0, 8);
         long length = BitConverter.ToInt64(lengthBytes, 0);
 
-        decoder.SetDecoderProperties(properties); //解压属性
+        try
+        {
+            decoder.SetDecoderProperties(properties); //解压属性
 
-        //进行解压操作
-        decoder.Code(inStream, outStream, inStream.Length, length, progress);
+            //进行解压操作
+            decoder.Code(inStream, outStream, inStream.Length, length, progress);
+        }
+        catch (Exception e)
+        {
+            // Corrupt or truncated data: the task finishes with errmsg set, and the streams and the
+            // copy are still released below.
+            errmsg = e.Message;
+        }
         outStream.Flush();
         inStream.Flush();
         inStream.Close();
         outStream.Close();
         FileSystem.DeleteFile(source);
-        // This is reached only when decoding returns, and isFinished stays false otherwise.
         OnFinished();
     }
 }

@@ -575,7 +575,7 @@ public class UpdateManager : Singleton<UpdateManager>
 			yield return wait;
 		}
 		SaveBackupFile();
-		if(!is_success)
+		if(!is_success || decompressed < total)
 		{
 			UpdateFinished(EUpdateResult.download_failure);
 		}
@@ -592,12 +592,12 @@ public class UpdateManager : Singleton<UpdateManager>
 		{
 			if(tasks[i].isFinished)
 			{
-				decompressed += 1f;
 				if(string.IsNullOrEmpty(tasks[i].errmsg))
 				{
 					BundleBrief brief = GetBundleInfo(tasks[i].name);
 					if(brief != null)
 					{
+						decompressed += 1f;
 						if(!m_BackupBundleBrief.ContainsKey(brief.name))
 						{
 							m_BackupBundleBrief.Add(brief.name, brief.hash);
@@ -607,10 +607,10 @@ public class UpdateManager : Singleton<UpdateManager>
 							m_BackupBundleBrief[brief.name] = brief.hash;
 						}
 						SaveBackupFile();
-						tasks.RemoveAt(i);
-						m_SuccessDownload.Remove(brief.hash);
 					}
 				}
+				m_SuccessDownload.Remove(tasks[i].name);
+				tasks.RemoveAt(i);
 			}
 			else
 			{

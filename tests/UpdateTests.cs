@@ -162,7 +162,8 @@ public class UpdateTests : Scene
     [InlineData(false, false)]
     [InlineData(true, false)]
     [InlineData(false, true)]
-    public void NewerAssetsAreDownloadedUnpackedAndRecorded(bool mobile, bool oneMissing)
+    [InlineData(false, false, true)] // C's packed data is cut short: its unpacking fails, and the update ends as failed
+    public void NewerAssetsAreDownloadedUnpackedAndRecorded(bool mobile, bool oneMissing, bool corrupt = false)
     {
         string assets = Path.Combine(Application.persistentDataPath, "assets");
         Directory.CreateDirectory(assets);
@@ -175,7 +176,7 @@ public class UpdateTests : Scene
         PlayerPrefs.SetInt("game_build", 1);
         Site("update/android/1.0.0/version", "{\"app_version\":1,\"asset_version\":2}");
         Site("update/android/1.0.0/a2", Lzma("new A"));
-        Site("update/android/1.0.0/c1", Lzma("new C"));
+        Site("update/android/1.0.0/c1", corrupt ? Lzma("new C").Take(16).ToArray() : Lzma("new C"));
         Site("update/android/1.0.0/" + MANIFEST, Lzma("[{\"name\":\"A\",\"hash\":\"a2\",\"size\":5,\"zip_size\":60000000},{\"name\":\"C\",\"hash\":\"c1\",\"size\":5}" +
             (oneMissing ? ",{\"name\":\"D\",\"hash\":\"d1\",\"size\":5}]" : "]")));
         if (mobile) Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
@@ -190,13 +191,13 @@ public class UpdateTests : Scene
         }
 
         Assert.Equal("new A", File.ReadAllText(Path.Combine(assets, "a2")));
-        Assert.Equal("new C", File.ReadAllText(Path.Combine(assets, "c1")));
+        if (!corrupt) Assert.Equal("new C", File.ReadAllText(Path.Combine(assets, "c1")));
         // b1 (dropped) is deleted and nothing packed is left; a1 (replaced) stays, as the code leaves it.
         Assert.Equal(new[] { BACKUP, MANIFEST, "a1", "a2", "c1" }.Order(), Directory.GetFiles(assets).Select(Path.GetFileName).Order());
         Dictionary<string, string> installed = JsonMapper.ToObject<Dictionary<string, string>>(File.ReadAllText(Path.Combine(assets, BACKUP)));
-        Assert.Equal(new Dictionary<string, string> { { "A", "a2" }, { "C", "c1" } }, installed);
+        Assert.Equal(corrupt ? new Dictionary<string, string> { { "A", "a2" } } : new Dictionary<string, string> { { "A", "a2" }, { "C", "c1" } }, installed);
         Assert.Equal(oneMissing ? 4 : 0, served.Count(s => s == "GET /update/android/1.0.0/d1 404"));
-        if (oneMissing) Assert.Equal("The update could not be downloaded. Please try again later.", Txt("root_tip/txt_content"));
+        if (oneMissing || corrupt) Assert.Equal("The update could not be downloaded. Please try again later.", Txt("root_tip/txt_content"));
         else Assert.True(screen == null);
     }
 
@@ -362,5 +363,12 @@ public class UpdateTests : Scene
         task = new FDecompressLzmaSingleFileTask(src, to, true);
         task.Decompress();
         Assert.Equal("File not exist", task.isFinished ? task.errmsg : null);
+
+        // Packed data cut short: the task finishes with the decoder's error and its copy is released and deleted.
+        File.WriteAllBytes(src, Lzma("bundle").Take(16).ToArray());
+        task = new FDecompressLzmaSingleFileTask(src, to, false);
+        task.Decompress();
+        Assert.True(task.isFinished && task.errmsg != null);
+        Assert.False(File.Exists(src) || File.Exists(Path.Combine(dir, "h.7z")));
     }
 }
