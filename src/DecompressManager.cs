@@ -38,18 +38,25 @@ public class DecompressThread
     {
         if (action != null)
         {
-            action.Invoke();
+            try
+            {
+                action.Invoke();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
 
-        // running is cleared after the action returns, so Update can reuse this slot.
+        // running is cleared after the action returns or throws, so Update can reuse this slot; the
+        // thread field is cleared first, so it never drops the next thread that SetAction stores.
         action = null;
+        thread = null;
         lock (lockObject)
         {
             running = false;
         }
-
-        thread = null;
     }
 }
 

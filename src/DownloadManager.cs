@@ -32,11 +32,18 @@ public class DownloadManager : Singleton<DownloadManager>
         {
             if (action != null)
             {
-                action.Invoke();
+                try
+                {
+                    action.Invoke();
+                }
+                catch (System.Exception e)
+                {
+                    UnityEngine.Debug.LogException(e);
+                }
             }
 
-            // running is cleared only after the action returns, so the slot can take new work on
-            // the next Update.
+            // running is cleared only after the action returns or throws, so the slot can take new
+            // work on the next Update.
             action = null;
             lock (lockObject)
             {

@@ -345,6 +345,11 @@ public class UpdateTests : Scene
         Assert.Equal(2, queue.Count);
         gate.Set();
         Assert.True(SpinWait.SpinUntil(() => { manager.Update(); return done == 12; }, 5000));
+
+        // Work that throws frees its slot: ten throwing actions, then one more still runs.
+        for (int i = 0; i < 10; i++) manager.Request(() => throw new IOException("locked"));
+        manager.Request(() => Interlocked.Increment(ref done));
+        Assert.True(SpinWait.SpinUntil(() => { manager.Update(); return done == 13; }, 5000));
     }
 
     [Fact]
@@ -352,6 +357,7 @@ public class UpdateTests : Scene
     {
         string src = Path.Combine(dir, "h.tmp"), to = Path.Combine(dir, "h");
         File.WriteAllBytes(src, Lzma("bundle"));
+        for (int i = 0; i < 10; i++) DecompressManager.Instance.Join(() => throw new IOException("disk full"));
         FDecompressLzmaSingleFileTask task = new FDecompressLzmaSingleFileTask(src, to, true);
         task.Decompress();
         Thread.Sleep(100);
