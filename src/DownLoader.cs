@@ -162,7 +162,8 @@ public class DownLoader
     private void PreStart()
     {
         // Update relays state to the handler from the main loop, while the transfer runs on
-        // another thread.
+        // another thread. It is hooked once, however often Retry comes here again.
+        Events.UpdateEvent -= Update;
         Events.UpdateEvent += Update;
 
         // Queued downloads share the DownloadManager worker slots. Immediate ones get their own
@@ -294,6 +295,12 @@ public class DownLoader
 
 
             webResponse = webRequest.GetResponse() as HttpWebResponse;
+            // A server that ignores the range answers with the whole file: the partial data is dropped.
+            if (webResponse.StatusCode != HttpStatusCode.PartialContent)
+            {
+                startPosition = 0;
+                tmpFileStream.SetLength(0);
+            }
 
             byte[] buffer = new byte[READ_BUFFER_LEN];
             // ContentLength covers only the remaining bytes. For example, 300 KB on disk plus a

@@ -314,10 +314,19 @@ public class UpdateTests : Scene
     [InlineData(false, 4, false, "GET /f 206")] // without resume a stale partial file is dropped
     [InlineData(true, 5000, false, "GET /f 416,GET /f 206")] // a failed range drops the partial file: the retry starts over
     [InlineData(false, 0, true, "")] // a file already there is not fetched
+    [InlineData(true, 1200, false, null)] // a server that ignores the range sends the whole file, which replaces the partial data
     public void DownLoaderRetriesResumesAndSkips(bool resume, int partial, bool present, string requests)
     {
         byte[] data = Enumerable.Range(0, 5000).Select(i => (byte)i).ToArray();
         Site("f", data);
+        if (requests == null)
+        {
+            server.Stop();
+            HttpListener whole = new HttpListener();
+            whole.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            whole.Start();
+            whole.BeginGetContext(r => { HttpListenerResponse rsp = whole.EndGetContext(r).Response; rsp.ContentLength64 = data.Length; rsp.OutputStream.Write(data); rsp.Close(); whole.Close(); }, null);
+        }
         string file = Path.Combine(dir, "f");
         if (partial > 0) File.WriteAllBytes(file + ".tmp", new byte[partial]);
         if (present) File.WriteAllBytes(file, data);
@@ -328,7 +337,11 @@ public class UpdateTests : Scene
         Assert.Equal(EDownLoadState.Finshed, loader.state);
         Assert.Equal(data, File.ReadAllBytes(file));
         Assert.False(File.Exists(file + ".tmp"));
-        Assert.Equal(requests, string.Join(",", served));
+        Assert.Equal(requests ?? "", string.Join(",", served));
+        int calls = 0;
+        loader.handler = l => calls++;
+        Events.RaiseUpdate();
+        Assert.Equal(1, calls); // hooked to the frame once, however often it was retried
     }
 
     [Fact]
