@@ -22,6 +22,7 @@ public class ResourceManager : MonoSingleton<ResourceManager>
 
     private Dictionary<string, string> asset2Bundle;
     private HashSet<string> bundleLoaded;
+    private Dictionary<string, Action> bundleCallbacks = new Dictionary<string, Action>();
 
     private static ResourceManager ins;
     private VersionControl version;
@@ -419,10 +420,13 @@ public class ResourceManager : MonoSingleton<ResourceManager>
 
     internal void InternalLoadBundleAsync(string name, AssetCache.EUnloadWay way, Action callback)
     {
-        // A request for a name already loading returns early without running its callback; the
+        // A request for a name already loading is called back when that load completes; the
         // mark is set after the cache check, so a cached bundle calls back and leaves no mark.
         if (IsLoadingBundle(name))
+        {
+            bundleCallbacks[name] += callback;
             return;
+        }
 
 
         AssetBundle bundle = bundles.Get<AssetBundle>(name);
@@ -432,6 +436,7 @@ public class ResourceManager : MonoSingleton<ResourceManager>
             return;
         }
         bundleLoaded.Add(name);
+        bundleCallbacks[name] = callback;
 
         ICollection<string> depends = version.GetBundleDepends(name);
         foreach (string depend in depends)
@@ -444,12 +449,14 @@ public class ResourceManager : MonoSingleton<ResourceManager>
 
         var path = Paths.GetAssetPath(name);
         AssetBundleCreateRequest request = AssetBundle.LoadFromFileAsync(path);
-        // The mark is cleared only when the request completes; any request for the same name in
-        // the meantime is dropped, together with its callback.
+        // The mark is cleared only when the request completes, which then calls back every request
+        // for the same name made in the meantime.
         request.completed += operation =>
         {
             bundle = request.assetBundle;
             bundleLoaded.Remove(name);
+            callback = bundleCallbacks[name];
+            bundleCallbacks.Remove(name);
             if (bundle == null)
             {
                 Debug.LogErrorFormat("missing assetbundle => {0}  {1}", path, version.GetBundleName(name));
@@ -968,7 +975,7 @@ public class SpriteLoader : MonoBehaviour , IDestroy
         asset = sprite;
         if(asset == null)
         {
-            image.color = Transparent;
+            SpriteRenderer.color = Transparent;
             return;
         }
         SpriteRenderer.sprite = asset;

@@ -139,10 +139,12 @@ public class AssetTests : Scene
     [Fact]
     public void APackedSpriteLoadsItsAtlasOnceAndEverySpriteInItIsCached()
     {
-        Sprite smile = null, cry = null, angry = null;
+        Sprite smile = null, cry = null, angry = null, early = null;
         ResourceManager.LoadAssetAsync<Sprite>(Face + "smile.png", s => smile = s);
+        ResourceManager.LoadAssetAsync<Sprite>(Face + "cry.png", s => early = s); // while the atlas is loading
         Frames(2);
         Assert.Equal("smile", smile.name);
+        Assert.Equal("cry", early.name);
 
         ResourceManager.LoadAssetAsync<Sprite>(Face + "cry.png", s => cry = s);
         Assert.Equal("cry", cry.name);
