@@ -103,13 +103,13 @@ public class UI_Update : MonoBehaviour
             //为什么用到两步而不是一步？int转string无法指定小数位数，用的话需要用float
             if (step == EUpdateStep.Installing)
             {
-                str = string.Format(str, 100);
+                str = string.Format(str, "100.00");
             }
             else
             {
                 // The label is sized once for the widest expected text, so later progress updates
                 // do not resize it.
-                str = string.Format(str, 0, 1000);   //预设用最大长度
+                str = string.Format(str, "100.00", 1000);   //预设用最大长度
             }
         }
 
@@ -220,7 +220,7 @@ public class UI_Update : MonoBehaviour
         if (this.localize != null)
             this.localize.Clear();
         this.localize = null;
-        UI_Update.ins = null;
+        if (UI_Update.ins == this) UI_Update.ins = null;
     }
 
     private void OnClickOkBtn()
@@ -231,9 +231,9 @@ public class UI_Update : MonoBehaviour
         Action cb = m_CallbackOk;
         m_CallbackOk = null;
 
-        if (cb != null) cb();
-
         root_tip.SetActive(false);
+
+        if (cb != null) cb();
     }
 
     private void OnClickCancelBtn()
@@ -242,8 +242,8 @@ public class UI_Update : MonoBehaviour
         Action cb = m_CallbackCancel;
         m_CallbackCancel = null;
 
-        if (cb != null) cb();
-
         root_tip.SetActive(false);
+
+        if (cb != null) cb();
     }
 }

@@ -223,7 +223,9 @@ public class UpdateTests : Scene
     [Fact]
     public void UpdateScreenShowsLocalizedStepsAndAFailureWindowWithTheCalledBackButtons()
     {
-        screen = Host.BuildBootScene();
+        Host.BuildBootScene();
+        screen = Host.BuildBootScene(); // a second screen replaces the first, whose destroy comes at the frame's end
+        Frames(1);
         UI_Update.SetUpdateStateText(EUpdateStep.Prestart);
         Assert.Equal("Checking the game version...", Txt("txt_state"));
         UI_Update.SetUpdateStateText(EUpdateStep.Downlading, 3f, 4f);
@@ -253,6 +255,12 @@ public class UpdateTests : Scene
         Click(Ui("root_tip/btn_cancel"));
         Assert.Equal(new[] { 1, 1 }, new[] { ok, cancel });
         Assert.False(Tip.activeSelf);
+
+        // A callback that opens the window again leaves it open, with the new message.
+        UI_Update.ShowFailureWindow(EUpdateResult.bind_server_failure, () => UI_Update.ShowFailureWindow(EUpdateResult.download_failure, () => ok++));
+        Click(Ui("root_tip/btn_ok"));
+        Assert.True(Tip.activeSelf);
+        Assert.Equal("The update could not be downloaded. Please try again later.", Txt("root_tip/txt_content"));
     }
 
     static byte[] Archive(params string[] pathsAndTexts)
