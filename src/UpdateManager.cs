@@ -645,9 +645,9 @@ public class UpdateManager : Singleton<UpdateManager>
 			case EUpdateResult.success:
 				m_UpdateStep = EUpdateStep.InitialGame;
 				UI_Update.SetUpdateStateText(m_UpdateStep);
-				PlayerPrefs.SetString(KEY_BUILD_VERSION, string.Format("{0}.{1}", latest_app_version, latest_asset_version));
+				PlayerPrefs.SetInt(KEY_BUILD_VERSION, latest_asset_version);
 				onUpdateFinished.Invoke();
-				Debug.LogFormat("updated to version:: {0}", PlayerPrefs.GetString(KEY_BUILD_VERSION));
+				Debug.LogFormat("updated to version:: {0}.{1}", latest_app_version, PlayerPrefs.GetInt(KEY_BUILD_VERSION));
 				break;
 			case EUpdateResult.bind_server_failure:
 				UI_Update.ShowFailureWindow(result, OnClickRetry);

@@ -126,6 +126,7 @@ public class UpdateTests : Scene
         Assert.True(ResourceManager.Instance.isInitilized);
         Assert.Equal(new[] { "GET /api/server_state 200", "POST /api/get_version 200", "GET /update/android/1.0.0/version 200" }, served);
         Assert.Equal("{}", File.ReadAllText(Paths.assetsPath + BACKUP));
+        Assert.Equal(1, PlayerPrefs.GetInt("game_build")); // the asset version, as the next launch reads it
     }
 
     [Theory]
