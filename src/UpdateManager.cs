@@ -723,8 +723,10 @@ public class UpdateManager : Singleton<UpdateManager>
 				UpdateFinished(EUpdateResult.invalid_app_url);
 				break;
 			case EInstallError.BadApplication:
+				UpdateFinished(EUpdateResult.app_not_valid);
 				break;
 			case EInstallError.NotGranted:
+				UpdateFinished(EUpdateResult.app_not_valid);
 				break;
 		}
 	}
