@@ -287,6 +287,8 @@ public class UpdateManager : Singleton<UpdateManager>
 			if(!string.IsNullOrEmpty(request.error))
 			{
 				Debug.LogErrorFormat("{0} is not exist in streaming asset path", file_bm);
+				request.Dispose();
+				UpdateFinished(EUpdateResult.app_not_valid);
 				yield break;
 			}
 			byte[] data = request.downloadHandler.data;
@@ -329,6 +331,7 @@ public class UpdateManager : Singleton<UpdateManager>
 	{
 		string url = string.Format("{0}/{1}?{2}", m_UpdateServerUrl, APPLICATION_VERSION_FILE, Util.GetTimeStamp(false));
 		int count = 0;
+		bool got = false;
 		WaitForSeconds wait = new WaitForSeconds(RETRY_INTERNAL);
 		while(true)
 		{
@@ -340,11 +343,14 @@ public class UpdateManager : Singleton<UpdateManager>
 				FUpdateInfo info = JsonMapper.ToObject<FUpdateInfo>(request.downloadHandler.text);
 				latest_asset_version = info.asset_version;
 				latest_app_version = info.app_version;
+				got = true;
+				request.Dispose();
 				break;
 			}
 			else
 			{
 				Debug.LogErrorFormat("Failed to download {0}. reason:{1}", url, request.error);
+				request.Dispose();
 				if(count >= MAX_RETRY_TIMES)
 				{
 					break;
@@ -352,7 +358,7 @@ public class UpdateManager : Singleton<UpdateManager>
 				yield return wait;
 			}
 		}
-		if(count < MAX_RETRY_TIMES)
+		if(got)
 		{
 			int local_version = PlayerPrefs.GetInt(KEY_BUILD_VERSION, 0);
 			if(local_version == latest_asset_version)
@@ -391,10 +397,12 @@ public class UpdateManager : Singleton<UpdateManager>
 			{
 				new FDecompressLzmaSingleFileTask(bm_data_file, request.downloadHandler.data,false).Decompress();
 				newStates = JsonMapper.ToObject<List<BundleBrief>>(File.ReadAllText(bm_data_file));
+				request.Dispose();
 				break;
 			}
 			else
 			{
+				request.Dispose();
 				count++;
 				yield return new WaitForSeconds(RETRY_INTERNAL);
 				Debug.LogWarningFormat("cant connect to update server. retry {0} after {1} seconds", count, RETRY_INTERNAL);
