@@ -45,7 +45,8 @@ public class DecompressLZMATask
         this.fileStream = fileStream;
         if (string.IsNullOrEmpty(outDirectoryPath))
         {
-            this.outDirectoryPath = Path.GetDirectoryName(filePath);
+            // A stream has no folder of its own: it unpacks into the current one.
+            this.outDirectoryPath = Directory.GetCurrentDirectory();
         }
         else
         {

@@ -292,6 +292,16 @@ public class UpdateTests : Scene
         Assert.Equal(big, File.ReadAllText(Path.Combine(output, "lua/main.lua")));
         Assert.Equal(new[] { 2, 2 }, new[] { task.FileWriteCount, task.FileTotalCount });
 
+        // A stream given no output folder unpacks into the current one.
+        string cwd = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(output);
+        task = new DecompressLZMATask(new MemoryStream(Archive("s.txt", "3")));
+        task.Begin();
+        bool finished = SpinWait.SpinUntil(() => task.State == EDecompressState.Finsh, 5000);
+        Directory.SetCurrentDirectory(cwd);
+        Assert.True(finished);
+        Assert.Equal("3", File.ReadAllText(Path.Combine(output, "s.txt")));
+
         // On its thread the refusal would end the process: run the same work here to see it.
         task = new DecompressLZMATask(new MemoryStream(Archive("ok.txt", "1", "../evil.txt", "2")), output);
         Exception refused = Assert.Throws<TargetInvocationException>(() => typeof(DecompressLZMATask).GetMethod("decompress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, null));
