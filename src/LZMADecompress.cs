@@ -44,6 +44,8 @@ public abstract class FDecompressLzmaTaskBase
 
     protected bool bAsync = true; //是否异步解压
 
+    protected long unpackedLength;
+
     public abstract void Decompress();
 
     public FDecompressLzmaTaskBase(bool async)
@@ -57,9 +59,9 @@ public abstract class FDecompressLzmaTaskBase
 
     void SetProgress(long decompressed, long total)
     {
-        // percent is the first value divided by the second, so 200 and 800 give 0.25. A second
-        // value of 0 yields Infinity or NaN instead of throwing.
-        percent = (decompressed * 1f) / total;
+        // The decoder reports the bytes read and the bytes written so far; percent is the bytes
+        // written over the unpacked length, so 200 of 800 gives 0.25.
+        percent = (total * 1f) / unpackedLength;
     }
 
     protected void OnFinished()
@@ -141,6 +143,7 @@ public class FDecompressLzmaSingleFileTask : FDecompressLzmaTaskBase
         byte[] lengthBytes = new byte[8];
         inStream.Read(lengthBytes, 0, 8);
         long length = BitConverter.ToInt64(lengthBytes, 0);
+        unpackedLength = length;
 
         try
         {
