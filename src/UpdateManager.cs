@@ -287,6 +287,8 @@ public class UpdateManager : Singleton<UpdateManager>
 			if(!string.IsNullOrEmpty(request.error))
 			{
 				Debug.LogErrorFormat("{0} is not exist in streaming asset path", file_bm);
+				request.Dispose();
+				UpdateFinished(EUpdateResult.app_not_valid);
 				yield break;
 			}
 			byte[] data = request.downloadHandler.data;
@@ -329,6 +331,7 @@ public class UpdateManager : Singleton<UpdateManager>
 	{
 		string url = string.Format("{0}/{1}?{2}", m_UpdateServerUrl, APPLICATION_VERSION_FILE, Util.GetTimeStamp(false));
 		int count = 0;
+		bool got = false;
 		WaitForSeconds wait = new WaitForSeconds(RETRY_INTERNAL);
 		while(true)
 		{
@@ -340,11 +343,14 @@ public class UpdateManager : Singleton<UpdateManager>
 				FUpdateInfo info = JsonMapper.ToObject<FUpdateInfo>(request.downloadHandler.text);
 				latest_asset_version = info.asset_version;
 				latest_app_version = info.app_version;
+				got = true;
+				request.Dispose();
 				break;
 			}
 			else
 			{
 				Debug.LogErrorFormat("Failed to download {0}. reason:{1}", url, request.error);
+				request.Dispose();
 				if(count >= MAX_RETRY_TIMES)
 				{
 					break;
@@ -352,7 +358,7 @@ public class UpdateManager : Singleton<UpdateManager>
 				yield return wait;
 			}
 		}
-		if(count < MAX_RETRY_TIMES)
+		if(got)
 		{
 			int local_version = PlayerPrefs.GetInt(KEY_BUILD_VERSION, 0);
 			if(local_version == latest_asset_version)
@@ -391,10 +397,12 @@ public class UpdateManager : Singleton<UpdateManager>
 			{
 				new FDecompressLzmaSingleFileTask(bm_data_file, request.downloadHandler.data,false).Decompress();
 				newStates = JsonMapper.ToObject<List<BundleBrief>>(File.ReadAllText(bm_data_file));
+				request.Dispose();
 				break;
 			}
 			else
 			{
+				request.Dispose();
 				count++;
 				yield return new WaitForSeconds(RETRY_INTERNAL);
 				Debug.LogWarningFormat("cant connect to update server. retry {0} after {1} seconds", count, RETRY_INTERNAL);
@@ -575,7 +583,7 @@ public class UpdateManager : Singleton<UpdateManager>
 			yield return wait;
 		}
 		SaveBackupFile();
-		if(!is_success)
+		if(!is_success || decompressed < total)
 		{
 			UpdateFinished(EUpdateResult.download_failure);
 		}
@@ -592,12 +600,12 @@ public class UpdateManager : Singleton<UpdateManager>
 		{
 			if(tasks[i].isFinished)
 			{
-				decompressed += 1f;
 				if(string.IsNullOrEmpty(tasks[i].errmsg))
 				{
 					BundleBrief brief = GetBundleInfo(tasks[i].name);
 					if(brief != null)
 					{
+						decompressed += 1f;
 						if(!m_BackupBundleBrief.ContainsKey(brief.name))
 						{
 							m_BackupBundleBrief.Add(brief.name, brief.hash);
@@ -607,10 +615,10 @@ public class UpdateManager : Singleton<UpdateManager>
 							m_BackupBundleBrief[brief.name] = brief.hash;
 						}
 						SaveBackupFile();
-						tasks.RemoveAt(i);
-						m_SuccessDownload.Remove(brief.hash);
 					}
 				}
+				m_SuccessDownload.Remove(tasks[i].name);
+				tasks.RemoveAt(i);
 			}
 			else
 			{
@@ -645,9 +653,9 @@ public class UpdateManager : Singleton<UpdateManager>
 			case EUpdateResult.success:
 				m_UpdateStep = EUpdateStep.InitialGame;
 				UI_Update.SetUpdateStateText(m_UpdateStep);
-				PlayerPrefs.SetString(KEY_BUILD_VERSION, string.Format("{0}.{1}", latest_app_version, latest_asset_version));
+				PlayerPrefs.SetInt(KEY_BUILD_VERSION, latest_asset_version);
 				onUpdateFinished.Invoke();
-				Debug.LogFormat("updated to version:: {0}", PlayerPrefs.GetString(KEY_BUILD_VERSION));
+				Debug.LogFormat("updated to version:: {0}.{1}", latest_app_version, PlayerPrefs.GetInt(KEY_BUILD_VERSION));
 				break;
 			case EUpdateResult.bind_server_failure:
 				UI_Update.ShowFailureWindow(result, OnClickRetry);
@@ -723,8 +731,10 @@ public class UpdateManager : Singleton<UpdateManager>
 				UpdateFinished(EUpdateResult.invalid_app_url);
 				break;
 			case EInstallError.BadApplication:
+				UpdateFinished(EUpdateResult.app_not_valid);
 				break;
 			case EInstallError.NotGranted:
+				UpdateFinished(EUpdateResult.app_not_valid);
 				break;
 		}
 	}

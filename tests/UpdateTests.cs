@@ -126,6 +126,7 @@ public class UpdateTests : Scene
         Assert.True(ResourceManager.Instance.isInitilized);
         Assert.Equal(new[] { "GET /api/server_state 200", "POST /api/get_version 200", "GET /update/android/1.0.0/version 200" }, served);
         Assert.Equal("{}", File.ReadAllText(Paths.assetsPath + BACKUP));
+        Assert.Equal(1, PlayerPrefs.GetInt("game_build")); // the asset version, as the next launch reads it
     }
 
     [Theory]
@@ -162,7 +163,8 @@ public class UpdateTests : Scene
     [InlineData(false, false)]
     [InlineData(true, false)]
     [InlineData(false, true)]
-    public void NewerAssetsAreDownloadedUnpackedAndRecorded(bool mobile, bool oneMissing)
+    [InlineData(false, false, true)] // C's packed data is cut short: its unpacking fails, and the update ends as failed
+    public void NewerAssetsAreDownloadedUnpackedAndRecorded(bool mobile, bool oneMissing, bool corrupt = false)
     {
         string assets = Path.Combine(Application.persistentDataPath, "assets");
         Directory.CreateDirectory(assets);
@@ -175,7 +177,7 @@ public class UpdateTests : Scene
         PlayerPrefs.SetInt("game_build", 1);
         Site("update/android/1.0.0/version", "{\"app_version\":1,\"asset_version\":2}");
         Site("update/android/1.0.0/a2", Lzma("new A"));
-        Site("update/android/1.0.0/c1", Lzma("new C"));
+        Site("update/android/1.0.0/c1", corrupt ? Lzma("new C").Take(16).ToArray() : Lzma("new C"));
         Site("update/android/1.0.0/" + MANIFEST, Lzma("[{\"name\":\"A\",\"hash\":\"a2\",\"size\":5,\"zip_size\":60000000},{\"name\":\"C\",\"hash\":\"c1\",\"size\":5}" +
             (oneMissing ? ",{\"name\":\"D\",\"hash\":\"d1\",\"size\":5}]" : "]")));
         if (mobile) Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
@@ -190,13 +192,13 @@ public class UpdateTests : Scene
         }
 
         Assert.Equal("new A", File.ReadAllText(Path.Combine(assets, "a2")));
-        Assert.Equal("new C", File.ReadAllText(Path.Combine(assets, "c1")));
+        if (!corrupt) Assert.Equal("new C", File.ReadAllText(Path.Combine(assets, "c1")));
         // b1 (dropped) is deleted and nothing packed is left; a1 (replaced) stays, as the code leaves it.
         Assert.Equal(new[] { BACKUP, MANIFEST, "a1", "a2", "c1" }.Order(), Directory.GetFiles(assets).Select(Path.GetFileName).Order());
         Dictionary<string, string> installed = JsonMapper.ToObject<Dictionary<string, string>>(File.ReadAllText(Path.Combine(assets, BACKUP)));
-        Assert.Equal(new Dictionary<string, string> { { "A", "a2" }, { "C", "c1" } }, installed);
+        Assert.Equal(corrupt ? new Dictionary<string, string> { { "A", "a2" } } : new Dictionary<string, string> { { "A", "a2" }, { "C", "c1" } }, installed);
         Assert.Equal(oneMissing ? 4 : 0, served.Count(s => s == "GET /update/android/1.0.0/d1 404"));
-        if (oneMissing) Assert.Equal("The update could not be downloaded. Please try again later.", Txt("root_tip/txt_content"));
+        if (oneMissing || corrupt) Assert.Equal("The update could not be downloaded. Please try again later.", Txt("root_tip/txt_content"));
         else Assert.True(screen == null);
     }
 
@@ -222,7 +224,9 @@ public class UpdateTests : Scene
     [Fact]
     public void UpdateScreenShowsLocalizedStepsAndAFailureWindowWithTheCalledBackButtons()
     {
-        screen = Host.BuildBootScene();
+        Host.BuildBootScene();
+        screen = Host.BuildBootScene(); // a second screen replaces the first, whose destroy comes at the frame's end
+        Frames(1);
         UI_Update.SetUpdateStateText(EUpdateStep.Prestart);
         Assert.Equal("Checking the game version...", Txt("txt_state"));
         UI_Update.SetUpdateStateText(EUpdateStep.Downlading, 3f, 4f);
@@ -252,6 +256,12 @@ public class UpdateTests : Scene
         Click(Ui("root_tip/btn_cancel"));
         Assert.Equal(new[] { 1, 1 }, new[] { ok, cancel });
         Assert.False(Tip.activeSelf);
+
+        // A callback that opens the window again leaves it open, with the new message.
+        UI_Update.ShowFailureWindow(EUpdateResult.bind_server_failure, () => UI_Update.ShowFailureWindow(EUpdateResult.download_failure, () => ok++));
+        Click(Ui("root_tip/btn_ok"));
+        Assert.True(Tip.activeSelf);
+        Assert.Equal("The update could not be downloaded. Please try again later.", Txt("root_tip/txt_content"));
     }
 
     static byte[] Archive(params string[] pathsAndTexts)
@@ -281,6 +291,16 @@ public class UpdateTests : Scene
         Assert.Equal("alpha", File.ReadAllText(Path.Combine(output, "a.txt")));
         Assert.Equal(big, File.ReadAllText(Path.Combine(output, "lua/main.lua")));
         Assert.Equal(new[] { 2, 2 }, new[] { task.FileWriteCount, task.FileTotalCount });
+
+        // A stream given no output folder unpacks into the current one.
+        string cwd = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(output);
+        task = new DecompressLZMATask(new MemoryStream(Archive("s.txt", "3")));
+        task.Begin();
+        bool finished = SpinWait.SpinUntil(() => task.State == EDecompressState.Finsh, 5000);
+        Directory.SetCurrentDirectory(cwd);
+        Assert.True(finished);
+        Assert.Equal("3", File.ReadAllText(Path.Combine(output, "s.txt")));
 
         // On its thread the refusal would end the process: run the same work here to see it.
         task = new DecompressLZMATask(new MemoryStream(Archive("ok.txt", "1", "../evil.txt", "2")), output);
@@ -313,10 +333,19 @@ public class UpdateTests : Scene
     [InlineData(false, 4, false, "GET /f 206")] // without resume a stale partial file is dropped
     [InlineData(true, 5000, false, "GET /f 416,GET /f 206")] // a failed range drops the partial file: the retry starts over
     [InlineData(false, 0, true, "")] // a file already there is not fetched
+    [InlineData(true, 1200, false, null)] // a server that ignores the range sends the whole file, which replaces the partial data
     public void DownLoaderRetriesResumesAndSkips(bool resume, int partial, bool present, string requests)
     {
         byte[] data = Enumerable.Range(0, 5000).Select(i => (byte)i).ToArray();
         Site("f", data);
+        if (requests == null)
+        {
+            server.Stop();
+            HttpListener whole = new HttpListener();
+            whole.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            whole.Start();
+            whole.BeginGetContext(r => { HttpListenerResponse rsp = whole.EndGetContext(r).Response; rsp.ContentLength64 = data.Length; rsp.OutputStream.Write(data); rsp.Close(); whole.Close(); }, null);
+        }
         string file = Path.Combine(dir, "f");
         if (partial > 0) File.WriteAllBytes(file + ".tmp", new byte[partial]);
         if (present) File.WriteAllBytes(file, data);
@@ -327,7 +356,11 @@ public class UpdateTests : Scene
         Assert.Equal(EDownLoadState.Finshed, loader.state);
         Assert.Equal(data, File.ReadAllBytes(file));
         Assert.False(File.Exists(file + ".tmp"));
-        Assert.Equal(requests, string.Join(",", served));
+        Assert.Equal(requests ?? "", string.Join(",", served));
+        int calls = 0;
+        loader.handler = l => calls++;
+        Events.RaiseUpdate();
+        Assert.Equal(1, calls); // hooked to the frame once, however often it was retried
     }
 
     [Fact]
@@ -344,6 +377,11 @@ public class UpdateTests : Scene
         Assert.Equal(2, queue.Count);
         gate.Set();
         Assert.True(SpinWait.SpinUntil(() => { manager.Update(); return done == 12; }, 5000));
+
+        // Work that throws frees its slot: ten throwing actions, then one more still runs.
+        for (int i = 0; i < 10; i++) manager.Request(() => throw new IOException("locked"));
+        manager.Request(() => Interlocked.Increment(ref done));
+        Assert.True(SpinWait.SpinUntil(() => { manager.Update(); return done == 13; }, 5000));
     }
 
     [Fact]
@@ -351,6 +389,7 @@ public class UpdateTests : Scene
     {
         string src = Path.Combine(dir, "h.tmp"), to = Path.Combine(dir, "h");
         File.WriteAllBytes(src, Lzma("bundle"));
+        for (int i = 0; i < 10; i++) DecompressManager.Instance.Join(() => throw new IOException("disk full"));
         FDecompressLzmaSingleFileTask task = new FDecompressLzmaSingleFileTask(src, to, true);
         task.Decompress();
         Thread.Sleep(100);
@@ -362,5 +401,12 @@ public class UpdateTests : Scene
         task = new FDecompressLzmaSingleFileTask(src, to, true);
         task.Decompress();
         Assert.Equal("File not exist", task.isFinished ? task.errmsg : null);
+
+        // Packed data cut short: the task finishes with the decoder's error and its copy is released and deleted.
+        File.WriteAllBytes(src, Lzma("bundle").Take(16).ToArray());
+        task = new FDecompressLzmaSingleFileTask(src, to, false);
+        task.Decompress();
+        Assert.True(task.isFinished && task.errmsg != null);
+        Assert.False(File.Exists(src) || File.Exists(Path.Combine(dir, "h.7z")));
     }
 }
