@@ -100,8 +100,6 @@ public class EmojiController : MonoBehaviour
     {
         state = EState.playing;
         frame = 0;
-        // With an empty sprite list, this index throws; OnEnable reaches it even when nothing is
-        // dynamic.
         SetSprite(frame);
     }
 
@@ -131,7 +129,9 @@ public class EmojiController : MonoBehaviour
 
     private void SetSprite(int index)
     {
-        emoji.sprite = spirtes[index];
+        // A static emoji (empty list) keeps the Image's own sprite.
+        if (index < spirtes.Count)
+            emoji.sprite = spirtes[index];
     }
 
     void Update()

@@ -178,6 +178,9 @@ public class EffectTests : Scene
     [Fact]
     public void EmojiControllerStepsItsSpritesAtItsFpsAndRaisesReachEndAtEachWrap()
     {
+        EmojiController still = Ui("static", canvas, 0, 0, 40, 40, typeof(EmojiController)).GetComponent<EmojiController>();
+        still.Stop();
+        Assert.Null(still.GetComponent<Image>().sprite);
         GameObject go = Inactive(Ui("emoji", canvas, 0, 0, 40, 40));
         EmojiController emoji = go.AddComponent<EmojiController>();
         Sprite[] sprites = Enumerable.Range(0, 3).Select(i => Sprite.Create(null, new Rect(0, 0, 8, 8), Vector2.zero)).ToArray();
