@@ -3,7 +3,7 @@ using XLua;
 
 /// <summary>
 /// Stretches a LineRenderer from this transform to a set end point and drives width, texture
-/// offset, tint colour and self-activation from curves scaled by TimeScale.
+/// offset, tint colour and visibility from curves scaled by TimeScale.
 /// </summary>
 public class LineEffect : MonoBehaviour {
 
@@ -201,11 +201,11 @@ public class LineEffect : MonoBehaviour {
 
     private void playActiveAnim() {
         if (isPlayingActiveAni && lineIsCreated && ActiveCurve != null && ActiveCurve.length > 0) {
-            // Curve values above 0.5 mean visible; deactivating fires OnDisable, which stops all
-            // animations, and re-enabling restarts them from time 0.
+            // Curve values above 0.5 mean visible. Only the renderer is switched, so Update keeps
+            // running and a later rise of the curve shows the line again.
             var curAct = ActiveCurve.Evaluate(activeAnimationPassTime) > 0.5 ? true : false;
-            if (gameObject.activeSelf != curAct) {
-                gameObject.SetActive(curAct);
+            if (_lineRender.enabled != curAct) {
+                _lineRender.enabled = curAct;
             }
             activeAnimationPassTime += Time.deltaTime * TimeScale;
         }

@@ -234,7 +234,7 @@ public class EffectTests : Scene
         line.TilingLengthRatio = 2;
         line.WidthCurve = new AnimationCurve(new Keyframe(0, 1, 0, 1), new Keyframe(1, 2, 1, 0));
         line.UCurve = new AnimationCurve(new Keyframe(0, 0, 0, 1), new Keyframe(1, 1, 1, 0));
-        line.ActiveCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.5f, 1), new Keyframe(0.75f, 0));
+        line.ActiveCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.5f, 1), new Keyframe(0.75f, 0), new Keyframe(1, 1));
         line.gameObject.SetActive(true);
         line.SetEndPosition(new Vector3(9, 8, 0));
         line.ReStartAllAnimation();
@@ -250,7 +250,9 @@ public class EffectTests : Scene
             Assert.Equal(0.25f * i, r[0].sharedMaterial.GetTextureOffset(Shader.PropertyToID("_MainTex")).x, 4);
         }
         Frames(1, 0.25f);
-        Assert.False(line.gameObject.activeSelf);
+        Assert.False(r[0].enabled);
+        Frames(1, 0.25f);
+        Assert.True(r[0].enabled);
     }
 
     [Fact]

@@ -10,6 +10,7 @@ namespace UnityEngine
         [NonSerialized] MaterialPropertyBlock m_block = new MaterialPropertyBlock();
 
         public Material sharedMaterial { get { return m_sharedMaterial; } set { m_sharedMaterial = value; } }
+        public bool enabled { get; set; } = true;
 
         /// <summary>This renderer's own copy of its material, made on first use as in Unity.</summary>
         public Material material
