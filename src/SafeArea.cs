@@ -38,9 +38,9 @@ public class SafeArea : MonoBehaviour
         SafeAreaHeight = safeAreaHeight != 0 ? safeAreaHeight : SafeAreaHeight;
 
         var tmp = this.transform as RectTransform;
-        // The shift is half the gap between the safe size and the screen size. For example, screen
-        // width 1125 and safe width 1005 give -60 on x.
-        tmp.anchoredPosition += new Vector2((SafeAreaWidth - Screen.width) / 2, (SafeAreaHeight - Screen.height) / 2);
+        // The shift is the right and top inset, from the safe area's origin and size. For example,
+        // screen width 1125, safe x 60 and safe width 1005 give -60 on x.
+        tmp.anchoredPosition += new Vector2(SafeAreaX + SafeAreaWidth - Screen.width, SafeAreaY + SafeAreaHeight - Screen.height);
         _isMatch = true;
     }
 

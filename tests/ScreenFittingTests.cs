@@ -36,7 +36,7 @@ public class ScreenFittingTests : Scene
         area.MatchAnchoredPosition(0, 0);
         area.MatchAnchoredPosition(2000, 1000);
 
-        Assert.Equal(new Vector2(10 - 132, 20 - 31.5f), rt.anchoredPosition);
+        Assert.Equal(new Vector2(10 - 132, 20), rt.anchoredPosition);
         Assert.True(area.IsMatch);
         Assert.Same(area, SafeArea.Get(rt.gameObject));
     }
