@@ -29,7 +29,7 @@ public class SceneMatch : MonoBehaviour
             _cameras = FindObjectsOfType<Camera>();
         }
 
-        if (ScreenOrientation.Landscape == Screen.orientation)
+        if (ScreenOrientation.Landscape == Screen.orientation || ScreenOrientation.LandscapeRight == Screen.orientation)
         {
             // A screen at least as wide as the standard aspect keeps the standard height. For
             // example, a height of 720 at 100 pixels per unit gives a size of 3.6.

@@ -8,6 +8,7 @@ public class ScreenFittingTests : Scene
     [Theory]
     [InlineData(1024, 768, ScreenOrientation.Landscape, 4.8f)]
     [InlineData(2340, 1080, ScreenOrientation.Landscape, 3.6f)]
+    [InlineData(2340, 1080, ScreenOrientation.LandscapeRight, 3.6f)]
     [InlineData(720, 1280, ScreenOrientation.Portrait, 3.6f * 16 / 9 * 16 / 9)]
     public void SceneMatchSizesEveryCameraToShowTheStandardScene(int width, int height, ScreenOrientation orientation, float size)
     {
