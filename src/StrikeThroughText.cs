@@ -140,7 +140,7 @@ public class StrikeThroughText : Text
             // becomes "abcde" with a span from 8 to 16.
             int startIndex = _textBuilder.Length * 4;
             string content = match.Groups[1].Value;
-            content = content.Replace("<s>", "").Replace("</s", "");
+            content = content.Replace("<s>", "").Replace("</s>", "");
             _textBuilder.Append(content);
             int endIndex = _textBuilder.Length * 4;
             var info = Pool<StrikeInfo>.Get();
