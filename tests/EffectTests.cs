@@ -166,8 +166,13 @@ public class EffectTests : Scene
         for (int i = 1; i < 4; i++)
             Assert.Equal(includeChildren && i < 3 ? gray : graphics[i].defaultMaterial, graphics[i].material);
         Assert.All(graphics.Take(includeChildren ? 4 : 1), g => Assert.False(g.raycastTarget));
+        Image late = Ui("late", panel.transform, 0, 0, 20, 20).AddComponent<Image>();
+        effect.enabled = false;
+        effect.enabled = true;
+        Assert.Equal(!includeChildren, late.raycastTarget);
 
         effect.enabled = false;
+        Assert.True(late.raycastTarget);
         Assert.All(graphics, g => Assert.Same(g.defaultMaterial, g.material));
         Assert.Equal(new[] { true, true, false, true }, graphics.Select(g => g.raycastTarget));
         UnityEngine.Object.Destroy(panel);

@@ -113,6 +113,9 @@ namespace UnityEngine.UI
                 GrantGrahpics();
                 foreach (var graphic in graphics)
                 {
+                    // A graphic added after Awake gets its clickable state recorded here.
+                    if (!raycastTargets.ContainsKey(graphic.GetInstanceID()))
+                        raycastTargets.Add(graphic.GetInstanceID(), graphic.raycastTarget);
                     bool canChange = true;
                     // Only an exact transform match is skipped; children of an excepted transform
                     // are still greyed.
