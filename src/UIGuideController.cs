@@ -64,14 +64,15 @@ public class UIGuideController : MonoBehaviour, ICanvasRaycastFilter
         _target = target;
         _guideType = guideType;
 
-        // Only Rect and Circle pick a hollow. Spine keeps the previous _guideHollowBase, which is
-        // null before any other type was used.
+        // Only Rect and Circle pick a hollow. Spine keeps the previous _guideHollowBase, and takes
+        // the circle one before any other type was used.
         switch (guideType)
         {
             case GuideHollowBase.GuideType.Rect:
                 _mask.material = RectMat;
                 _guideHollowBase = transform.GetComponent<UIRectGuideHollow>();
                 break;
+            case GuideHollowBase.GuideType.Spine when _guideHollowBase == null:
             case GuideHollowBase.GuideType.Circle:
                 _mask.material = CircleMat;
                 _guideHollowBase = transform.GetComponent<UICircleGuideHollow>();

@@ -113,6 +113,9 @@ public class GuideTests : Scene
     {
         guide.Guide((GameObject)null, "Root/Button", GuideType.Circle);
         Assert.NotEqual(guide.CircleMat, guide.GetComponent<Image>().material);
+        guide.Guide(canvas, button, GuideType.Spine);
+        Assert.Same(guide.CircleMat, guide.GetComponent<Image>().material);
+        Near(new Vector2(200, 100), guide.Center);
 
         List<GameObject> arrived = new List<GameObject>();
         guide.Guide(canvas, button, GuideType.Rect, 2f, 0.5f, TranslateType.Slow, 1f, arrived.Add);
