@@ -118,6 +118,9 @@ public class UIGuideController : MonoBehaviour, ICanvasRaycastFilter
 
         if (child != null)
         {
+            // The earlier guided button no longer closes the panel.
+            if (_targetBtn != null)
+                _targetBtn.onClick.RemoveListener(OnClickEvent);
             _targetBtn = child.GetComponent<Button>();
             if (_targetBtn != null)
             {
