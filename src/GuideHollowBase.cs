@@ -157,9 +157,10 @@ public class GuideHollowBase : MonoBehaviour
         }
         else
         {
-            // Without a target, the centre and corners are zeroed and no timers start, so
-            // subclasses compute a zero-size hole.
+            // Without a target, the centre and corners are zeroed, no timers start and a running
+            // move stops, so subclasses compute a zero-size hole.
             _center = Vector3.zero;
+            IsMoving = false;
 
             _targetCorners[0] = Vector3.zero;
             _targetCorners[1] = Vector3.zero;
