@@ -50,6 +50,7 @@ public class GameObjectCircleGuideHollow : GuideHollowBase
         _moveAction = moveAction;
         _canvas = canvas;
         _obj = obj;
+        IsSpine = false;
         if (obj == null)
         {
             _material.SetFloat("_Slider", 0);
