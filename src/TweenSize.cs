@@ -17,9 +17,9 @@ public class TweenSize : TweenBase
 			return null;
 		}
 
-		// The size is applied with SetSizeWithCurrentAnchors, so it sets the visible rect size
-		// even under stretched anchors.
-		Vector2 t = currentAsFrom ? m_rc.sizeDelta : from;
+		// The size is read from the rect and applied with SetSizeWithCurrentAnchors, so it is the
+		// visible rect size even under stretched anchors.
+		Vector2 t = currentAsFrom ? m_rc.rect.size : from;
 
 		Vector2 to = this.to;
 

@@ -128,6 +128,11 @@ public class TweenTests : Scene
         size.from = new Vector2(500, 500);
         size.to = new Vector2(100, 50);
         rows.Add(("size", size, () => sized.sizeDelta, "(80.00, 40.00)", "(100.00, 50.00)"));
+        RectTransform stretched = GuideTests.Stretch("ui", Ui("ui", null, 0, 0, 200, 100).transform);
+        TweenSize fit = stretched.gameObject.AddComponent<TweenSize>();
+        fit.currentAsFrom = true;
+        fit.to = new Vector2(100, 50);
+        rows.Add(("stretched size", fit, () => stretched.rect.size, "(125.00, 62.50)", "(100.00, 50.00)"));
 
         Slider slider = Ui("ui", null).AddComponent<Slider>();
         Text progress = Ui("ui", slider.transform).AddComponent<Text>();
