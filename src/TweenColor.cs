@@ -35,8 +35,8 @@ public class TweenColor : TweenBase
 
 		m_graphic.color = s;
 
-		// A material copy is made once and reused on later plays, so the fade does not change the
-		// material shared by other graphics.
+		// A material copy is made once, reused on later plays and destroyed with the component, so
+		// the fade does not change the material shared by other graphics.
 		if(richText) {
 			if(mat == null) {
 				mat = new Material(m_graphic.material);
@@ -48,6 +48,12 @@ public class TweenColor : TweenBase
 		}
 		else {
 			return m_graphic.DOColor(to, duration);
+		}
+	}
+
+	void OnDestroy() {
+		if(mat != null) {
+			Destroy(mat);
 		}
 	}
 }//class end
