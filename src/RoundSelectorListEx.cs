@@ -456,15 +456,15 @@ public class RoundSelectorListEx : MonoBehaviour, IBeginDragHandler, IDragHandle
         {
             int maxCnt = cards.Count;
 
-            // Loop mode wraps current: values at or above the count go to 0, values below 0 go to
-            // the count.
-            if (current >= maxCnt)
+            // Loop mode wraps current by the count into [-0.5, count - 0.5), so it always rounds to
+            // a card's index.
+            if (current >= maxCnt - 0.5f)
             {
-                current = 0;
+                current -= maxCnt;
             }
-            else if (current < 0)
+            else if (current < -0.5f)
             {
-                current = maxCnt;
+                current += maxCnt;
             }
             float Step = 1f;
             if (centerCardIdx > 0)

@@ -302,6 +302,13 @@ public class PointerTests : Scene
         Assert.Equal(new[] { "3" }, focus);
         Assert.True(c.IsOnTop(Card(c, 3).Find("icon").gameObject));
         Assert.False(c.IsOnTop(Card(c, 2).gameObject));
+
+        c.BringUp("0");
+        Drag(640, 360, -20, 0);
+        Assert.True(c.IsOnTop(Card(c, 0).gameObject));
+        Release(640, 360);
+        Frames(10);
+        Assert.Equal(0f, c.current, 4);
     }
 
     static Transform Fx(Camera cam)
