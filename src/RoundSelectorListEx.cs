@@ -443,11 +443,11 @@ public class RoundSelectorListEx : MonoBehaviour, IBeginDragHandler, IDragHandle
                 go.transform.SetSiblingIndex(cards.Count - order);
                 if (touchMode == Mode.Horizontal)
                 {
-                    go.anchoredPosition = center + new Vector2(offset * GetPosValue(i - current), 0);
+                    go.anchoredPosition = center + new Vector2(offset * GetPosValue(reverseOrder ? current - i : i - current), 0);
                 }
                 else if (touchMode == Mode.Vertical)
                 {
-                    go.anchoredPosition = center + new Vector2(0, offset * GetPosValue(i - current));
+                    go.anchoredPosition = center + new Vector2(0, offset * GetPosValue(reverseOrder ? current - i : i - current));
                 }
                 go.transform.localScale = template.transform.localScale * (scale + (1 - scale) * GetScaleValue(i - current));
             }

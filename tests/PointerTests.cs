@@ -309,6 +309,12 @@ public class PointerTests : Scene
         Release(640, 360);
         Frames(10);
         Assert.Equal(0f, c.current, 4);
+
+        Set(c, "isLoop", false);
+        c.LoadData(5);
+        Click(640 + Card(c, 1).anchoredPosition.x, 360);
+        Frames(10);
+        Assert.Equal(1f, c.current, 4);
     }
 
     static Transform Fx(Camera cam)
