@@ -170,7 +170,7 @@ public class RoundSelectorListEx : MonoBehaviour, IBeginDragHandler, IDragHandle
         go.transform.SetParent(template.transform.parent);
         go.transform.localPosition = Vector3.zero;
         go.transform.localScale = template.transform.localScale;
-        go.transform.localRotation = template.transform.rotation;
+        go.transform.localRotation = template.transform.localRotation;
         go.SetActive(false);
         return go;
     }
