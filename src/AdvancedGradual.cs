@@ -107,7 +107,7 @@ public class AdvancedGradual : BaseMeshEffect
                 triangles.Add(verticesArray[i][j]);
             }
         }
-        // The original vertices are not cleared first, so this new stream is added alongside them.
+        // The stream replaces the mesh's vertices and indices.
         vh.AddUIVertexTriangleStream(triangles);
     }
 }
