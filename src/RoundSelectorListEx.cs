@@ -170,7 +170,7 @@ public class RoundSelectorListEx : MonoBehaviour, IBeginDragHandler, IDragHandle
         go.transform.SetParent(template.transform.parent);
         go.transform.localPosition = Vector3.zero;
         go.transform.localScale = template.transform.localScale;
-        go.transform.localRotation = template.transform.rotation;
+        go.transform.localRotation = template.transform.localRotation;
         go.SetActive(false);
         return go;
     }
@@ -443,11 +443,11 @@ public class RoundSelectorListEx : MonoBehaviour, IBeginDragHandler, IDragHandle
                 go.transform.SetSiblingIndex(cards.Count - order);
                 if (touchMode == Mode.Horizontal)
                 {
-                    go.anchoredPosition = center + new Vector2(offset * GetPosValue(i - current), 0);
+                    go.anchoredPosition = center + new Vector2(offset * GetPosValue(reverseOrder ? current - i : i - current), 0);
                 }
                 else if (touchMode == Mode.Vertical)
                 {
-                    go.anchoredPosition = center + new Vector2(0, offset * GetPosValue(i - current));
+                    go.anchoredPosition = center + new Vector2(0, offset * GetPosValue(reverseOrder ? current - i : i - current));
                 }
                 go.transform.localScale = template.transform.localScale * (scale + (1 - scale) * GetScaleValue(i - current));
             }
@@ -456,15 +456,15 @@ public class RoundSelectorListEx : MonoBehaviour, IBeginDragHandler, IDragHandle
         {
             int maxCnt = cards.Count;
 
-            // Loop mode wraps current: values at or above the count go to 0, values below 0 go to
-            // the count.
-            if (current >= maxCnt)
+            // Loop mode wraps current by the count into [-0.5, count - 0.5), so it always rounds to
+            // a card's index.
+            if (current >= maxCnt - 0.5f)
             {
-                current = 0;
+                current -= maxCnt;
             }
-            else if (current < 0)
+            else if (current < -0.5f)
             {
-                current = maxCnt;
+                current += maxCnt;
             }
             float Step = 1f;
             if (centerCardIdx > 0)

@@ -166,8 +166,13 @@ public class EffectTests : Scene
         for (int i = 1; i < 4; i++)
             Assert.Equal(includeChildren && i < 3 ? gray : graphics[i].defaultMaterial, graphics[i].material);
         Assert.All(graphics.Take(includeChildren ? 4 : 1), g => Assert.False(g.raycastTarget));
+        Image late = Ui("late", panel.transform, 0, 0, 20, 20).AddComponent<Image>();
+        effect.enabled = false;
+        effect.enabled = true;
+        Assert.Equal(!includeChildren, late.raycastTarget);
 
         effect.enabled = false;
+        Assert.True(late.raycastTarget);
         Assert.All(graphics, g => Assert.Same(g.defaultMaterial, g.material));
         Assert.Equal(new[] { true, true, false, true }, graphics.Select(g => g.raycastTarget));
         UnityEngine.Object.Destroy(panel);
@@ -178,6 +183,9 @@ public class EffectTests : Scene
     [Fact]
     public void EmojiControllerStepsItsSpritesAtItsFpsAndRaisesReachEndAtEachWrap()
     {
+        EmojiController still = Ui("static", canvas, 0, 0, 40, 40, typeof(EmojiController)).GetComponent<EmojiController>();
+        still.Stop();
+        Assert.Null(still.GetComponent<Image>().sprite);
         GameObject go = Inactive(Ui("emoji", canvas, 0, 0, 40, 40));
         EmojiController emoji = go.AddComponent<EmojiController>();
         Sprite[] sprites = Enumerable.Range(0, 3).Select(i => Sprite.Create(null, new Rect(0, 0, 8, 8), Vector2.zero)).ToArray();
@@ -231,7 +239,7 @@ public class EffectTests : Scene
         line.TilingLengthRatio = 2;
         line.WidthCurve = new AnimationCurve(new Keyframe(0, 1, 0, 1), new Keyframe(1, 2, 1, 0));
         line.UCurve = new AnimationCurve(new Keyframe(0, 0, 0, 1), new Keyframe(1, 1, 1, 0));
-        line.ActiveCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.5f, 1), new Keyframe(0.75f, 0));
+        line.ActiveCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.5f, 1), new Keyframe(0.75f, 0), new Keyframe(1, 1));
         line.gameObject.SetActive(true);
         line.SetEndPosition(new Vector3(9, 8, 0));
         line.ReStartAllAnimation();
@@ -247,7 +255,9 @@ public class EffectTests : Scene
             Assert.Equal(0.25f * i, r[0].sharedMaterial.GetTextureOffset(Shader.PropertyToID("_MainTex")).x, 4);
         }
         Frames(1, 0.25f);
-        Assert.False(line.gameObject.activeSelf);
+        Assert.False(r[0].enabled);
+        Frames(1, 0.25f);
+        Assert.True(r[0].enabled);
     }
 
     [Fact]

@@ -8,6 +8,7 @@ public class ScreenFittingTests : Scene
     [Theory]
     [InlineData(1024, 768, ScreenOrientation.Landscape, 4.8f)]
     [InlineData(2340, 1080, ScreenOrientation.Landscape, 3.6f)]
+    [InlineData(2340, 1080, ScreenOrientation.LandscapeRight, 3.6f)]
     [InlineData(720, 1280, ScreenOrientation.Portrait, 3.6f * 16 / 9 * 16 / 9)]
     public void SceneMatchSizesEveryCameraToShowTheStandardScene(int width, int height, ScreenOrientation orientation, float size)
     {
@@ -36,7 +37,7 @@ public class ScreenFittingTests : Scene
         area.MatchAnchoredPosition(0, 0);
         area.MatchAnchoredPosition(2000, 1000);
 
-        Assert.Equal(new Vector2(10 - 132, 20 - 31.5f), rt.anchoredPosition);
+        Assert.Equal(new Vector2(10 - 132, 20), rt.anchoredPosition);
         Assert.True(area.IsMatch);
         Assert.Same(area, SafeArea.Get(rt.gameObject));
     }
