@@ -15,6 +15,8 @@ public class AStarPathNav : MonoBehaviour {
 
 	int curIndex;
 
+	int retries;
+
 	void Awake() {
 		seeker = this.GetComponentDefault<Seeker>();
 	}
@@ -34,7 +36,8 @@ public class AStarPathNav : MonoBehaviour {
 
 	/// <summary>
 	/// The callback claims the new path and releases the one it replaces. A failed path is released
-	/// and the same request is issued again.
+	/// and the same request is issued again, up to three tries; then the held path is cleared and
+	/// onFindPath is called with no walkable point.
 	/// </summary>
 	public void FindPath(Vector3 start, Vector3 end)
 	{
@@ -42,7 +45,7 @@ public class AStarPathNav : MonoBehaviour {
 		{
 		    p.Claim(this);
 			if(!p.error) {
-                curIndex = 0;
+                curIndex = retries = 0;
 				if (path != null) {
                     path.Release(this);
 				}
@@ -54,7 +57,16 @@ public class AStarPathNav : MonoBehaviour {
 			}
 			else {
                 p.Release(this);
-                this.FindPath(start, end);
+				if(++retries < 3) {
+					this.FindPath(start, end);
+				}
+				else {
+					retries = 0;
+					ClearPath();
+					if (onFindPath != null) {
+						onFindPath();
+					}
+				}
 			}
 		});
 
@@ -99,7 +111,7 @@ public class AStarPathNav : MonoBehaviour {
 	public void ClearPath()
 	{
 		if(path != null) {
-			path = null;
+			path.Release(this);
 		}
         path = null;
 		curIndex = 0;

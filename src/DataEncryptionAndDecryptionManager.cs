@@ -26,9 +26,9 @@ public class DataEncryptionAndDecryptionManager
     /// <returns></returns>
     public static string ConductEncryption(string content, string keyValue)
     {
-        // The key is the UTF-8 bytes of _keyValue. AES needs 16, 24 or 32 bytes, or setting Key
-        // throws.
-        byte[] keyArray = Encoding.UTF8.GetBytes(_keyValue);
+        // The key is the UTF-8 bytes of keyValue, or of _keyValue when none is passed. AES needs 16,
+        // 24 or 32 bytes, or setting Key throws.
+        byte[] keyArray = Encoding.UTF8.GetBytes(keyValue ?? _keyValue);
         var rm = new RijndaelManaged()
         {
             Key = keyArray,
@@ -60,7 +60,7 @@ public class DataEncryptionAndDecryptionManager
     /// <returns></returns>
     public static string ConductDecryption(string content, string keyValue)
     {
-        byte[] keyArray = Encoding.UTF8.GetBytes(_keyValue);
+        byte[] keyArray = Encoding.UTF8.GetBytes(keyValue ?? _keyValue);
         var rm = new RijndaelManaged()
         {
             Key = keyArray,

@@ -132,16 +132,22 @@ public class SpineModelController : MonoBehaviour
 	//播放特定动作
 	public bool PlayAnimation(int trackIndex, string animationName, bool loop, int groupIndex = 0)
 	{
-		// Whenever the chosen entry is not null, every call rebuilds the skeleton and animation
-		// state, resetting pose and tracks. An index outside the array throws.
+		// The skeleton and animation state are rebuilt only when the chosen entry is another data
+		// asset, so other tracks and queued entries stay. An index outside the array throws.
 		SkeletonDataAsset skeletonDataAsset = SkeletonDataAssets[groupIndex];
-		if (skeletonDataAsset != null)
+		if (skeletonDataAsset != null && skeleton != null && skeletonDataAsset != skeletonAnimation.skeletonDataAsset)
 		{
 			ChangeSkeletonDataAsset(skeletonDataAsset);
 		}
 
 		if (skeleton == null)
+		{
+			// Before Init the request is kept, and Init plays it.
+			this.trackIndex = trackIndex;
+			this.animationName = animationName;
+			this.loop = loop;
 			return false;
+		}
 		
 		if (animationState.Data.SkeletonData.FindAnimation(animationName) != null)
 		{

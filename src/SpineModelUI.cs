@@ -74,6 +74,10 @@ public class SpineModelUI : MonoBehaviour
 	{
 		if (skeletonGraphic == null)
 		{
+			// Before Init the request is kept, and Init plays it.
+			this.trackIndex = trackIndex;
+			this.animationName = animationName;
+			this.loop = loop;
 			return false;
 		}
 		// The asset is swapped only when the group changes, so repeated calls in one group keep

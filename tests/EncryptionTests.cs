@@ -13,5 +13,12 @@ public class EncryptionTests
         Assert.NotEqual(a, b);
         Assert.Equal(text, DataEncryptionAndDecryptionManager.ConductDecryption(a, null));
         Assert.Equal(text, DataEncryptionAndDecryptionManager.ConductDecryption(b, null));
+
+        string own = DataEncryptionAndDecryptionManager.ConductEncryption(text, "0123456789abcdef");
+        Assert.Equal(text, DataEncryptionAndDecryptionManager.ConductDecryption(own, "0123456789abcdef"));
+        string withDefault = null;
+        try { withDefault = DataEncryptionAndDecryptionManager.ConductDecryption(own, null); }
+        catch (System.Security.Cryptography.CryptographicException) { }
+        Assert.NotEqual(text, withDefault);
     }
 }

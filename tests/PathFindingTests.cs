@@ -61,22 +61,30 @@ public class PathFindingTests : Scene
     }
 
     [Fact]
-    public void FailedPathIsAskedAgainUntilAGraphIsScannedAndACancelledOneNeverArrives()
+    public void FailedPathIsAskedAgainThreeTimesThenReportedAndACancelledOneNeverArrives()
     {
         AStarPathNav nav = AStarPathNav.Get(new GameObject("walker"));
         int found = 0;
         nav.onFindPath = () => found++;
 
         nav.FindPath(3, 0, 0);
-        Frames(3);
+        Frames(2);
         Assert.Equal(0, found);
         NavMesh.RebuildNavMesh("ground");
         Frames(1);
         Assert.Equal(1, found);
+        Assert.True(nav.HasWalkablePoint);
+
+        astar.graphs = new NavGraph[] { new NavMeshGraph { name = "ground" } };
+        nav.FindPath(0, 3, 0);
+        Frames(5);
+        Assert.Equal(2, found);
+        Assert.False(nav.HasWalkablePoint);
+        NavMesh.RebuildNavMesh("ground");
 
         nav.FindPath(0, 3, 0);
         nav.CancelFindPath();
         Frames(2);
-        Assert.Equal(1, found);
+        Assert.Equal(2, found);
     }
 }

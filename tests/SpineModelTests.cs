@@ -35,12 +35,36 @@ public class SpineModelTests : Scene
         SpineModelController model = Model(completed, Hero);
 
         Assert.True(model.PlayAnimation(0, "attack", false));
+        Assert.True(model.PlayAnimation(1, "idle", false));
         Assert.True(RunUntil(() => completed.Count > 0, 20, 0.1f));
 
         Assert.Equal(0.5f, Time.time, 3);
         Assert.Equal(new[] { "attack" }, completed);
         Frames(10, 0.1f);
-        Assert.Single(completed);
+        Assert.Equal(new[] { "attack", "idle" }, completed);
+    }
+
+    [Fact]
+    public void ModelsAskedToPlayBeforeTheyWakePlayOnWaking()
+    {
+        List<string> completed = new List<string>();
+        GameObject go = new GameObject("portrait"), hero = new GameObject("hero");
+        go.SetActive(false);
+        hero.SetActive(false);
+        go.AddComponent<SkeletonGraphic>().skeletonDataAsset = Asset(Small);
+        hero.AddComponent<SkeletonAnimation>().skeletonDataAsset = Asset(Hero);
+        hero.AddComponent<MeshRenderer>();
+        SpineModelUI ui = go.AddComponent<SpineModelUI>();
+        SpineModelController model = hero.AddComponent<SpineModelController>();
+        model.SkeletonDataAssets = new[] { Asset(Hero) };
+        ui.onAnimationComplete = model.onAnimationComplete = completed.Add;
+
+        Assert.False(ui.PlayAnimation(0, "walk", false));
+        Assert.False(model.PlayAnimation(0, "attack", false));
+        go.SetActive(true);
+        hero.SetActive(true);
+        Frames(6, 0.1f);
+        Assert.Equal(new[] { "walk", "attack" }, completed);
     }
 
     [Fact]
