@@ -898,6 +898,12 @@ public class SpriteLoader : MonoBehaviour , IDestroy
 
         ResourceManager.LoadAssetAsync<Sprite>(path, (sprite) =>
         {
+            // A result that a later request has overtaken is released instead of shown.
+            if (path != assetPath)
+            {
+                ResourceManager.DecObjectRef(sprite);
+                return;
+            }
             OnAssetLoaded(sprite, bNative, inverse);
         });
     }
@@ -917,6 +923,12 @@ public class SpriteLoader : MonoBehaviour , IDestroy
 
         ResourceManager.LoadAssetAsync<Sprite>(path, (sprite) =>
         {
+            // A result that a later request has overtaken is released instead of shown.
+            if (path != assetPath)
+            {
+                ResourceManager.DecObjectRef(sprite);
+                return;
+            }
             OnAssetLoadedSpriteRenderer(sprite, bNative);
         });
     }

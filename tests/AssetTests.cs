@@ -194,5 +194,11 @@ public class AssetTests : Scene
 
         SpriteLoader.Load(go, Gone, true, false);
         Assert.Equal(0f, image.color.a);
+
+        // An async load overtaken by a sync one does not overwrite the newer sprite when it arrives.
+        SpriteLoader.Load(go, Logo);
+        SpriteLoader.Load(go, Bg, true, false);
+        Frames(3);
+        Assert.Equal("Bg", image.sprite.name);
     }
 }
