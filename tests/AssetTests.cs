@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Job 8: the update has installed bundles and their manifest; the game starts its asset loading as
+/// The update has installed bundles and their manifest; the game starts its asset loading as
 /// GameManager does and loads through ResourceManager.
 /// </summary>
 public class AssetTests : Scene

@@ -9,7 +9,7 @@ using XLua;
 using Xunit;
 
 /// <summary>
-/// Job 9: the game's Lua, on the XLua stand-in (real Lua 5.4), reaching C# through the six generated wrappers.
+/// The game's Lua, on the XLua stand-in (real Lua 5.4), reaching C# through the six generated wrappers.
 /// </summary>
 public class LuaTests : Scene
 {

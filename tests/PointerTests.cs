@@ -19,7 +19,7 @@ class Probe : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerCli
 
 class Scroll : LoopScrollRect { }
 
-/// <summary>Jobs 12-14: a UI on a 1280x720 screen, pointer events sent as the EventSystem sends them.</summary>
+/// <summary>A UI on a 1280x720 screen, pointer events sent as the EventSystem sends them.</summary>
 public class PointerTests : Scene
 {
     static Transform UiRoot(Camera cam = null)
