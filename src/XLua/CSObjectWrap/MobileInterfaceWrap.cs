@@ -60,8 +60,8 @@ namespace XLua.CSObjectWrap
                 // the error below.
                 if (LuaAPI.lua_gettop(L) == 1)
                 {
-                    MobileInterface o = new MobileInterface();
-                    translator.Push(L, o);
+                    MobileInterface gen_ret = new MobileInterface();
+                    translator.Push(L, gen_ret);
                     return 1;
                 }
             }
@@ -84,12 +84,12 @@ namespace XLua.CSObjectWrap
                 // converted by Lua, and nil comes through as null.
                 string ip = LuaAPI.lua_tostring(L, 1);
                 string backupIP = LuaAPI.lua_tostring(L, 2);
-                string str3;
+                string address;
                 AddressFamily family;
                 // The out parameters are returned to Lua in order: first the resulting address
                 // string, then the address family enum pushed through the translator.
-                MobileInterface.ConvertIPAddress(ip, backupIP, out str3, out family);
-                LuaAPI.lua_pushstring(L, str3);
+                MobileInterface.ConvertIPAddress(ip, backupIP, out address, out family);
+                LuaAPI.lua_pushstring(L, address);
                 translator.Push(L, family);
                 // Two return values, so Lua callers receive (address, family) as a pair.
                 return 2;
@@ -105,8 +105,8 @@ namespace XLua.CSObjectWrap
         {
             try
             {
-                string str = MobileInterface.GetApplicationVersion();
-                LuaAPI.lua_pushstring(L, str);
+                string gen_ret = MobileInterface.GetApplicationVersion();
+                LuaAPI.lua_pushstring(L, gen_ret);
                 return 1;
             }
             catch (Exception exception)
@@ -122,8 +122,8 @@ namespace XLua.CSObjectWrap
             {
                 // The integer is pushed as a Lua integer, so Lua sees a whole number rather than a
                 // float.
-                int num = MobileInterface.GetBuildVersion();
-                LuaAPI.xlua_pushinteger(L, num);
+                int gen_ret = MobileInterface.GetBuildVersion();
+                LuaAPI.xlua_pushinteger(L, gen_ret);
                 return 1;
             }
             catch (Exception exception)
@@ -137,8 +137,8 @@ namespace XLua.CSObjectWrap
         {
             try
             {
-                string str = MobileInterface.GetChannel();
-                LuaAPI.lua_pushstring(L, str);
+                string gen_ret = MobileInterface.GetChannel();
+                LuaAPI.lua_pushstring(L, gen_ret);
                 return 1;
             }
             catch (Exception exception)
@@ -152,8 +152,8 @@ namespace XLua.CSObjectWrap
         {
             try
             {
-                string str = MobileInterface.GetDeviceId();
-                LuaAPI.lua_pushstring(L, str);
+                string gen_ret = MobileInterface.GetDeviceId();
+                LuaAPI.lua_pushstring(L, gen_ret);
                 return 1;
             }
             catch (Exception exception)
@@ -167,8 +167,8 @@ namespace XLua.CSObjectWrap
         {
             try
             {
-                string str = MobileInterface.GetDeviceModel();
-                LuaAPI.lua_pushstring(L, str);
+                string gen_ret = MobileInterface.GetDeviceModel();
+                LuaAPI.lua_pushstring(L, gen_ret);
                 return 1;
             }
             catch (Exception exception)
@@ -182,8 +182,8 @@ namespace XLua.CSObjectWrap
         {
             try
             {
-                string str = MobileInterface.GetDeviceName();
-                LuaAPI.lua_pushstring(L, str);
+                string gen_ret = MobileInterface.GetDeviceName();
+                LuaAPI.lua_pushstring(L, gen_ret);
                 return 1;
             }
             catch (Exception exception)
@@ -215,8 +215,8 @@ namespace XLua.CSObjectWrap
         {
             try
             {
-                int num = MobileInterface.GetNetType();
-                LuaAPI.xlua_pushinteger(L, num);
+                int gen_ret = MobileInterface.GetNetType();
+                LuaAPI.xlua_pushinteger(L, gen_ret);
                 return 1;
             }
             catch (Exception exception)
@@ -230,8 +230,8 @@ namespace XLua.CSObjectWrap
         {
             try
             {
-                string str = MobileInterface.GetOS();
-                LuaAPI.lua_pushstring(L, str);
+                string gen_ret = MobileInterface.GetOS();
+                LuaAPI.lua_pushstring(L, gen_ret);
                 return 1;
             }
             catch (Exception exception)
@@ -245,8 +245,8 @@ namespace XLua.CSObjectWrap
         {
             try
             {
-                string str = MobileInterface.GetPhoneBrand();
-                LuaAPI.lua_pushstring(L, str);
+                string gen_ret = MobileInterface.GetPhoneBrand();
+                LuaAPI.lua_pushstring(L, gen_ret);
                 return 1;
             }
             catch (Exception exception)
@@ -260,8 +260,8 @@ namespace XLua.CSObjectWrap
         {
             try
             {
-                int num = MobileInterface.GetPlatform();
-                LuaAPI.xlua_pushinteger(L, num);
+                int gen_ret = MobileInterface.GetPlatform();
+                LuaAPI.xlua_pushinteger(L, gen_ret);
                 return 1;
             }
             catch (Exception exception)
@@ -275,8 +275,8 @@ namespace XLua.CSObjectWrap
         {
             try
             {
-                int num = MobileInterface.GetRam();
-                LuaAPI.xlua_pushinteger(L, num);
+                int gen_ret = MobileInterface.GetRam();
+                LuaAPI.xlua_pushinteger(L, gen_ret);
                 return 1;
             }
             catch (Exception exception)
@@ -290,8 +290,8 @@ namespace XLua.CSObjectWrap
         {
             try
             {
-                string str = MobileInterface.GetSIMOperator();
-                LuaAPI.lua_pushstring(L, str);
+                string gen_ret = MobileInterface.GetSIMOperator();
+                LuaAPI.lua_pushstring(L, gen_ret);
                 return 1;
             }
             catch (Exception exception)
@@ -307,8 +307,8 @@ namespace XLua.CSObjectWrap
             {
                 // The package path comes from argument 1 as a string; a missing argument reaches
                 // InstallApplication as null, and its integer result is passed back unchanged.
-                int num = MobileInterface.InstallApplication(LuaAPI.lua_tostring(L, 1));
-                LuaAPI.xlua_pushinteger(L, num);
+                int gen_ret = MobileInterface.InstallApplication(LuaAPI.lua_tostring(L, 1));
+                LuaAPI.xlua_pushinteger(L, gen_ret);
                 return 1;
             }
             catch (Exception exception)
@@ -322,9 +322,9 @@ namespace XLua.CSObjectWrap
         {
             try
             {
-                // The flag is pushed as a Lua boolean, not as 0 or 1.
-                bool flag = MobileInterface.IsMatchNotch();
-                LuaAPI.lua_pushboolean(L, flag);
+                // The result is pushed as a Lua boolean, not as 0 or 1.
+                bool gen_ret = MobileInterface.IsMatchNotch();
+                LuaAPI.lua_pushboolean(L, gen_ret);
                 return 1;
             }
             catch (Exception exception)

@@ -35,8 +35,8 @@ namespace XLua.CSObjectWrap
                 ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
                 if (LuaAPI.lua_gettop(L) == 1)
                 {
-                    NavMesh o = new NavMesh();
-                    translator.Push(L, o);
+                    NavMesh gen_ret = new NavMesh();
+                    translator.Push(L, gen_ret);
                     return 1;
                 }
             }
@@ -83,15 +83,15 @@ namespace XLua.CSObjectWrap
             try
             {
                 // Overloads are chosen by argument count, because Lua has no signatures.
-                int num = LuaAPI.lua_gettop(L);
-                if (num == 0)
+                int gen_param_count = LuaAPI.lua_gettop(L);
+                if (gen_param_count == 0)
                 {
                     NavMesh.RebuildNavMesh();
                     return 0;
                 }
                 // Nil is accepted alongside a string so that a Lua caller can pass an explicit nil
                 // to reach the string overload with null.
-                if ((num == 1) && (LuaAPI.lua_isnil(L, 1) || (LuaAPI.lua_type(L, 1) == LuaTypes.LUA_TSTRING)))
+                if ((gen_param_count == 1) && (LuaAPI.lua_isnil(L, 1) || (LuaAPI.lua_type(L, 1) == LuaTypes.LUA_TSTRING)))
                 {
                     // A nil argument arrives here as a null string.
                     NavMesh.RebuildNavMesh(LuaAPI.lua_tostring(L, 1));

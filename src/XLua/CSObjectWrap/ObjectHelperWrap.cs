@@ -36,8 +36,8 @@ namespace XLua.CSObjectWrap
                 ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
                 if (LuaAPI.lua_gettop(L) == 1)
                 {
-                    ObjectHelper o = new ObjectHelper();
-                    translator.Push(L, o);
+                    ObjectHelper gen_ret = new ObjectHelper();
+                    translator.Push(L, gen_ret);
                     return 1;
                 }
             }
