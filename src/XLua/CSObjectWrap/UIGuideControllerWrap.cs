@@ -101,16 +101,16 @@ namespace XLua.CSObjectWrap
                     if((LuaAPI.lua_isnil(L, 3) || LuaTypes.LUA_TSTRING == LuaAPI.lua_type(L, 3))&& translator.Assignable<GuideHollowBase.GuideType>(L, 4)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 5)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 6)&& translator.Assignable<GuideHollowBase.TranslateType>(L, 7)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 8)&& translator.Assignable<UnityEngine.Events.UnityAction<UnityEngine.GameObject>>(L, 9)) 
                     {
                         UIGuideController gen_to_be_invoked = (UIGuideController)translator.FastGetCSObj(L, 1);
-                        UnityEngine.GameObject _target = (UnityEngine.GameObject)translator.GetObject(L, 2, typeof(UnityEngine.GameObject));
-                        string _title = LuaAPI.lua_tostring(L, 3);
-                        GuideHollowBase.GuideType _shape;translator.Get(L, 4, out _shape);
-                        float _flowerRadiusOrRefLen = (float)LuaAPI.lua_tonumber(L, 5);
-                        float _maskAlpha = (float)LuaAPI.lua_tonumber(L, 6);
+                        UnityEngine.GameObject _panel = (UnityEngine.GameObject)translator.GetObject(L, 2, typeof(UnityEngine.GameObject));
+                        string _childName = LuaAPI.lua_tostring(L, 3);
+                        GuideHollowBase.GuideType _guideType;translator.Get(L, 4, out _guideType);
+                        float _scale = (float)LuaAPI.lua_tonumber(L, 5);
+                        float _scaleTime = (float)LuaAPI.lua_tonumber(L, 6);
                         GuideHollowBase.TranslateType _translateType;translator.Get(L, 7, out _translateType);
-                        float _animeTime = (float)LuaAPI.lua_tonumber(L, 8);
-                        UnityEngine.Events.UnityAction<UnityEngine.GameObject> _onClickEvent = translator.GetDelegate<UnityEngine.Events.UnityAction<UnityEngine.GameObject>>(L, 9);
+                        float _centerTime = (float)LuaAPI.lua_tonumber(L, 8);
+                        UnityEngine.Events.UnityAction<UnityEngine.GameObject> _action = translator.GetDelegate<UnityEngine.Events.UnityAction<UnityEngine.GameObject>>(L, 9);
                             
-                        gen_to_be_invoked.Guide( _target, _title, _shape, _flowerRadiusOrRefLen, _maskAlpha, _translateType, _animeTime, _onClickEvent );
+                        gen_to_be_invoked.Guide( _panel, _childName, _guideType, _scale, _scaleTime, _translateType, _centerTime, _action );
                         
                         
                         
@@ -125,15 +125,15 @@ namespace XLua.CSObjectWrap
                     if((LuaAPI.lua_isnil(L, 3) || LuaTypes.LUA_TSTRING == LuaAPI.lua_type(L, 3))&& translator.Assignable<GuideHollowBase.GuideType>(L, 4)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 5)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 6)&& translator.Assignable<GuideHollowBase.TranslateType>(L, 7)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 8)) 
                     {
                         UIGuideController gen_to_be_invoked = (UIGuideController)translator.FastGetCSObj(L, 1);
-                        UnityEngine.GameObject _target = (UnityEngine.GameObject)translator.GetObject(L, 2, typeof(UnityEngine.GameObject));
-                        string _title = LuaAPI.lua_tostring(L, 3);
-                        GuideHollowBase.GuideType _shape;translator.Get(L, 4, out _shape);
-                        float _flowerRadiusOrRefLen = (float)LuaAPI.lua_tonumber(L, 5);
-                        float _maskAlpha = (float)LuaAPI.lua_tonumber(L, 6);
+                        UnityEngine.GameObject _panel = (UnityEngine.GameObject)translator.GetObject(L, 2, typeof(UnityEngine.GameObject));
+                        string _childName = LuaAPI.lua_tostring(L, 3);
+                        GuideHollowBase.GuideType _guideType;translator.Get(L, 4, out _guideType);
+                        float _scale = (float)LuaAPI.lua_tonumber(L, 5);
+                        float _scaleTime = (float)LuaAPI.lua_tonumber(L, 6);
                         GuideHollowBase.TranslateType _translateType;translator.Get(L, 7, out _translateType);
-                        float _animeTime = (float)LuaAPI.lua_tonumber(L, 8);
+                        float _centerTime = (float)LuaAPI.lua_tonumber(L, 8);
                             
-                        gen_to_be_invoked.Guide( _target, _title, _shape, _flowerRadiusOrRefLen, _maskAlpha, _translateType, _animeTime );
+                        gen_to_be_invoked.Guide( _panel, _childName, _guideType, _scale, _scaleTime, _translateType, _centerTime );
                         
                         
                         
@@ -148,14 +148,14 @@ namespace XLua.CSObjectWrap
                     if((LuaAPI.lua_isnil(L, 3) || LuaTypes.LUA_TSTRING == LuaAPI.lua_type(L, 3))&& translator.Assignable<GuideHollowBase.GuideType>(L, 4)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 5)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 6)&& translator.Assignable<GuideHollowBase.TranslateType>(L, 7)) 
                     {
                         UIGuideController gen_to_be_invoked = (UIGuideController)translator.FastGetCSObj(L, 1);
-                        UnityEngine.GameObject _target = (UnityEngine.GameObject)translator.GetObject(L, 2, typeof(UnityEngine.GameObject));
-                        string _title = LuaAPI.lua_tostring(L, 3);
-                        GuideHollowBase.GuideType _shape;translator.Get(L, 4, out _shape);
-                        float _flowerRadiusOrRefLen = (float)LuaAPI.lua_tonumber(L, 5);
-                        float _maskAlpha = (float)LuaAPI.lua_tonumber(L, 6);
+                        UnityEngine.GameObject _panel = (UnityEngine.GameObject)translator.GetObject(L, 2, typeof(UnityEngine.GameObject));
+                        string _childName = LuaAPI.lua_tostring(L, 3);
+                        GuideHollowBase.GuideType _guideType;translator.Get(L, 4, out _guideType);
+                        float _scale = (float)LuaAPI.lua_tonumber(L, 5);
+                        float _scaleTime = (float)LuaAPI.lua_tonumber(L, 6);
                         GuideHollowBase.TranslateType _translateType;translator.Get(L, 7, out _translateType);
                             
-                        gen_to_be_invoked.Guide( _target, _title, _shape, _flowerRadiusOrRefLen, _maskAlpha, _translateType );
+                        gen_to_be_invoked.Guide( _panel, _childName, _guideType, _scale, _scaleTime, _translateType );
                         
                         
                         
@@ -170,13 +170,13 @@ namespace XLua.CSObjectWrap
                     if((LuaAPI.lua_isnil(L, 3) || LuaTypes.LUA_TSTRING == LuaAPI.lua_type(L, 3))&& translator.Assignable<GuideHollowBase.GuideType>(L, 4)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 5)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 6)) 
                     {
                         UIGuideController gen_to_be_invoked = (UIGuideController)translator.FastGetCSObj(L, 1);
-                        UnityEngine.GameObject _target = (UnityEngine.GameObject)translator.GetObject(L, 2, typeof(UnityEngine.GameObject));
-                        string _title = LuaAPI.lua_tostring(L, 3);
-                        GuideHollowBase.GuideType _shape;translator.Get(L, 4, out _shape);
-                        float _flowerRadiusOrRefLen = (float)LuaAPI.lua_tonumber(L, 5);
-                        float _maskAlpha = (float)LuaAPI.lua_tonumber(L, 6);
+                        UnityEngine.GameObject _panel = (UnityEngine.GameObject)translator.GetObject(L, 2, typeof(UnityEngine.GameObject));
+                        string _childName = LuaAPI.lua_tostring(L, 3);
+                        GuideHollowBase.GuideType _guideType;translator.Get(L, 4, out _guideType);
+                        float _scale = (float)LuaAPI.lua_tonumber(L, 5);
+                        float _scaleTime = (float)LuaAPI.lua_tonumber(L, 6);
                             
-                        gen_to_be_invoked.Guide( _target, _title, _shape, _flowerRadiusOrRefLen, _maskAlpha );
+                        gen_to_be_invoked.Guide( _panel, _childName, _guideType, _scale, _scaleTime );
                         
                         
                         
@@ -191,12 +191,12 @@ namespace XLua.CSObjectWrap
                     if((LuaAPI.lua_isnil(L, 3) || LuaTypes.LUA_TSTRING == LuaAPI.lua_type(L, 3))&& translator.Assignable<GuideHollowBase.GuideType>(L, 4)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 5)) 
                     {
                         UIGuideController gen_to_be_invoked = (UIGuideController)translator.FastGetCSObj(L, 1);
-                        UnityEngine.GameObject _target = (UnityEngine.GameObject)translator.GetObject(L, 2, typeof(UnityEngine.GameObject));
-                        string _title = LuaAPI.lua_tostring(L, 3);
-                        GuideHollowBase.GuideType _shape;translator.Get(L, 4, out _shape);
-                        float _flowerRadiusOrRefLen = (float)LuaAPI.lua_tonumber(L, 5);
+                        UnityEngine.GameObject _panel = (UnityEngine.GameObject)translator.GetObject(L, 2, typeof(UnityEngine.GameObject));
+                        string _childName = LuaAPI.lua_tostring(L, 3);
+                        GuideHollowBase.GuideType _guideType;translator.Get(L, 4, out _guideType);
+                        float _scale = (float)LuaAPI.lua_tonumber(L, 5);
                             
-                        gen_to_be_invoked.Guide( _target, _title, _shape, _flowerRadiusOrRefLen );
+                        gen_to_be_invoked.Guide( _panel, _childName, _guideType, _scale );
                         
                         
                         
@@ -211,11 +211,11 @@ namespace XLua.CSObjectWrap
                     if((LuaAPI.lua_isnil(L, 3) || LuaTypes.LUA_TSTRING == LuaAPI.lua_type(L, 3))&& translator.Assignable<GuideHollowBase.GuideType>(L, 4)) 
                     {
                         UIGuideController gen_to_be_invoked = (UIGuideController)translator.FastGetCSObj(L, 1);
-                        UnityEngine.GameObject _target = (UnityEngine.GameObject)translator.GetObject(L, 2, typeof(UnityEngine.GameObject));
-                        string _title = LuaAPI.lua_tostring(L, 3);
-                        GuideHollowBase.GuideType _shape;translator.Get(L, 4, out _shape);
+                        UnityEngine.GameObject _panel = (UnityEngine.GameObject)translator.GetObject(L, 2, typeof(UnityEngine.GameObject));
+                        string _childName = LuaAPI.lua_tostring(L, 3);
+                        GuideHollowBase.GuideType _guideType;translator.Get(L, 4, out _guideType);
                             
-                        gen_to_be_invoked.Guide( _target, _title, _shape );
+                        gen_to_be_invoked.Guide( _panel, _childName, _guideType );
                         
                         
                         
@@ -228,16 +228,16 @@ namespace XLua.CSObjectWrap
                 if(gen_param_count == 9&& translator.Assignable<UnityEngine.Canvas>(L, 2)&& translator.Assignable<UnityEngine.RectTransform>(L, 3)&& translator.Assignable<GuideHollowBase.GuideType>(L, 4)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 5)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 6)&& translator.Assignable<GuideHollowBase.TranslateType>(L, 7)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 8)&& translator.Assignable<UnityEngine.Events.UnityAction<UnityEngine.GameObject>>(L, 9)) 
                 {
                     UIGuideController gen_to_be_invoked = (UIGuideController)translator.FastGetCSObj(L, 1);
-                    UnityEngine.Canvas _pCanvas = (UnityEngine.Canvas)translator.GetObject(L, 2, typeof(UnityEngine.Canvas));
-                    UnityEngine.RectTransform _pRefRect = (UnityEngine.RectTransform)translator.GetObject(L, 3, typeof(UnityEngine.RectTransform));
-                    GuideHollowBase.GuideType _shape;translator.Get(L, 4, out _shape);
-                    float _flowerRadiusOrRefLen = (float)LuaAPI.lua_tonumber(L, 5);
-                    float _maskAlpha = (float)LuaAPI.lua_tonumber(L, 6);
+                    UnityEngine.Canvas _canvas = (UnityEngine.Canvas)translator.GetObject(L, 2, typeof(UnityEngine.Canvas));
+                    UnityEngine.RectTransform _target = (UnityEngine.RectTransform)translator.GetObject(L, 3, typeof(UnityEngine.RectTransform));
+                    GuideHollowBase.GuideType _guideType;translator.Get(L, 4, out _guideType);
+                    float _scale = (float)LuaAPI.lua_tonumber(L, 5);
+                    float _scaleTime = (float)LuaAPI.lua_tonumber(L, 6);
                     GuideHollowBase.TranslateType _translateType;translator.Get(L, 7, out _translateType);
-                    float _animeTime = (float)LuaAPI.lua_tonumber(L, 8);
-                    UnityEngine.Events.UnityAction<UnityEngine.GameObject> _onClickEvent = translator.GetDelegate<UnityEngine.Events.UnityAction<UnityEngine.GameObject>>(L, 9);
+                    float _centerTime = (float)LuaAPI.lua_tonumber(L, 8);
+                    UnityEngine.Events.UnityAction<UnityEngine.GameObject> _action = translator.GetDelegate<UnityEngine.Events.UnityAction<UnityEngine.GameObject>>(L, 9);
                         
-                    gen_to_be_invoked.Guide( _pCanvas, _pRefRect, _shape, _flowerRadiusOrRefLen, _maskAlpha, _translateType, _animeTime, _onClickEvent );
+                    gen_to_be_invoked.Guide( _canvas, _target, _guideType, _scale, _scaleTime, _translateType, _centerTime, _action );
                     
                     
                     
@@ -249,15 +249,15 @@ namespace XLua.CSObjectWrap
                 if(gen_param_count == 8&& translator.Assignable<UnityEngine.Canvas>(L, 2)&& translator.Assignable<UnityEngine.RectTransform>(L, 3)&& translator.Assignable<GuideHollowBase.GuideType>(L, 4)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 5)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 6)&& translator.Assignable<GuideHollowBase.TranslateType>(L, 7)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 8)) 
                 {
                     UIGuideController gen_to_be_invoked = (UIGuideController)translator.FastGetCSObj(L, 1);
-                    UnityEngine.Canvas _pCanvas = (UnityEngine.Canvas)translator.GetObject(L, 2, typeof(UnityEngine.Canvas));
-                    UnityEngine.RectTransform _pRefRect = (UnityEngine.RectTransform)translator.GetObject(L, 3, typeof(UnityEngine.RectTransform));
-                    GuideHollowBase.GuideType _shape;translator.Get(L, 4, out _shape);
-                    float _flowerRadiusOrRefLen = (float)LuaAPI.lua_tonumber(L, 5);
-                    float _maskAlpha = (float)LuaAPI.lua_tonumber(L, 6);
+                    UnityEngine.Canvas _canvas = (UnityEngine.Canvas)translator.GetObject(L, 2, typeof(UnityEngine.Canvas));
+                    UnityEngine.RectTransform _target = (UnityEngine.RectTransform)translator.GetObject(L, 3, typeof(UnityEngine.RectTransform));
+                    GuideHollowBase.GuideType _guideType;translator.Get(L, 4, out _guideType);
+                    float _scale = (float)LuaAPI.lua_tonumber(L, 5);
+                    float _scaleTime = (float)LuaAPI.lua_tonumber(L, 6);
                     GuideHollowBase.TranslateType _translateType;translator.Get(L, 7, out _translateType);
-                    float _animeTime = (float)LuaAPI.lua_tonumber(L, 8);
+                    float _centerTime = (float)LuaAPI.lua_tonumber(L, 8);
                         
-                    gen_to_be_invoked.Guide( _pCanvas, _pRefRect, _shape, _flowerRadiusOrRefLen, _maskAlpha, _translateType, _animeTime );
+                    gen_to_be_invoked.Guide( _canvas, _target, _guideType, _scale, _scaleTime, _translateType, _centerTime );
                     
                     
                     
@@ -269,14 +269,14 @@ namespace XLua.CSObjectWrap
                 if(gen_param_count == 7&& translator.Assignable<UnityEngine.Canvas>(L, 2)&& translator.Assignable<UnityEngine.RectTransform>(L, 3)&& translator.Assignable<GuideHollowBase.GuideType>(L, 4)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 5)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 6)&& translator.Assignable<GuideHollowBase.TranslateType>(L, 7)) 
                 {
                     UIGuideController gen_to_be_invoked = (UIGuideController)translator.FastGetCSObj(L, 1);
-                    UnityEngine.Canvas _pCanvas = (UnityEngine.Canvas)translator.GetObject(L, 2, typeof(UnityEngine.Canvas));
-                    UnityEngine.RectTransform _pRefRect = (UnityEngine.RectTransform)translator.GetObject(L, 3, typeof(UnityEngine.RectTransform));
-                    GuideHollowBase.GuideType _shape;translator.Get(L, 4, out _shape);
-                    float _flowerRadiusOrRefLen = (float)LuaAPI.lua_tonumber(L, 5);
-                    float _maskAlpha = (float)LuaAPI.lua_tonumber(L, 6);
+                    UnityEngine.Canvas _canvas = (UnityEngine.Canvas)translator.GetObject(L, 2, typeof(UnityEngine.Canvas));
+                    UnityEngine.RectTransform _target = (UnityEngine.RectTransform)translator.GetObject(L, 3, typeof(UnityEngine.RectTransform));
+                    GuideHollowBase.GuideType _guideType;translator.Get(L, 4, out _guideType);
+                    float _scale = (float)LuaAPI.lua_tonumber(L, 5);
+                    float _scaleTime = (float)LuaAPI.lua_tonumber(L, 6);
                     GuideHollowBase.TranslateType _translateType;translator.Get(L, 7, out _translateType);
                         
-                    gen_to_be_invoked.Guide( _pCanvas, _pRefRect, _shape, _flowerRadiusOrRefLen, _maskAlpha, _translateType );
+                    gen_to_be_invoked.Guide( _canvas, _target, _guideType, _scale, _scaleTime, _translateType );
                     
                     
                     
@@ -288,13 +288,13 @@ namespace XLua.CSObjectWrap
                 if(gen_param_count == 6&& translator.Assignable<UnityEngine.Canvas>(L, 2)&& translator.Assignable<UnityEngine.RectTransform>(L, 3)&& translator.Assignable<GuideHollowBase.GuideType>(L, 4)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 5)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 6)) 
                 {
                     UIGuideController gen_to_be_invoked = (UIGuideController)translator.FastGetCSObj(L, 1);
-                    UnityEngine.Canvas _pCanvas = (UnityEngine.Canvas)translator.GetObject(L, 2, typeof(UnityEngine.Canvas));
-                    UnityEngine.RectTransform _pRefRect = (UnityEngine.RectTransform)translator.GetObject(L, 3, typeof(UnityEngine.RectTransform));
-                    GuideHollowBase.GuideType _shape;translator.Get(L, 4, out _shape);
-                    float _flowerRadiusOrRefLen = (float)LuaAPI.lua_tonumber(L, 5);
-                    float _maskAlpha = (float)LuaAPI.lua_tonumber(L, 6);
+                    UnityEngine.Canvas _canvas = (UnityEngine.Canvas)translator.GetObject(L, 2, typeof(UnityEngine.Canvas));
+                    UnityEngine.RectTransform _target = (UnityEngine.RectTransform)translator.GetObject(L, 3, typeof(UnityEngine.RectTransform));
+                    GuideHollowBase.GuideType _guideType;translator.Get(L, 4, out _guideType);
+                    float _scale = (float)LuaAPI.lua_tonumber(L, 5);
+                    float _scaleTime = (float)LuaAPI.lua_tonumber(L, 6);
                         
-                    gen_to_be_invoked.Guide( _pCanvas, _pRefRect, _shape, _flowerRadiusOrRefLen, _maskAlpha );
+                    gen_to_be_invoked.Guide( _canvas, _target, _guideType, _scale, _scaleTime );
                     
                     
                     
@@ -306,12 +306,12 @@ namespace XLua.CSObjectWrap
                 if(gen_param_count == 5&& translator.Assignable<UnityEngine.Canvas>(L, 2)&& translator.Assignable<UnityEngine.RectTransform>(L, 3)&& translator.Assignable<GuideHollowBase.GuideType>(L, 4)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 5)) 
                 {
                     UIGuideController gen_to_be_invoked = (UIGuideController)translator.FastGetCSObj(L, 1);
-                    UnityEngine.Canvas _pCanvas = (UnityEngine.Canvas)translator.GetObject(L, 2, typeof(UnityEngine.Canvas));
-                    UnityEngine.RectTransform _pRefRect = (UnityEngine.RectTransform)translator.GetObject(L, 3, typeof(UnityEngine.RectTransform));
-                    GuideHollowBase.GuideType _shape;translator.Get(L, 4, out _shape);
-                    float _flowerRadiusOrRefLen = (float)LuaAPI.lua_tonumber(L, 5);
+                    UnityEngine.Canvas _canvas = (UnityEngine.Canvas)translator.GetObject(L, 2, typeof(UnityEngine.Canvas));
+                    UnityEngine.RectTransform _target = (UnityEngine.RectTransform)translator.GetObject(L, 3, typeof(UnityEngine.RectTransform));
+                    GuideHollowBase.GuideType _guideType;translator.Get(L, 4, out _guideType);
+                    float _scale = (float)LuaAPI.lua_tonumber(L, 5);
                         
-                    gen_to_be_invoked.Guide( _pCanvas, _pRefRect, _shape, _flowerRadiusOrRefLen );
+                    gen_to_be_invoked.Guide( _canvas, _target, _guideType, _scale );
                     
                     
                     
@@ -323,11 +323,11 @@ namespace XLua.CSObjectWrap
                 if(gen_param_count == 4&& translator.Assignable<UnityEngine.Canvas>(L, 2)&& translator.Assignable<UnityEngine.RectTransform>(L, 3)&& translator.Assignable<GuideHollowBase.GuideType>(L, 4)) 
                 {
                     UIGuideController gen_to_be_invoked = (UIGuideController)translator.FastGetCSObj(L, 1);
-                    UnityEngine.Canvas _pCanvas = (UnityEngine.Canvas)translator.GetObject(L, 2, typeof(UnityEngine.Canvas));
-                    UnityEngine.RectTransform _pRefRect = (UnityEngine.RectTransform)translator.GetObject(L, 3, typeof(UnityEngine.RectTransform));
-                    GuideHollowBase.GuideType _shape;translator.Get(L, 4, out _shape);
+                    UnityEngine.Canvas _canvas = (UnityEngine.Canvas)translator.GetObject(L, 2, typeof(UnityEngine.Canvas));
+                    UnityEngine.RectTransform _target = (UnityEngine.RectTransform)translator.GetObject(L, 3, typeof(UnityEngine.RectTransform));
+                    GuideHollowBase.GuideType _guideType;translator.Get(L, 4, out _guideType);
                         
-                    gen_to_be_invoked.Guide( _pCanvas, _pRefRect, _shape );
+                    gen_to_be_invoked.Guide( _canvas, _target, _guideType );
                     
                     
                     
