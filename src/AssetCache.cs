@@ -41,9 +41,9 @@ public class AssetCache : MonoBehaviour
 
     public bool IsStatic(string path)
     {
-        FAsset ass = null;
-        maps.TryGetValue(path, out ass);
-        if (ass != null && ass.unloadWay == EUnloadWay.Nerver)
+        FAsset asset = null;
+        maps.TryGetValue(path, out asset);
+        if (asset != null && asset.unloadWay == EUnloadWay.Nerver)
             return true;
         return false;
     }
@@ -64,10 +64,10 @@ public class AssetCache : MonoBehaviour
 
     public void Delete(string path)
     {
-        FAsset ass = null;
-        if (maps.TryGetValue(path, out ass))
+        FAsset asset = null;
+        if (maps.TryGetValue(path, out asset))
         {
-            ass.Delete();
+            asset.Delete();
         }
     }
 

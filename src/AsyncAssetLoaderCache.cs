@@ -81,13 +81,13 @@ public class AsyncAssetLoaderCache : MonoBehaviour
             loader = new FAsyncLoadAssetLoader();
             assetsAsyncLoader.Add(bundleName, loader);
         }
-        var tmp = Dequeue();
-        tmp.type = typeof(T);
-        tmp.path = path;
-        tmp.SetCallback(callback);
-        tmp.unloadWay = unloadWay;
+        var load = Dequeue();
+        load.type = typeof(T);
+        load.path = path;
+        load.SetCallback(callback);
+        load.unloadWay = unloadWay;
 
-        loader.Add(tmp);
+        loader.Add(load);
     }
 
     public void Enqueue(FSingleLoad load)

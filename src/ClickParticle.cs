@@ -110,13 +110,13 @@ public class ClickParticle : MonoBehaviour
         // The tap is ignored when the point cannot be mapped into the container's plane.
         if (RectTransformUtility.ScreenPointToLocalPointInRectangle(container, position, camera, out localPoint))
         {
-            FClickParticle findGo = null;
+            FClickParticle fParticle = null;
             if (inactive.Count > 0)
             {
-                findGo = inactive[0];
+                fParticle = inactive[0];
                 inactive.RemoveAt(0);
-                findGo.Enable(localPoint, Time.time);
-                active.Add(findGo);
+                fParticle.Enable(localPoint, Time.time);
+                active.Add(fParticle);
             }
             else
             {
@@ -128,8 +128,8 @@ public class ClickParticle : MonoBehaviour
                 go.transform.localScale = Vector3.one;
                 go.transform.localPosition = Vector3.zero;
                 go.transform.localRotation = Quaternion.Euler(Vector3.zero);
-                findGo = new FClickParticle(go);
-                findGo.Enable(localPoint, Time.time); active.Add(findGo);
+                fParticle = new FClickParticle(go);
+                fParticle.Enable(localPoint, Time.time); active.Add(fParticle);
             }
         }
     }

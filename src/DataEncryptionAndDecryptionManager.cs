@@ -67,14 +67,14 @@ public class DataEncryptionAndDecryptionManager
             Mode = CipherMode.CBC,
             Padding = PaddingMode.PKCS7
         };
-        byte[] toEncryptArray = Convert.FromBase64String(content);
+        byte[] toDecryptArray = Convert.FromBase64String(content);
         // A 128-bit block gives a 16-byte IV, taken from the front. The rest is ciphertext.
         int ivLength = rm.BlockSize / 8;
         byte[] iv = new byte[ivLength];
-        Buffer.BlockCopy(toEncryptArray, 0, iv, 0, Math.Min(ivLength, toEncryptArray.Length));
+        Buffer.BlockCopy(toDecryptArray, 0, iv, 0, Math.Min(ivLength, toDecryptArray.Length));
         rm.IV = iv;
         var cTransform = rm.CreateDecryptor();
-        byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, ivLength, toEncryptArray.Length - ivLength);
+        byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, ivLength, toDecryptArray.Length - ivLength);
 
         return Encoding.UTF8.GetString(resultArray);
     }

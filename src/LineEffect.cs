@@ -110,10 +110,10 @@ public class LineEffect : MonoBehaviour {
         }
         isPlayingWidthAni = true;
         widthAnimationPassTime = 0;
-        playWidthAnimiation();
+        playWidthAnimation();
     }
 
-    private void playWidthAnimiation() {
+    private void playWidthAnimation() {
         // Width is evaluated before time advances, so the first frame uses curve time 0.
         if (isPlayingWidthAni && lineIsCreated && WidthCurve.length > 0) {
             var res = WidthCurve.Evaluate(widthAnimationPassTime);
@@ -246,7 +246,7 @@ public class LineEffect : MonoBehaviour {
         if (!gameObject.activeInHierarchy) {
             return;
         }
-        playWidthAnimiation();
+        playWidthAnimation();
         playUVAnimation();
         playColorAnimation();
         playActiveAnim();

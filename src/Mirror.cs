@@ -62,7 +62,7 @@ public class Mirror : BaseMeshEffect
         // Appended copies reflect about the right edge (x + width) or the rect's y; in-place flips
         // reflect about the centre. With x=0 and width=100, a vertex at 20 is copied to 180, or
         // flipped to 80.
-        Vector2 vector2 = new Vector2(rect.x + rect.width, rect.y);
+        Vector2 edge = new Vector2(rect.x + rect.width, rect.y);
         Vector3 position;
         for (int i = 0; i < count; ++i)
         {
@@ -86,11 +86,11 @@ public class Mirror : BaseMeshEffect
 
             if (isHorizontal)
             {
-                position.x = ((!InnerMirror && AddToList) ? vector2.x : rect.center.x) * 2 - position.x;
+                position.x = ((!InnerMirror && AddToList) ? edge.x : rect.center.x) * 2 - position.x;
             }
             else
             {
-                position.y = ((!InnerMirror && AddToList) ? vector2.y : rect.center.y) * 2 - position.y;
+                position.y = ((!InnerMirror && AddToList) ? edge.y : rect.center.y) * 2 - position.y;
             }
             vertex.position = position;
 

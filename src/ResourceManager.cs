@@ -768,9 +768,9 @@ public class ResourceManager : MonoSingleton<ResourceManager>
         if (bundles.IsStatic(hashName))
             return;
         
-        bool exsisRef = CheckBundleRef(hashName);
+        bool hasRef = CheckBundleRef(hashName);
         AssetBundle bundle = bundles.Get<AssetBundle>(hashName);
-        if (!exsisRef && bundle != null)
+        if (!hasRef && bundle != null)
         {
             ab2Ref.Remove(hashName);
 
@@ -884,9 +884,9 @@ public class SpriteLoader : MonoBehaviour , IDestroy
 
     internal void InternalLoad(string path, bool bNative, bool bAsync, bool inverse = false)
     {
-        bool exsistPath = !string.IsNullOrEmpty(assetPath);
+        bool hasPath = !string.IsNullOrEmpty(assetPath);
         // Asking again for the current path does nothing.
-        if (bDisposed || (exsistPath && assetPath.Equals(path)))
+        if (bDisposed || (hasPath && assetPath.Equals(path)))
             return;
         assetPath = path;
 
@@ -910,8 +910,8 @@ public class SpriteLoader : MonoBehaviour , IDestroy
 
     internal void InternalLoadSpriteRenderer(string path, bool bNative, bool bAsync)
     {
-        bool exsistPath = !string.IsNullOrEmpty(assetPath);
-        if (bDisposed || (exsistPath && assetPath.Equals(path)))
+        bool hasPath = !string.IsNullOrEmpty(assetPath);
+        if (bDisposed || (hasPath && assetPath.Equals(path)))
             return;
         assetPath = path;
 

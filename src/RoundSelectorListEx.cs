@@ -475,10 +475,10 @@ public class RoundSelectorListEx : MonoBehaviour, IBeginDragHandler, IDragHandle
 
             sortArray.Clear();
             // 核心卡片下标
-            int isCurTop = Mathf.RoundToInt(current);
+            int topIndex = Mathf.RoundToInt(current);
             for (int i = 0; i < maxCnt; ++i)
             {
-                if (i == isCurTop && i != curTop)
+                if (i == topIndex && i != curTop)
                 {
                     curTop = i;
                     if (!isBringup)

@@ -37,10 +37,10 @@ public class SafeArea : MonoBehaviour
         SafeAreaWidth = safeAreaWidth != 0 ? safeAreaWidth : SafeAreaWidth;
         SafeAreaHeight = safeAreaHeight != 0 ? safeAreaHeight : SafeAreaHeight;
 
-        var tmp = this.transform as RectTransform;
+        var rectTransform = this.transform as RectTransform;
         // The shift is the right and top inset, from the safe area's origin and size. For example,
         // screen width 1125, safe x 60 and safe width 1005 give -60 on x.
-        tmp.anchoredPosition += new Vector2(SafeAreaX + SafeAreaWidth - Screen.width, SafeAreaY + SafeAreaHeight - Screen.height);
+        rectTransform.anchoredPosition += new Vector2(SafeAreaX + SafeAreaWidth - Screen.width, SafeAreaY + SafeAreaHeight - Screen.height);
         _isMatch = true;
     }
 

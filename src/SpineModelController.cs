@@ -10,7 +10,7 @@ public class SpineModelController : MonoBehaviour
 	public static string darkProperty = "_Darkness";
 	public static string colorProperty = "_Color";
 
-	private bool isDestory;
+	private bool isDestroyed;
 	[HideInInspector]
 	public Action<string> onAnimationComplete;
 
@@ -74,11 +74,11 @@ public class SpineModelController : MonoBehaviour
 		SkeletonData = skeleton.Data;
 		// The position of "bone" is taken from the skeleton at load time and refreshed whenever
 		// the data asset changes. Animation does not move it.
-		Bone hipBoneTransform = skeleton.FindBone("bone");
-		if (hipBoneTransform != null)
+		Bone hipBone = skeleton.FindBone("bone");
+		if (hipBone != null)
 		{
-			hipBoneWorldX = hipBoneTransform.WorldX;
-			hipBoneWorldY = hipBoneTransform.WorldY;
+			hipBoneWorldX = hipBone.WorldX;
+			hipBoneWorldY = hipBone.WorldY;
 		}
 		
 		// A pending animation stored in these fields is played once a state exists, then cleared
@@ -121,11 +121,11 @@ public class SpineModelController : MonoBehaviour
 		skeleton = skeletonAnimation.skeleton;
 		SkeletonData = skeleton.Data;
 
-		Bone hipBoneTransform = skeleton.FindBone("bone");
-		if (hipBoneTransform != null)
+		Bone hipBone = skeleton.FindBone("bone");
+		if (hipBone != null)
 		{
-			hipBoneWorldX = hipBoneTransform.WorldX;
-			hipBoneWorldY = hipBoneTransform.WorldY;
+			hipBoneWorldX = hipBone.WorldX;
+			hipBoneWorldY = hipBone.WorldY;
 		}
 	}
 
@@ -237,7 +237,7 @@ public class SpineModelController : MonoBehaviour
 	
 	private void OnDestroy()
 	{
-		isDestory = true;
+		isDestroyed = true;
 		skeleton = null;
 		skeletonAnimation = null;
 		onAnimationComplete = null;

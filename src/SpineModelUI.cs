@@ -8,7 +8,7 @@ public class SpineModelUI : MonoBehaviour
 {
 	public SkeletonDataAsset[] SkeletonDataAssets;
 	
-	private bool isDestory;
+	private bool isDestroyed;
 	[HideInInspector]
 	public Action<string> onAnimationComplete;
 	private SkeletonGraphic skeletonGraphic;
@@ -191,7 +191,7 @@ public class SpineModelUI : MonoBehaviour
 	
 	private void OnDestroy()
 	{
-		isDestory = true;
+		isDestroyed = true;
 		skeletonGraphic = null;
 		onAnimationComplete = null;
 		// Removing this component also destroys its GameObject.

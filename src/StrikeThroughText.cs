@@ -102,11 +102,11 @@ public class StrikeThroughText : Text
         get
         {
             var settings = this.GetGenerationSettings(Vector2.zero);
-            float num = this.cachedTextGeneratorForLayout.GetPreferredWidth(this.m_Text, settings) / this.pixelsPerUnit;
+            float width = this.cachedTextGeneratorForLayout.GetPreferredWidth(this.m_Text, settings) / this.pixelsPerUnit;
             // Width is capped at sizeDelta.x unless horizontal overflow is on.
-            if (!(num < this.rectTransform.sizeDelta.x) && this.horizontalOverflow != HorizontalWrapMode.Overflow)
+            if (!(width < this.rectTransform.sizeDelta.x) && this.horizontalOverflow != HorizontalWrapMode.Overflow)
                 return this.rectTransform.sizeDelta.x;
-            return num;
+            return width;
         }
     }
 
@@ -115,12 +115,12 @@ public class StrikeThroughText : Text
         get
         {
             TextGenerationSettings generationSettings = this.GetGenerationSettings(new Vector2(this.rectTransform.rect.size.x, 0.0f));
-            float num = this.cachedTextGeneratorForLayout.GetPreferredHeight(this.m_Text, generationSettings) / this.pixelsPerUnit;
+            float height = this.cachedTextGeneratorForLayout.GetPreferredHeight(this.m_Text, generationSettings) / this.pixelsPerUnit;
             // Height never drops below sizeDelta.y unless vertical overflow is on; 18 measured in
             // a 30-tall rect gives 30.
-            if ((double) num < (double) this.rectTransform.sizeDelta.y && this.verticalOverflow != VerticalWrapMode.Overflow)
+            if (height < this.rectTransform.sizeDelta.y && this.verticalOverflow != VerticalWrapMode.Overflow)
                 return this.rectTransform.sizeDelta.y;
-            return num;
+            return height;
         }
     }
 
@@ -202,9 +202,9 @@ public class StrikeThroughText : Text
             // their UVs are kept, and position and color are replaced.
             var size = rectTransform.rect.size;
             var setting = GetGenerationSettings(size);
-            var workTextGenartor = Pool<TextGenerator>.Get();
-            workTextGenartor.Populate("-", setting);
-            var lines = workTextGenartor.verts;
+            var workTextGenerator = Pool<TextGenerator>.Get();
+            workTextGenerator.Populate("-", setting);
+            var lines = workTextGenerator.verts;
             Vector2 pos1 = Vector2.zero;
             float width = 0;
             for (int i = 0; i < m_strikeInfo.Count; i++)
@@ -238,7 +238,7 @@ public class StrikeThroughText : Text
                 }
             }
 
-            Pool<TextGenerator>.Release(workTextGenartor);
+            Pool<TextGenerator>.Release(workTextGenerator);
         }
         else
         {

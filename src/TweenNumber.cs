@@ -39,14 +39,14 @@ public class TweenNumber : TweenBase
 
 	void OnSetString(float value)
 	{
-		double value2 = 0d;
+		double shown = 0d;
 		// The value is floored, so 12.7 shows as 12 with prefix and extension around it.
 		if(!isNaN)
-			value2 = Math.Floor(value);
+			shown = Math.Floor(value);
 		else
-			value2 = to;
+			shown = to;
 
-		m_text.text = string.Format("{0}{1}{2}", prefix, value2, extension);
+		m_text.text = string.Format("{0}{1}{2}", prefix, shown, extension);
 	}
 
 }

@@ -15,16 +15,16 @@ public class TweenRotation : TweenBase
 
 	protected override Tweener OnTween()
 	{
-		Vector3 k = Vector3.zero;
+		Vector3 s = Vector3.zero;
 
 		// The start angle is written in the same space that the tween later uses.
 		if(useWorldSpace) {
-			k = currentAsFrom ? transform.eulerAngles : from;
-			transform.eulerAngles = k;
+			s = currentAsFrom ? transform.eulerAngles : from;
+			transform.eulerAngles = s;
 		}
 		else {
-			k = currentAsFrom ? transform.localEulerAngles : from;
-			transform.localEulerAngles = k;
+			s = currentAsFrom ? transform.localEulerAngles : from;
+			transform.localEulerAngles = s;
 		}
 
 		// A quaternion target rotates the shortest way. The Euler branch lets rotateMode allow

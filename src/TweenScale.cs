@@ -18,9 +18,9 @@ public class TweenScale : TweenBase
 			gameObject.SetActive(true);
 		}
 
-        Vector3 x = currentAsFrom ? transform.localScale : from;
+        Vector3 s = currentAsFrom ? transform.localScale : from;
 
-        transform.localScale = x;
+        transform.localScale = s;
 
 
 		return transform.DOScale(to, duration);

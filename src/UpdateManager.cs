@@ -76,7 +76,7 @@ public class UpdateManager : Singleton<UpdateManager>
 
 	int m_Retry = 0;
 	const int MAX_RETRY_TIMES = 4;
-	const int RETRY_INTERNAL = 1;
+	const int RETRY_INTERVAL = 1;
 	const int DEVICE_SERVER_STATE_TYPE = 2;
 	public override void Init()
 	{
@@ -332,7 +332,7 @@ public class UpdateManager : Singleton<UpdateManager>
 		string url = string.Format("{0}/{1}?{2}", m_UpdateServerUrl, APPLICATION_VERSION_FILE, Util.GetTimeStamp(false));
 		int count = 0;
 		bool got = false;
-		WaitForSeconds wait = new WaitForSeconds(RETRY_INTERNAL);
+		WaitForSeconds wait = new WaitForSeconds(RETRY_INTERVAL);
 		while(true)
 		{
 			count ++;
@@ -404,8 +404,8 @@ public class UpdateManager : Singleton<UpdateManager>
 			{
 				request.Dispose();
 				count++;
-				yield return new WaitForSeconds(RETRY_INTERNAL);
-				Debug.LogWarningFormat("cant connect to update server. retry {0} after {1} seconds", count, RETRY_INTERNAL);
+				yield return new WaitForSeconds(RETRY_INTERVAL);
+				Debug.LogWarningFormat("cant connect to update server. retry {0} after {1} seconds", count, RETRY_INTERVAL);
 			}
 		}
 		if(newStates == null)
@@ -514,7 +514,7 @@ public class UpdateManager : Singleton<UpdateManager>
 		long downloaded_size = 0;
 		WaitForSeconds wait = new WaitForSeconds(0.06f);
 		UI_Update.SetUpdateStateText(m_UpdateStep);
-		int m_nExceptionCount = 0;
+		int exceptionCount = 0;
 		while(downloaders.Count > 0)
 		{
 			downloaded_size = 0;
@@ -531,7 +531,7 @@ public class UpdateManager : Singleton<UpdateManager>
 						if(downloaders[i].Retry() == false)
 						{
 							Debug.LogWarningFormat("{0} hash={1}", downloaders[i].errmsg, downloaders[i].filePath);
-							m_nExceptionCount++;
+							exceptionCount++;
 							downloaders[i].Dispose();
 							downloaders.RemoveAt(i);
 						}

@@ -44,7 +44,7 @@ namespace UnityEngine.UI
         /// <summary>
         /// Collects inactive children too, so they are already grey when they become active.
         /// </summary>
-        void GrantGrahpics()
+        void CollectGraphics()
         {
             graphics.Clear();
             if (IncludeChildren)
@@ -110,7 +110,7 @@ namespace UnityEngine.UI
                 // Originals must be restored first, or the next save would record the grey
                 // material as the original.
                 ResetMaterial();
-                GrantGrahpics();
+                CollectGraphics();
                 foreach (var graphic in graphics)
                 {
                     // A graphic added after Awake gets its clickable state recorded here.
