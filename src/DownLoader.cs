@@ -278,10 +278,8 @@ public class DownLoader
             tmpFileStream = File.Open(tmpFilePath, FileMode.OpenOrCreate);
             // The length of the existing temp file becomes the Range start, so the server sends
             // only the rest.
-            startPosition =
-                tmpFileStream.Length;
-            webRequest =
-                WebRequest.Create(url) as HttpWebRequest;
+            startPosition = tmpFileStream.Length;
+            webRequest = WebRequest.Create(url) as HttpWebRequest;
             webRequest.Method = "GET";
             webRequest.Timeout = TIME_OUT;
             webRequest.KeepAlive = false;
@@ -305,20 +303,16 @@ public class DownLoader
             byte[] buffer = new byte[READ_BUFFER_LEN];
             // ContentLength covers only the remaining bytes. For example, 300 KB on disk plus a
             // 700 KB response gives a fileSize of 1000 KB.
-            fileSize = startPosition +
-                       (int)webResponse.ContentLength;
+            fileSize = startPosition + (int)webResponse.ContentLength;
             downloadSize = startPosition;
             // The stream opens at position 0, so this seek lands at the end of the temp file,
             // where appending resumes.
-            tmpFileStream.Seek(startPosition,
-                SeekOrigin.Current);
+            tmpFileStream.Seek(startPosition, SeekOrigin.Current);
             fileSizeMb = Util.Byte2Mb(fileSize);
             resStream = webResponse.GetResponseStream();
 
             int readLength = 0;
-            while ((readLength =
-                       resStream.Read(buffer, 0, buffer
-                           .Length)) > 0)
+            while ((readLength = resStream.Read(buffer, 0, buffer.Length)) > 0)
             {
                 //强制停止下载
                 if (bForceExit)
