@@ -36,10 +36,10 @@ public class ListEventPermeate : MonoBehaviour, IDestroy, IBeginDragHandler, IDr
 
     void IBeginDragHandler.OnBeginDrag(PointerEventData eventData)
     {
-        // The first drag delta decides the axis: 0 when horizontal movement dominates, 1 when
-        // vertical dominates or on a tie. It is compared with the int value of direction.
-        int dir = Mathf.Abs(eventData.delta.x) > Mathf.Abs(eventData.delta.y) ? 0 : 1;
-        if (dir != (int)direction)
+        // The first drag delta decides the axis: horizontal when horizontal movement dominates,
+        // vertical when vertical dominates or on a tie.
+        EScrollDirection dir = Mathf.Abs(eventData.delta.x) > Mathf.Abs(eventData.delta.y) ? EScrollDirection.Horizontal : EScrollDirection.Vertical;
+        if (dir != direction)
         {
             return;
         }
