@@ -78,8 +78,6 @@ public class AssetCache : MonoBehaviour
 
         // Entries are collected first and removed after the loop because a Dictionary cannot be
         // modified while it is enumerated.
-        var time = Time.time;
-
         FAsset asset = null;
         foreach (KeyValuePair<string, FAsset> pair in maps)
         {
@@ -98,7 +96,6 @@ public class AssetCache : MonoBehaviour
         {
             if (maps.TryGetValue(unloaded[i], out asset))
             {
-                asset = maps[unloaded[i]];
                 maps.Remove(unloaded[i]);
                 // The wrapper is cleared and pooled for reuse by a later Add.
                 Enqueue(asset);

@@ -70,7 +70,7 @@ public class GuideHollowBase : MonoBehaviour
             // The timer runs from 0 to 1 over _scaleTime seconds. For example, 0.5 s at 60 fps
             // adds about 0.033 per frame. A scaleTime of 0 gives infinity, which ends scaling on
             // the first frame with nonzero deltaTime.
-            _scaleTimer += Time.deltaTime * 1 / _scaleTime;
+            _scaleTimer += Time.deltaTime / _scaleTime;
             if (_scaleTimer >= 1)
             {
                 _scaleTimer = 0;
@@ -80,7 +80,7 @@ public class GuideHollowBase : MonoBehaviour
 
         if (IsMoving)
         {
-            _centerTimer += Time.deltaTime * 1 / _centerTime;
+            _centerTimer += Time.deltaTime / _centerTime;
             // Lerp clamps t to 1, so the final frame lands exactly on _center even when the timer
             // overshoots.
             _material.SetVector("_Center", Vector3.Lerp(_startCenter, _center, _centerTimer));

@@ -203,7 +203,7 @@ public class LineEffect : MonoBehaviour {
         if (isPlayingActiveAni && lineIsCreated && ActiveCurve != null && ActiveCurve.length > 0) {
             // Curve values above 0.5 mean visible. Only the renderer is switched, so Update keeps
             // running and a later rise of the curve shows the line again.
-            var curAct = ActiveCurve.Evaluate(activeAnimationPassTime) > 0.5 ? true : false;
+            var curAct = ActiveCurve.Evaluate(activeAnimationPassTime) > 0.5;
             if (_lineRender.enabled != curAct) {
                 _lineRender.enabled = curAct;
             }

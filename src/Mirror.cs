@@ -80,8 +80,6 @@ public class Mirror : BaseMeshEffect
                 }
                 vertex.position = position;
                 listVertex[i] = vertex;
-                vertex = listVertex[i];
-                position = vertex.position;
             }
 
             if (isHorizontal)

@@ -491,7 +491,7 @@ public class ResourceManager : MonoSingleton<ResourceManager>
             for (int i = loaders.Count - 1; i >= 0; i--)
             {
                 AsyncAssetLoaderCache.FSingleLoad opt = loaders[i];
-                Action<UnityEngine.Object> callback = (Action<UnityEngine.Object>)opt.callback;
+                Action<UnityEngine.Object> callback = opt.callback;
                 // When the bundle failed to load, each waiting callback still runs, with null, so
                 // no caller is left waiting.
                 if (bundle == null)
@@ -722,7 +722,6 @@ public class ResourceManager : MonoSingleton<ResourceManager>
     #endregion
 
     public static byte[] LoadProtocol(string path) {
-        byte[] data = null;
         // Dots in the name become folder separators. For example, "net.login" becomes LuaPath +
         // "net/login" + LuaExtention.
         path = string.Format("{0}{1}{2}", Paths.LuaPath, path.Replace('.', '/'), Paths.LuaExtention);
@@ -730,7 +729,7 @@ public class ResourceManager : MonoSingleton<ResourceManager>
         if (asset != null) {
             return asset.bytes;
         }
-        return data;
+        return null;
     }
 
     #region 释放资源

@@ -298,7 +298,6 @@ public class UpdateManager : Singleton<UpdateManager>
 				task.Decompress();
 			}
 
-			string backup_name = FileSystem.GetFileName(backup_file);
 			var backup_task = new FDecompressLzmaSingleFileTask(backup_file, data,false);
 			backup_task.Decompress();
 			data = null;
