@@ -8,19 +8,19 @@ using System.Collections.Generic;
 /// </summary>
 public class VersionControl : Singleton<VersionControl>
 {
-    public System.Collections.Generic.Dictionary<string, BundleBrief> abinfo { get; private set; }
-    public System.Collections.Generic.Dictionary<string, string> asset2Bundle { get; private set; } 
-    private System.Collections.Generic.Dictionary<string, string> name2Hash; 
-    public readonly System.Collections.Generic.List<string> STATIC_BUNDLES = new System.Collections.Generic.List<string>();
-    private System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> depends;
+    public Dictionary<string, BundleBrief> abinfo { get; private set; }
+    public Dictionary<string, string> asset2Bundle { get; private set; } 
+    private Dictionary<string, string> name2Hash; 
+    public readonly List<string> STATIC_BUNDLES = new List<string>();
+    private Dictionary<string, List<string>> depends;
 
     public override void Init()
     {
         base.Init();
-        this.abinfo = new System.Collections.Generic.Dictionary<string, BundleBrief>();
-        this.name2Hash = new System.Collections.Generic.Dictionary<string, string>();
-        this.asset2Bundle = new System.Collections.Generic.Dictionary<string, string>();
-        this.depends = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>>();
+        this.abinfo = new Dictionary<string, BundleBrief>();
+        this.name2Hash = new Dictionary<string, string>();
+        this.asset2Bundle = new Dictionary<string, string>();
+        this.depends = new Dictionary<string, List<string>>();
         // Without bundles every map stays empty, so lookups give empty results instead of
         // throwing.
         if (!Singleton<GameMacro>.Instance.IsWithBundle)
